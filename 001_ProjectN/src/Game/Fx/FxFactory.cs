@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ProjectN.Game.Fx
+{
+	/// <summary>
+	/// Has no members.
+	/// </summary>
+	public class FxFactory
+	{
+	}
+}

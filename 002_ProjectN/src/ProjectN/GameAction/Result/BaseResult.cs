@@ -1,0 +1,6 @@
+namespace ProjectN.GameAction.Result
+{
+    public class BaseResult
+    {
+    }
+}

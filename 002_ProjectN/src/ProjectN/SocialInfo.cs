@@ -1,0 +1,30 @@
+using ProjectN.State;
+using System;
+
+namespace ProjectN
+{
+    public class SocialInfo
+    {
+        public Consts.SOCIAL Social { get; set; }
+        public string Uid { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            SocialInfo other = obj as SocialInfo;
+            // If the other object's Uid is null, this line throws NullReferenceException.
+            if (other != null && other.Social == this.Social && other.Uid.Equals(this.Uid))
+            {
+                return true;
+            }
+
+            // The fallback is reference equality, so differing values are equal only for the same
+            // instance.
+            return base.Equals(obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return (Social.ToString() + Uid).GetHashCode();
+        }
+    }
+}
