@@ -68,6 +68,7 @@ namespace ProjectN
             KAKAO,
             FACEBOOK,
             GOOGLEPLAY,
+            NAVER,
         }
 
         public const int SS = 1;

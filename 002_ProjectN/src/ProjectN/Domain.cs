@@ -1,4 +1,3 @@
-using ProjectN.Utils;
 using ProjectN.GameData;
 using ProjectN.SessionContext;
 

@@ -1,5 +1,4 @@
 using ProjectN.SessionContext;
-using ProjectN.GameMode;
 using ProjectN.GameAction.Result;
 
 using System.Net.Sockets;

@@ -127,6 +127,15 @@ namespace ProjectN.State
 			newUserState.CreateAt = Timestamp.ToTimestamp();
 			newUserState.IsCreated = true;
 
+			// "{}" leaves the sub-states null; a new player starts with them empty.
+			newUserState.Messages = new Dictionary<int, Request>();
+			newUserState.Episode = JsonConverter.ToObject<EpisodeState>( "{\"UnlockHelped\":{},\"score\":{},\"star\":{}}" );
+			newUserState.DailyReward = new DailyRewardState { RewardPaymentDates = new List<int>() };
+			newUserState.Boost = new BoostState();
+			newUserState.Boost.Init();
+			newUserState.FriendshipPoint = new Dictionary<string, int>();
+			newUserState.Counter = new Counter { CounterData = new Dictionary<string, int>() };
+
 			return newUserState;
 		}
 
@@ -364,7 +373,7 @@ namespace ProjectN.State
 				int fullRefillTime = CalculateHeartFullRefill();
 				if ( fullRefillTime > 0 )
 				{
-					if ( Language == Consts.Language.KOREAN )
+					if ( Language == Consts.Language.Korean )
 						Domain.MessageBroker.SelfPushMessage( SocialInfo, PushToken, "HEART", "퍼즐 달콤", "하트가 꽉 찼어요! 달콤한 퍼즐의 세계로 어서 돌아오세요.", 0, 0, fullRefillTime );
 					else
 						Domain.MessageBroker.SelfPushMessage( SocialInfo, PushToken, "HEART", "Dessert Saga", "Lives full! Come back to Desserts Saga! We are waiting for you!", 0, 0, fullRefillTime );

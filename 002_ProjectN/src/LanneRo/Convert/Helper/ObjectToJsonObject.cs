@@ -26,6 +26,10 @@ namespace LanneRo.Convert.Helper
             {
                 return new JsonNumber((int)obj);
             }
+            else if (typ == typeof(uint))
+            {
+                return new JsonNumber((long)(uint)obj);
+            }
             else if (typ == typeof(long))
             {
                 return new JsonNumber((long)obj);
