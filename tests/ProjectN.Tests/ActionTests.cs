@@ -30,6 +30,17 @@ namespace ProjectN.Tests
         }
 
         [Fact]
+        public void GameStartStartsTheHeartRefillAtTheActionTime()
+        {
+            var session = TestData.NewSession();
+            session.ActionTime -= 1000;
+
+            Run(new GameStart(0, new List<int>()), session);
+
+            Assert.Equal(session.ActionTime, session.UserState.HeartModifiedTime);
+        }
+
+        [Fact]
         public void GameStartRefusesWithoutAHeart()
         {
             var session = TestData.NewSession();

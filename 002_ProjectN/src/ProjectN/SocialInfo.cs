@@ -24,7 +24,12 @@ namespace ProjectN
 
         public override int GetHashCode()
         {
-            return (Social.ToString() + Uid).GetHashCode();
+            // Computed here, not by string.GetHashCode, which differs between processes: client and
+            // server must agree (UserState.EnableFreeHeartEvent).
+            int hash = 0;
+            foreach (char c in Social.ToString() + Uid)
+                hash = hash * 31 + c;
+            return hash;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace ProjectN.GameAction
             //하트 하나 소비하고..
             SessionContext.UserState.Update(SessionContext.ActionTime);
             var userState = SessionContext.UserState;
-            if (!userState.TryConsumeItem(Consts.ITEM_TYPE.HEART, 1))
+            if (!userState.TryConsumeItem(Consts.ITEM_TYPE.HEART, 1, SessionContext.ActionTime))
                 return ERROR_CODE.WRONG_NOT_ENOUGH_HEART;
 
             //모든 액션에 대해 가능함으로 체크하고
@@ -55,7 +55,7 @@ namespace ProjectN.GameAction
 
             //소비하고
             var userState = this.SessionContext.UserState;
-            userState.ConsumeItem(Consts.ITEM_TYPE.HEART, 1);
+            userState.ConsumeItem(Consts.ITEM_TYPE.HEART, 1, SessionContext.ActionTime);
 
             if (userState.Episode.LastSeenStage < Level)
                 userState.Episode.LastSeenStage = Level;
