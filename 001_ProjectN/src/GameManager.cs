@@ -1,6 +1,5 @@
 using Galnovik.Util.Gcm;
 using ProjectN.Builder;
-using ProjectN.Edit;
 using ProjectN.Game;
 using ProjectN.Window;
 using Social;

@@ -1,6 +1,5 @@
-using Consts;
+using static ProjectN.Consts;
 using Galnovik;
-using Galnovik.Tracker;
 using ProjectN;
 using ProjectN.Helper;
 using UnityEngine;

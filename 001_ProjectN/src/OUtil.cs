@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 
 using Galnovik;
+using Extension;
 using ProjectN.Builder;
 using ProjectN.Client;
 using ProjectN.Client.Network;
@@ -106,7 +107,7 @@ namespace ProjectN
 		public static Consts.OS UnityPlatformToOSType()
 		{
 			if (Application.isEditor) {
-				return Consts.OS.ETC;
+				return Consts.OS.PLAYER;
 			}
 
 			if (Application.platform == RuntimePlatform.Android) {
@@ -118,7 +119,7 @@ namespace ProjectN
 			}
 			
 			Debug.Log("cannot detect platform. use player");
-			return Consts.OS.ETC;
+			return Consts.OS.PLAYER;
 		}
 
 		public static string Time2HHMMSS(int time_s)

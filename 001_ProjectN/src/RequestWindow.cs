@@ -39,26 +39,26 @@ namespace ProjectN
 
                 switch(this.requestType)
                 {
-                    case Consts.MESSAGE_TYPE.UnLock:
+                    case Consts.MESSAGE_TYPE.UNLOCK_REQUEST:
                         OOO.Set(TitleLbl, "잠금 해제 요청");
                         break;
-                    case Consts.MESSAGE_TYPE.Heart:
+                    case Consts.MESSAGE_TYPE.HEART_REQUEST:
                         OOO.Set(TitleLbl, "하트 요청");
                         break;
-                    case Consts.MESSAGE_TYPE.Gift:
+                    case Consts.MESSAGE_TYPE.GIFT_REQUEST:
                         OOO.Set(TitleLbl, "선물 조르기");
                         break;
                 }
 
                 switch(this.requestType)
                 {
-                    case Consts.MESSAGE_TYPE.Heart:
+                    case Consts.MESSAGE_TYPE.HEART_REQUEST:
                         OOO.Set(BannerLbl, "친구에게 하트를 요청해 보세요.");
                         break;
-                    case Consts.MESSAGE_TYPE.Gift:
+                    case Consts.MESSAGE_TYPE.GIFT_REQUEST:
                         OOO.Set(BannerLbl, "친구에게 선물을 요청해 보세요.");
                         break;
-                    case Consts.MESSAGE_TYPE.UnLock:
+                    case Consts.MESSAGE_TYPE.UNLOCK_REQUEST:
                         OOO.Set(BannerLbl, "친구에게 열쇠를 요청해 보세요.");
                         break;
                     // Unlisted message types get an empty banner, but the title keeps whatever

@@ -53,7 +53,7 @@ namespace ProjectN
 
                 OOO.Set(failReason, OUtil.ConvertFailReason2Text(logic.failReason));
 
-                GameFinishResult gameResult = WindowModel.GetGameResult();
+                GameFinishResult gameResult = WindowModel.GameFinishResult;
 
                 OOO.Set(CoinLbl, gameResult.RewardCoin);
 

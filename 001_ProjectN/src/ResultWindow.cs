@@ -42,7 +42,7 @@ namespace ProjectN
                 // "1,234,567".
                 OOO.Set(ScoreLbl, state.score.ToString("#,##0"));
 
-                GameFinishResult result = WindowModel.GetGameResult();
+                GameFinishResult result = WindowModel.GameFinishResult;
                 // The clear bonus object is shown only when the result includes at least one
                 // heart.
                 OOO.Active(ClearBonusObj, result.RewardHeart > 0);           

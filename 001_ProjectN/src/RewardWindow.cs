@@ -33,8 +33,8 @@ namespace ProjectN
                     return;
                 }
 
-                OOO.Set(comment, Galnovik.L10n.Format("{0} {1}개를 획득했어요!", reward.ItemType.GetItemNameL10n(), reward.Count));
-                OOO.Set(rewardIcon, reward.ItemType.GetRewardIcon());
+                OOO.Set(comment, Galnovik.L10n.Format("{0} {1}개를 획득했어요!", ProjectN.Helper.WindowHelper.GetItemNameL10n(reward.ItemType), reward.Count));
+                OOO.Set(rewardIcon, ProjectN.Helper.WindowHelper.GetRewardIcon(reward.ItemType));
                 // The count is shown with an "x " prefix, for example 3 becomes "x 3".
                 OOO.Set(rewardCount, "x " + reward.Count);
             }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ProjectN.GameData.Shop;
+using static ProjectN.GameData.Shop;
 using ProjectN.GameData;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,10 +1,9 @@
 using UnityEngine;
 using ProjectN.Session;
-using ProjectN.GameData.Shop;
+using static ProjectN.GameData.Shop;
 using System.Linq;
 using ProjectN.Window.Component;
 using ProjectN.Helper;
-using ProjectN.GameAction.Send;
 using ProjectN.GameAction;
 using ProjectN.Packet;
 
@@ -41,7 +40,7 @@ namespace ProjectN
 
                 // Gifts are sorted from cheapest to most expensive so they fill the slots in that
                 // order.
-                var giftList = ShopProvider.Instance.GiftItems.Values.ToList().OrderBy(x => x.Cash).ToList();
+                var giftList = GameData.Shop.Instance.GiftItems.Values.ToList().OrderBy(x => x.Cash).ToList();
 
                 // Extra gifts beyond the slot count are not shown, and unused slots are left as
                 // they were.

@@ -1,10 +1,11 @@
 using UnityEngine;
 using ProjectN.Window.Component;
 using System;
-using ProjectN.GameData.InAppPurchase;
+using static ProjectN.GameData.InAppPurchase;
 using System.Linq;
 using Galnovik;
-using ProjectN.GameData.Shop;
+using static ProjectN.GameData.Shop;
+using ProjectN.GameData;
 using ProjectN.Helper;
 using System.Collections.Generic;
 using Social;
@@ -107,42 +108,42 @@ namespace ProjectN
                 // passed with them is the font size.
                 switch (type)
                 {
-                    case Consts.ITEM_TYPE.Jewel:
+                    case Consts.ITEM_TYPE.CASH:
 
                         SetItemUI(InAppPurchase.Instance.Items.Values
-                            .Where(x => { return x.ItemType == Consts.ITEM_TYPE.Jewel; })
+                            .Where(x => { return x.ItemType == Consts.ITEM_TYPE.CASH; })
                             .OrderBy(x => x.Count).ToList(), 42);
                         break;
 
-                    case Consts.ITEM_TYPE.Key:
+                    case Consts.ITEM_TYPE.COIN:
 
-                        SetItemUI(ShopProvider.Instance.Items.Values
-                            .Where(x => { return x.RewardItemType == Consts.ITEM_TYPE.Key; })
+                        SetItemUI(Shop.Instance.Items.Values
+                            .Where(x => { return x.RewardItemType == Consts.ITEM_TYPE.COIN; })
                             .OrderBy(x => x.RewardCount).ToList()
                             , 32);
                         break;
 
-                    case Consts.ITEM_TYPE.Gift:
+                    case Consts.ITEM_TYPE.PACKAGE1:
 
                         // Gifts are sorted by price, most expensive first, unlike SendGiftWindow,
                         // which sorts cheapest first.
-                        this.SetGiftUI(ShopProvider.Instance.GiftItems.Values.OrderByDescending(x => x.Cash).ToList());                        
+                        this.SetGiftUI(Shop.Instance.GiftItems.Values.OrderByDescending(x => x.Cash).ToList());                        
                         break;
 
-                    case Consts.ITEM_TYPE.Heart:
+                    case Consts.ITEM_TYPE.HEART:
 
-                        SetItemUI(ShopProvider.Instance.Items.Values
-                            .Where(x => { return x.RewardItemType == Consts.ITEM_TYPE.Heart; })
+                        SetItemUI(Shop.Instance.Items.Values
+                            .Where(x => { return x.RewardItemType == Consts.ITEM_TYPE.HEART; })
                             .OrderBy(x => x.RewardCount).ToList()
                             , 42);
                         break;
                 }
 
-                OOO.Active(this.askHeart, type == Consts.ITEM_TYPE.Heart);
-                OOO.Active(this.askGift, type == Consts.ITEM_TYPE.Gift);
+                OOO.Active(this.askHeart, type == Consts.ITEM_TYPE.HEART);
+                OOO.Active(this.askGift, type == Consts.ITEM_TYPE.PACKAGE1);
                 // The banner is hidden on the gift tab, whose space is taken by the request
                 // button.
-                OOO.Active(this.bannerLbl, type != Consts.ITEM_TYPE.Gift);
+                OOO.Active(this.bannerLbl, type != Consts.ITEM_TYPE.PACKAGE1);
 
                 foreach (ShopTabUI tab in this.tabs)
                 {
@@ -188,7 +189,7 @@ namespace ProjectN
 
                             var itemInfo = InAppPurchase.Instance.Get(item.sku);
 
-                            string text = Galnovik.L10n.@_("{0} {1}개를 성공적으로 구입했어요!", ((Consts.ITEM_TYPE)itemInfo.ItemType).GetItemNameL10n(), itemInfo.Count);
+                            string text = Galnovik.L10n.@_("{0} {1}개를 성공적으로 구입했어요!", WindowHelper.GetItemNameL10n((Consts.ITEM_TYPE)itemInfo.ItemType), itemInfo.Count);
 
                             WindowManager.Instance.OpenYesPopup(text, null);
 
@@ -214,7 +215,7 @@ namespace ProjectN
                 }
                 else
                 {
-                    WindowManager.Instance.OpenRequest(Consts.MESSAGE_TYPE.Heart);
+                    WindowManager.Instance.OpenRequest(Consts.MESSAGE_TYPE.HEART_REQUEST);
                 }
             }
 
@@ -235,7 +236,7 @@ namespace ProjectN
                 }
                 else
                 {
-                    WindowManager.Instance.OpenRequest(Consts.MESSAGE_TYPE.Gift);
+                    WindowManager.Instance.OpenRequest(Consts.MESSAGE_TYPE.GIFT_REQUEST);
                 }
             }
         }

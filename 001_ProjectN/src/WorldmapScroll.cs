@@ -1,17 +1,17 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ProjectN.Window;
-using ProjectN.Window.Game;
 using ProjectN.Game;
 
 /// <summary>
 /// Scrolls the world map: sizes the clip to the screen, stacks the background textures, and loads
 /// only the backgrounds and map objects near the view.
 /// </summary>
+[RequireComponent(typeof(UIPanel), typeof(UIScrollView))]
 public class WorldmapScroll : MonoBehaviour {
     public UIGrid GridRoot;
     public ProjectN.Window.WorldmapObjectLayer objectLayer;
-    public GameObject BGItemPrefab;
+    public UITexture BGItemPrefab;
 
     UIScrollView scrollView;
     
@@ -89,7 +89,7 @@ public class WorldmapScroll : MonoBehaviour {
         int bgNum = 1;
         this.bgImages = bgImages;
         foreach (WorldmapData.BackgroundImage image in bgImages) {
-            var BG = NGUITools.AddChild(GridRoot.gameObject, BGItemPrefab);
+            var BG = NGUITools.AddChild(GridRoot.gameObject, BGItemPrefab.gameObject);
             // Update finds the textures by this exact name, so both formats must stay the same.
             BG.name = string.Format("BGTexture{0:d2}", bgNum);
             var BGTexture = BG.GetComponent<UITexture>();

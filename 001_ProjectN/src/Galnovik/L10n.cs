@@ -29,6 +29,10 @@ namespace Galnovik
         {
             get
             {
+                // The language chosen in LocaleWindow (kept in PlayerPrefs) wins over the system one.
+                if (LanguageCache == UnityEngine.SystemLanguage.Unknown && UnityEngine.PlayerPrefs.GetString("Language", string.Empty) != string.Empty)
+                    LanguageCache = (UnityEngine.SystemLanguage)System.Enum.Parse(typeof(UnityEngine.SystemLanguage), UnityEngine.PlayerPrefs.GetString("Language", string.Empty));
+                if (LanguageCache != UnityEngine.SystemLanguage.Unknown) return LanguageCache;
                 if (UnityEngine.Application.systemLanguage == UnityEngine.SystemLanguage.Chinese) return UnityEngine.SystemLanguage.Chinese;
                 return UnityEngine.SystemLanguage.English;
             }

@@ -129,7 +129,7 @@ namespace ProjectN.Game
             transform.localScale = Vector3.one;
         }
 
-        public void Init(Types type, Colors color, int hp)
+        public void Init(Types type, Colors color, int hp = 1)
         {
             this.type = type;
             this.color = color;

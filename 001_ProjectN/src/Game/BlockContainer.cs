@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ProjectN.Game.StageMaker;
+using Extension;
 
 namespace ProjectN.Game
 {

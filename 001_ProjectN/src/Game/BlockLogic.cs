@@ -936,7 +936,7 @@ namespace ProjectN.Game
 		/// <summary>
 		/// ブロックのエフェクトを変換
 		/// </summary>
-		public static void ConvertEffect(Block block, Block.Effects effect, bool tween)
+		public static void ConvertEffect(Block block, Block.Effects effect, bool tween = false)
 		{
 			// EffectX is -1, 0 or 1 and EffectY is -1 or 1.
 			var x = UnityEngine.Random.Range(-1, 2);

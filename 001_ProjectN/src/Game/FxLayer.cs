@@ -35,11 +35,11 @@ namespace ProjectN.Game
 			// Score labels come from a separate pool whose objects are built inactive and parented
 			// to this layer. AddScore treats a null Pop as a full pool and shows nothing.
 			fxLblStack = new ObjectPool<FxLblObject>(10, () => {
-					FxLblObject fx = ObjectUtil.Create<FxLblObject>("Game/FxLblObject");
+					FxLblObject fx = OOO.Create<FxLblObject>("Game/FxLblObject");
 					fx.name = "fxLbl";
 					fx.transform.parent = transform;
 					fx.transform.localScale = Vector3.one;
-					ObjectUtil.Active(fx, false);
+					OOO.Active(fx, false);
 					return fx;
 			}, (fx) => fx);
 		}
@@ -52,7 +52,7 @@ namespace ProjectN.Game
 		protected void Push(FxObject fx)
 		{
 			fx.Stop();
-			ObjectUtil.Active(fx, false);
+			OOO.Active(fx, false);
 			fxStack.Push(fx);
 		}
 
@@ -64,7 +64,7 @@ namespace ProjectN.Game
 				return CreateOne();
 
 			FxObject fx = fxStack.Pop();
-			ObjectUtil.Active(fx, true);
+			OOO.Active(fx, true);
 			// A recycled object keeps whatever its last effect left on it, so order, scale, alpha
 			// and rotation go back to their defaults here. The sprite is not reset, and each
 			// caller sets it.
@@ -78,7 +78,7 @@ namespace ProjectN.Game
 
 		protected FxObject CreateOne()
 		{
-			FxObject fx = ObjectUtil.Create<FxObject>("Game/Particle");
+			FxObject fx = OOO.Create<FxObject>("Game/Particle");
 			fx.name = "fx";
 			fx.transform.parent = transform;
 			fx.transform.localScale = Vector3.one;
@@ -753,7 +753,7 @@ namespace ProjectN.Game
 			if(fx == null)
 				return;
 
-			ObjectUtil.Active(fx, true);
+			OOO.Active(fx, true);
 			fx.text.text = score.ToString();
 			fx.text.scale = Vector3.zero;
 			fx.transform.position = ConvertFxPosition(position);
@@ -784,7 +784,7 @@ namespace ProjectN.Game
 		{
 			HOTween.Kill(fx.transform);
 			HOTween.Kill(fx);
-			ObjectUtil.Active(fx, false);
+			OOO.Active(fx, false);
 			fxLblStack.Push(fx);
 		}
 

@@ -43,7 +43,7 @@ namespace ProjectN.Game
 		{
 			set
 			{
-				ObjectUtil.Set(image, collection, value);
+				OOO.Set(image, collection, value);
 			}
 		}
 

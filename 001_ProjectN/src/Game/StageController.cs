@@ -47,8 +47,6 @@ namespace ProjectN.Game
             State.tutorialEnable = tutorialEnable;
             State.isCleared = isCleared;
 
-            Logic.Init(Data, State);
-
             // default(T) is always null for a class type, so this always creates a new T.
             Brain = default(T) ?? new T();
             Brain.Init(State, Data, Logic, View);

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using ProjectN.Game.Logic;
-using Consts;
+using static ProjectN.Consts;
 
 namespace ProjectN.Game
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
-using ProjectN.Window.WindowModel;
-using Consts;
+using static ProjectN.Window.WindowModel;
+using static ProjectN.Consts;
 
 namespace ProjectN.Game
 {

@@ -1,4 +1,4 @@
-using Consts;
+using static ProjectN.Consts;
 
 namespace ProjectN.Game
 {

@@ -2,9 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ProjectN.Data;
 using ProjectN.Game.Logic;
-using Consts;
+using static ProjectN.Consts;
 
 namespace ProjectN.Game
 {
@@ -187,8 +186,8 @@ namespace ProjectN.Game
                 {
                     state.elapsedTime_s += Time.deltaTime;
                 }
+                view.UpdateState(state);
             }
-            view.UpdateState(state);
         }
 
         ////////// Init
@@ -196,6 +195,9 @@ namespace ProjectN.Game
         {
             this.data = data;
             this.state = state;
+
+            // Blocks and effects left on the board by the previous stage go back to their pools.
+            StartCoroutine(Initialize());
 
             //////////////////////
             logic = new BlockLogic();

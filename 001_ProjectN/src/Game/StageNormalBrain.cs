@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using ProjectN.Window.WindowModel;
+using static ProjectN.Window.WindowModel;
 using ProjectN.Window;
 using ProjectN.Helper;
 
@@ -83,7 +83,8 @@ namespace ProjectN.Game
                         State.isPause = true;
 
                         ////////
-                        if (State.numContinue < State.maxContinue)
+                        // A continue cannot mend a board with no move left, so none is offered.
+                        if (State.numContinue < State.maxContinue && Logic.failReason != StageLogic.FailReasons.NoDrag)
                         {
                             yield return WindowManager.Instance.waitForOpenCloseWindow<GameAskContinueWindow>(0.1f, State, Logic.failReason);
                         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ProjectN.Builder;
 using ProjectN.Client.Network;
 using ProjectN.GameAction;
-using ProjectN.SessionManager;
 using ProjectN.Window;
 
 namespace ProjectN.Helper
@@ -17,33 +16,36 @@ namespace ProjectN.Helper
 		/// </summary>
 		static Dictionary<BaseAction.ERROR_CODE, string> errorMsgMap = new Dictionary<BaseAction.ERROR_CODE, string>
 		{
-			{BaseAction.ERROR_CODE.ERROR_INTERNAL_CLIENT,	"네트워크 연결이 불안정해요.\n잠시 후 다시 시도해 주세요."},
+			{BaseAction.ERROR_CODE.EPIC_FAIL,	"네트워크 연결이 불안정해요.\n잠시 후 다시 시도해 주세요."},
 			{BaseAction.ERROR_CODE.NETWORK_ERROR,		"네트워크 연결이 불안정해요.\n잠시 후 다시 시도해 주세요."},
-			{BaseAction.ERROR_CODE.OUT_OF_LIVES,			"하트가 부족해요."},
-			{BaseAction.ERROR_CODE.CANNOT_ACCEPT_MESSAGE,	"이미 받은 메시지에요."},
-			{BaseAction.ERROR_CODE.TOO_MANY_LIVES,			"하트가 꽉 차서 더이상 받을 수가 없어요!"},
-			{BaseAction.ERROR_CODE.NOT_ENOUGH_CURRENCY,		"재화가 부족해요."},
-			{BaseAction.ERROR_CODE.SEND_LIMIT_OVER, 		"오늘 보낼 수 있는 자랑하기 횟수를 초과했어요."},
-			{BaseAction.ERROR_CODE.INVITE_LIMIT_OVER, 		"오늘 보낼 수 있는 초대 횟수를 초과했어요."},
-			{BaseAction.ERROR_CODE.INVITE_NOT_ALLOW, 		"해당 친구는 초대 메세지 거절 상태에요."},
-			{BaseAction.ERROR_CODE.INVITE_PLATFORM_NOT_ALLOW,		"해당 친구는 지원되지 않는 기기를 이용중이에요."},
-			{BaseAction.ERROR_CODE.COUPON_REDEEMED, 			"쿠폰_이미사용"},
-			{BaseAction.ERROR_CODE.COUPON_EXPIRE, 			"쿠폰_기간만료"},
-			{BaseAction.ERROR_CODE.COUPON_NOT_FOUND, 		"쿠폰_무효"},
+			{BaseAction.ERROR_CODE.WRONG_NOT_ENOUGH_HEART,			"하트가 부족해요."},
+			{BaseAction.ERROR_CODE.ACCEPT_MESSAGE_NOT_FOUND,	"이미 받은 메시지에요."},
+			{BaseAction.ERROR_CODE.ACCEPT_MESSAGE_OVER_HEART,			"하트가 꽉 차서 더이상 받을 수가 없어요!"},
+			{BaseAction.ERROR_CODE.USEITEM_NOT_ENOUGH_GOODS,		"재화가 부족해요."},
+			{BaseAction.ERROR_CODE.MARK_SEND_MESSAGE_EXCEED_PROUD, 		"오늘 보낼 수 있는 자랑하기 횟수를 초과했어요."},
+			{BaseAction.ERROR_CODE.MARK_SEND_MESSAGE_EXCEED_INVITE, 		"오늘 보낼 수 있는 초대 횟수를 초과했어요."},
+			{BaseAction.ERROR_CODE.FRIEND_INVITE_MESSAGE_BLOCKED, 		"해당 친구는 초대 메세지 거절 상태에요."},
+			{BaseAction.ERROR_CODE.FRIEND_USING_UNSUPPORTED_DEVICE,		"해당 친구는 지원되지 않는 기기를 이용중이에요."},
+			{BaseAction.ERROR_CODE.COUPON_ALREADY_USED, 			"쿠폰_이미사용"},
+			{BaseAction.ERROR_CODE.COUPON_EXPIRE_DATE, 			"쿠폰_기간만료"},
+			{BaseAction.ERROR_CODE.COUPON_INVALID, 		"쿠폰_무효"},
 		};
 
 		static HashSet<BaseAction.ERROR_CODE> errorMsgCooltimeSet = new HashSet<BaseAction.ERROR_CODE>
 		{
-			BaseAction.ERROR_CODE.REQUEST_PARTY_COOLTIME,
-			BaseAction.ERROR_CODE.CANNOT_SEND_UNSUITABLE_FRIEND
+			BaseAction.ERROR_CODE.MARK_SEND_MESSAGE_COOLTIME_INVITE_USER,
+			BaseAction.ERROR_CODE.MARK_SEND_MESSAGE_COOLTIME_HEART_USER,
+			BaseAction.ERROR_CODE.MARK_SEND_MESSAGE_COOLTIME_HEART_REQ,
+			BaseAction.ERROR_CODE.MARK_SEND_MESSAGE_COOLTIME_GIFT_REQ,
+			BaseAction.ERROR_CODE.MARK_SEND_MESSAGE_COOLTIME_UNLOCK_REQ
 		};
 
 		static Dictionary<BaseAction.ERROR_CODE, string> errorMsgWithOpenShopMap = new Dictionary<BaseAction.ERROR_CODE, string>
 		{
-			{BaseAction.ERROR_CODE.NOT_ENOUGH_CURRENCY,		"재화가 부족해요! 충전하러 가실래요?"},
-			{BaseAction.ERROR_CODE.NOT_ENOUGH_TOKEN,		"하트가 부족합니다.\n하트를 충전해주세요"},
+			{BaseAction.ERROR_CODE.USEITEM_NOT_ENOUGH_GOODS,		"재화가 부족해요! 충전하러 가실래요?"},
+			{BaseAction.ERROR_CODE.NOT_ENOUGH_HEART,		"하트가 부족합니다.\n하트를 충전해주세요"},
 			{BaseAction.ERROR_CODE.NOT_ENOUGH_COIN,			"코인이 부족합니다.\n코인을 충전해주세요"},
-			{BaseAction.ERROR_CODE.NOT_ENOUGH_BOOSTER,		"부스트가 부족해요."},
+			{BaseAction.ERROR_CODE.NOT_ENOUGH_BOOST,		"부스트가 부족해요."},
 			{BaseAction.ERROR_CODE.NOT_ENOUGH_CASH,			"다이아가 부족합니다.\n다이아를 충전해주세요"},
 		};
 
@@ -60,7 +62,7 @@ namespace ProjectN.Helper
 		public static void actionErrorHandler(BaseAction.ERROR_CODE errCode)
 		{
 			// SUCCESS and NO_ERROR both count as no failure and show nothing.
-			if (errCode == BaseAction.ERROR_CODE.SUCCESS || errCode == BaseAction.ERROR_CODE.NO_ERROR)
+			if (errCode == BaseAction.ERROR_CODE.SUCCESS || errCode == BaseAction.ERROR_CODE.WAIT_FOR_RESPONSE)
 			{
 				return;
 			}
@@ -100,7 +102,7 @@ namespace ProjectN.Helper
 		/// </summary>
 		private static void ProcessCallback(BaseAction.ERROR_CODE result, System.Action<bool> resultCallback, System.Action<BaseAction.ERROR_CODE> overrideErrorHandleCallback)
 		{
-			if (result != BaseAction.ERROR_CODE.SUCCESS && result != BaseAction.ERROR_CODE.NO_ERROR)
+			if (result != BaseAction.ERROR_CODE.SUCCESS && result != BaseAction.ERROR_CODE.WAIT_FOR_RESPONSE)
 			{
 				if (overrideErrorHandleCallback != null)
 				{
@@ -123,14 +125,14 @@ namespace ProjectN.Helper
 		/// <summary>
 		/// overridErrorHandleCallback 은 Status code에 의한 정의된 actionErrorHandler를 재정의해야만 할 때 사용함.
 		/// </summary>
-		public static BaseAction.ERROR_CODE RunAction(BaseAction action, bool waitAction, System.Action<bool> resultCallback = null, System.Action<BaseAction.ERROR_CODE> overrideErrorHandleCallback = null)
+		public static BaseAction.ERROR_CODE RunAction(BaseAction action, bool waitAction = false, System.Action<bool> resultCallback = null, System.Action<BaseAction.ERROR_CODE> overrideErrorHandleCallback = null)
 		{
 			// Session snapshot must be taken before Try, which validates against it.
 			InitSessionContext(action);
 
 
 			BaseAction.ERROR_CODE errCode = action.Try();
-			if (errCode != BaseAction.ERROR_CODE.SUCCESS && errCode != BaseAction.ERROR_CODE.NO_ERROR)
+			if (errCode != BaseAction.ERROR_CODE.SUCCESS && errCode != BaseAction.ERROR_CODE.WAIT_FOR_RESPONSE)
 			{
 
 				// A local pre-check failure never reaches the network, and callbacks still fire.
@@ -155,7 +157,7 @@ namespace ProjectN.Helper
 				});
 
 				// DO NOT USE Action.ERROR_CODE result Value, BECAUSE IT IS ASYNC ACTION
-				return BaseAction.ERROR_CODE.NO_ERROR;
+				return BaseAction.ERROR_CODE.WAIT_FOR_RESPONSE;
 			}
 			else
 			{
@@ -185,7 +187,7 @@ namespace ProjectN.Helper
 
 			BaseAction.ERROR_CODE result = action.Try();
 
-			if (result != BaseAction.ERROR_CODE.SUCCESS && result != BaseAction.ERROR_CODE.NO_ERROR)
+			if (result != BaseAction.ERROR_CODE.SUCCESS && result != BaseAction.ERROR_CODE.WAIT_FOR_RESPONSE)
 			{
 				actionErrorHandler(result);
 			}

@@ -2,13 +2,13 @@ using Galnovik;
 using Galnovik.Billing;
 using ProjectN.Client.Network;
 using ProjectN.Client.Network.Struct;
-using ProjectN.Consts;
+using static ProjectN.Consts;
 using ProjectN.Game;
 using ProjectN.GameAction;
 using ProjectN.Packet.Response;
 using ProjectN.Session;
 using ProjectN.State.SubState;
-using ProjectN.State.SubState.Counter;
+using static ProjectN.State.SubState.Counter;
 using ProjectN.State.SubState.Data;
 using ProjectN.Window;
 using Social;
@@ -68,11 +68,11 @@ namespace ProjectN.Helper
                     return new SendHeartRequest(uid);
                 case MESSAGE_TYPE.GIFT_REQUEST:
                     return new SendGiftRequest(uid);
-                case MESSAGE_TYPE.UNLOCK_EPISODE:
+                case MESSAGE_TYPE.UNLOCK_REQUEST:
                     // The episode index comes from the session at build time, not from the caller,
                     // so the check uses the last unlocked episode.
                     return new SendUnlockEpisode(uid, session.UserState.Episode.LastUnlockIndex);
-                case MESSAGE_TYPE.WRITE_PROUD:
+                case MESSAGE_TYPE.PROUD:
                     return new WriteProud(uid);
                 default:
                     return null;
@@ -83,14 +83,14 @@ namespace ProjectN.Helper
         {
             BaseAction action = CreateMessageAction(type, uid);
 
-            return ActionHelper.TryAction(action) == BaseAction.ERROR_CODE.None;
+            return ActionHelper.TryAction(action) == BaseAction.ERROR_CODE.SUCCESS;
         }
 
         public static bool CanSendMessageWithErrorPopup(MESSAGE_TYPE type, String uid)
         {
             BaseAction action = CreateMessageAction(type, uid);
 
-            return ActionHelper.TryActionWithErrorHandler(action) == BaseAction.ERROR_CODE.None;
+            return ActionHelper.TryActionWithErrorHandler(action) == BaseAction.ERROR_CODE.SUCCESS;
         }
 
         /// <summary>
@@ -104,22 +104,22 @@ namespace ProjectN.Helper
             switch (type)
             {
                 case MESSAGE_TYPE.HEART:
-                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.SendHeart, uid);
+                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.HEART_SEND_FRIENDS, uid);
                     break;
                 case MESSAGE_TYPE.INVITE:
-                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.SendInvite, uid);
+                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.INVITE_FRIENDS, uid);
                     break;
                 case MESSAGE_TYPE.HEART_REQUEST:
-                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.SendHeartRequest, uid);
+                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.HEART_REQUEST_FRIENDS, uid);
                     break;
                 case MESSAGE_TYPE.GIFT_REQUEST:
-                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.SendGiftRequest, uid);
+                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.GIFT_REQUEST, uid);
                     break;
-                case MESSAGE_TYPE.UNLOCK_EPISODE:
-                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.SendUnlockEpisode, uid);
+                case MESSAGE_TYPE.UNLOCK_REQUEST:
+                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.UNLOCK_REQUEST_FRIENDS, uid);
                     break;
-                case MESSAGE_TYPE.WRITE_PROUD:
-                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.WriteProud, uid);
+                case MESSAGE_TYPE.PROUD:
+                    counterTime = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.PROUD_FRIENDS, uid);
                     break;
                 default:
                     break;
@@ -130,7 +130,7 @@ namespace ProjectN.Helper
 
         public static bool CanAcceptMessage(int msgId)
         {
-            return ActionHelper.TryAction(new AcceptMessage(msgId)) == BaseAction.ERROR_CODE.None;
+            return ActionHelper.TryAction(new AcceptMessage(msgId)) == BaseAction.ERROR_CODE.SUCCESS;
         }
 
         /// <summary>
@@ -143,16 +143,16 @@ namespace ProjectN.Helper
             SendInvite action = new SendInvite(data.UID);
 
             BaseAction.ERROR_CODE ret = ActionHelper.TryAction(action);
-            if (ret != BaseAction.ERROR_CODE.None)
+            if (ret != BaseAction.ERROR_CODE.SUCCESS)
                 return ret;
 
             if (data.SocialMessageBlocked)
-                return BaseAction.ERROR_CODE.SocialPlayer_BE_SOCIAL_MESSAGE_BLOCKED;
+                return BaseAction.ERROR_CODE.FRIEND_INVITE_MESSAGE_BLOCKED;
                 
             if (!data.SupportedDevice)
-                return BaseAction.ERROR_CODE.SocialPlayer_BE_SOCIAL_MESSAGE_UNSUPPORTED_IN_DEVICE;
+                return BaseAction.ERROR_CODE.FRIEND_USING_UNSUPPORTED_DEVICE;
 
-            return BaseAction.ERROR_CODE.None;
+            return BaseAction.ERROR_CODE.SUCCESS;
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace ProjectN.Helper
         /// </summary>
         public static bool CanSendInvite(ClientNonFriendState data)
         {
-            return TrySendInvite(data) == BaseAction.ERROR_CODE.None;
+            return TrySendInvite(data) == BaseAction.ERROR_CODE.SUCCESS;
         }
 
         /// <summary>
@@ -170,10 +170,10 @@ namespace ProjectN.Helper
         {
             BaseAction.ERROR_CODE ret = TrySendInvite(data);
 
-            if (ret != BaseAction.ERROR_CODE.None)
+            if (ret != BaseAction.ERROR_CODE.SUCCESS)
                 ActionHelper.actionErrorHandler(ret);
 
-            return ret == BaseAction.ERROR_CODE.None;
+            return ret == BaseAction.ERROR_CODE.SUCCESS;
         }
         #endregion
 
@@ -221,7 +221,7 @@ namespace ProjectN.Helper
             bool isValid = true;
 
             return
-                ActionHelper.TryAction(new SendHeart(data.UID)) == BaseAction.ERROR_CODE.None &&
+                ActionHelper.TryAction(new SendHeart(data.UID)) == BaseAction.ERROR_CODE.SUCCESS &&
                 !data.MessageBlocked &&
                 data.IsValid == isValid;
         }
@@ -247,7 +247,7 @@ namespace ProjectN.Helper
 
             socialBridge.SendMessage(uid, L10n._("하트를 보내드려요."));
 
-            return BaseAction.ERROR_CODE.None;
+            return BaseAction.ERROR_CODE.SUCCESS;
         }
 
         public static BaseAction.ERROR_CODE RunSendHeartReq(String uid, Action<bool> callback)
@@ -267,7 +267,7 @@ namespace ProjectN.Helper
 
             socialBridge.SendMessage(uid, L10n._("하트를 보내주세요."));
 
-            return BaseAction.ERROR_CODE.None;
+            return BaseAction.ERROR_CODE.SUCCESS;
         }
 
         public static BaseAction.ERROR_CODE RunSendGiftRequest(String uid, Action<bool> callback)
@@ -287,7 +287,7 @@ namespace ProjectN.Helper
 
             socialBridge.SendMessage(uid, L10n._("선물을 보내주세요."));
 
-            return BaseAction.ERROR_CODE.None;
+            return BaseAction.ERROR_CODE.SUCCESS;
         }
 
         public static BaseAction.ERROR_CODE RunSendGift(String uid, ITEM_TYPE type, Action<bool> callback)
@@ -307,7 +307,7 @@ namespace ProjectN.Helper
 
             socialBridge.SendMessage(uid, L10n._("선물을 보내드려요."));
 
-            return BaseAction.ERROR_CODE.None;
+            return BaseAction.ERROR_CODE.SUCCESS;
         }
 
         public enum ProudMsgType
@@ -348,7 +348,7 @@ namespace ProjectN.Helper
 
             socialBridge.SendMessage(uid, L10n._(msg));
 
-            return BaseAction.ERROR_CODE.None;
+            return BaseAction.ERROR_CODE.SUCCESS;
         }
 
         /// <summary>
@@ -373,7 +373,7 @@ namespace ProjectN.Helper
 
             socialBridge.SendMessage(uid, L10n._("잠금을 해제해주세요"));
 
-            return BaseAction.ERROR_CODE.None;
+            return BaseAction.ERROR_CODE.SUCCESS;
         }
         #endregion
 
@@ -384,7 +384,7 @@ namespace ProjectN.Helper
             SendInvite action = new SendInvite(data.UID);
 
             return
-                ActionHelper.TryAction(action) == BaseAction.ERROR_CODE.None &&
+                ActionHelper.TryAction(action) == BaseAction.ERROR_CODE.SUCCESS &&
                 !data.MessageBlocked;
         }
 
@@ -398,11 +398,11 @@ namespace ProjectN.Helper
             cNative.KakaoLink();
             
             SendInvite action = new SendInvite("1");
-            if (ActionHelper.TryAction(action) == BaseAction.ERROR_CODE.None)
+            if (ActionHelper.TryAction(action) == BaseAction.ERROR_CODE.SUCCESS)
                 ActionHelper.RunAction(action);
 
             Tracker.SocialAction("Invite_Friend - Kakao");
-            return BaseAction.ERROR_CODE.None;
+            return BaseAction.ERROR_CODE.SUCCESS;
         }
 
         #endregion
@@ -410,7 +410,7 @@ namespace ProjectN.Helper
         #region 유틸
         public static bool CanGameShareViaKakao()
         {
-            return ActionHelper.TryAction(new WriteShare(null)) == BaseAction.ERROR_CODE.None;
+            return ActionHelper.TryAction(new WriteShare(null)) == BaseAction.ERROR_CODE.SUCCESS;
         }
         /// <summary>
         /// Same pattern as InviteFriendViaKakao: the native story post always runs, and WriteShare
@@ -421,16 +421,16 @@ namespace ProjectN.Helper
             cNative.KakaoStory();
             
             WriteShare action = new WriteShare(null);
-            if (ActionHelper.TryAction(action) == BaseAction.ERROR_CODE.None) // WriteShare
+            if (ActionHelper.TryAction(action) == BaseAction.ERROR_CODE.SUCCESS) // WriteShare
                 ActionHelper.RunAction(action);
 
             Tracker.SocialAction("Game_Share - Kakao");
-            return BaseAction.ERROR_CODE.None;
+            return BaseAction.ERROR_CODE.SUCCESS;
         }
 
         public static bool CanGameShareViaFacebook()
         {
-            return ActionHelper.TryAction(new WriteProud(null)) == BaseAction.ERROR_CODE.None;
+            return ActionHelper.TryAction(new WriteProud(null)) == BaseAction.ERROR_CODE.SUCCESS;
         }
 
         #endregion
@@ -476,7 +476,7 @@ namespace ProjectN.Helper
 
             AcceptMessage action = new AcceptMessage(msgId);
 
-            return ActionHelper.RunAction(action) == BaseAction.ERROR_CODE.None;
+            return ActionHelper.RunAction(action) == BaseAction.ERROR_CODE.SUCCESS;
         }
         
         public static bool AcceptUnlockEpisode(Request message)
@@ -485,7 +485,7 @@ namespace ProjectN.Helper
 
             AcceptUnlockEpisode action = new AcceptUnlockEpisode(msgId, message.Count);
             
-            return ActionHelper.RunAction(action) == BaseAction.ERROR_CODE.None;
+            return ActionHelper.RunAction(action) == BaseAction.ERROR_CODE.SUCCESS;
         }
         
         public static bool AcceptHeartMessage(Request message)
@@ -494,7 +494,7 @@ namespace ProjectN.Helper
 
             AcceptHeartReq action = new AcceptHeartReq(msgId);
 
-            return ActionHelper.RunAction(action) == BaseAction.ERROR_CODE.None;
+            return ActionHelper.RunAction(action) == BaseAction.ERROR_CODE.SUCCESS;
         }
         #endregion
 
@@ -513,7 +513,7 @@ namespace ProjectN.Helper
             GameStart action = new GameStart(level, boosts);
 
             BaseAction.ERROR_CODE ret = ActionHelper.RunAction(action);
-            if (ret == BaseAction.ERROR_CODE.None)
+            if (ret == BaseAction.ERROR_CODE.SUCCESS)
             {
                 Tracker.GameStart(level);
                 Tracker.UseBoosts(level, strBoosts);
@@ -567,7 +567,7 @@ namespace ProjectN.Helper
         /// </summary>
         public static bool CanWriteReview()
         {
-            int reviewTimestamp = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.WriteReview);
+            int reviewTimestamp = session.UserState.Counter.GetCounter(Timestamp.ToTimestamp(), CounterTypes.REVIEW);
 
             if (reviewTimestamp == 0)
                 return true;
@@ -685,7 +685,7 @@ namespace ProjectN.Helper
         {
             BuyItemInternal(ProjectN.GameData.Shop.Instance.GetInfo(sku), callback, null, null);
         }
-        public static void BuyItem(ProjectN.GameData.Shop.ShopInfo itemInfo, Action<bool> callback)
+        public static void BuyItem(ProjectN.GameData.Shop.ShopInfo itemInfo, Action<bool> callback = null)
         {
             BuyItemInternal(itemInfo, callback, null, null);
         }
@@ -710,7 +710,7 @@ namespace ProjectN.Helper
             BuyItem action = new BuyItem(sku);
 
             var buyItemResult = ActionHelper.TryActionWithErrorHandler(action);
-            if (buyItemResult != BaseAction.ERROR_CODE.None)
+            if (buyItemResult != BaseAction.ERROR_CODE.SUCCESS)
                 return;
             
             var name = WindowHelper.GetItemNameL10n(itemInfo.RewardItemType);
@@ -799,7 +799,7 @@ namespace ProjectN.Helper
 
         public static bool CanDailyReward()
         {
-            return ActionHelper.TryAction(new DailyReward()) == BaseAction.ERROR_CODE.None;
+            return ActionHelper.TryAction(new DailyReward()) == BaseAction.ERROR_CODE.SUCCESS;
         }
 
         public static void RunDailyReward()
@@ -856,7 +856,7 @@ namespace ProjectN.Helper
             {
                 WindowManager.Instance.CloseLoading();
 
-                if (result.Deleted)
+                if (errorCode == ErrorCode.Success && result.Deleted)
                 {
                     WindowManager.Instance.OpenYesPopup("게임 탈퇴를 성공하였습니다. 타이틀 화면으로 되돌아갑니다.", (ok) =>
                     {

@@ -5,13 +5,12 @@ using Galnovik;
 using Social;
 using Social.Data;
 using ProjectN;
-using ProjectN.Consts;
+using static ProjectN.Consts;
 using ProjectN.Session;
 using ProjectN.GameData;
 using ProjectN.Window;
 using ProjectN.Builder;
 using ProjectN.Client.Network.Struct;
-using ProjectN.Client.Session;
 using ProjectN.Packet;
 using ProjectN.Packet.Request;
 using ProjectN.Packet.Response;
@@ -242,14 +241,14 @@ namespace ProjectN.Helper
 				switch(errorCode)
 				{
 				case ErrorCode.Success:
-					if (result.LoginResult == LoginResponse.LoginResultCode.VERSION_UPDATE_REQUIRED) 
+					if (result.LoginResult == LoginResponse.LoginResultCode.VERSION_ERROR) 
 					{
 						StateChanged(State.CANCEL_VERSION_UPDATE_REQUIRED);
 						WindowExtension.OpenYesPopup(WindowManager.Instance, "새로운 버전으로 업데이트가 필요합니다.", (callback) => {
 							OUtil.OpenMarketLink();
 						});
 					}
-					else if (result.LoginResult == LoginResponse.LoginResultCode.CONFLICT_ID_SELECTION)
+					else if (result.LoginResult == LoginResponse.LoginResultCode.CONFLICT_ID)
 					{
 						StateChanged(State.CANCEL_CONFLICT_ID);
 					// The login stays in CANCEL_CONFLICT_ID until the player answers this popup.
@@ -348,7 +347,7 @@ namespace ProjectN.Helper
 			switch(errorCode)
 			{
 			case ErrorCode.Success:
-				if (result.LoginResult == LoginResponse.LoginResultCode.VERSION_UPDATE_REQUIRED) 
+				if (result.LoginResult == LoginResponse.LoginResultCode.VERSION_ERROR) 
 				{
 					StateChanged(State.CANCEL_VERSION_UPDATE_REQUIRED);
 					WindowExtension.OpenYesPopup(WindowManager.Instance, "새로운 버전으로 업데이트가 필요합니다.", (callback) => {
@@ -356,7 +355,7 @@ namespace ProjectN.Helper
 					});
 				}
 				// 고유ID가 선택 필요할떄
-				else if (result.LoginResult == LoginResponse.LoginResultCode.CONFLICT_ID_SELECTION)
+				else if (result.LoginResult == LoginResponse.LoginResultCode.CONFLICT_ID)
 				{
 					StateChanged(State.CANCEL_CONFLICT_ID);
 					WindowExtension.OpenOverwrite(WindowManager.Instance, result.ConflictIdLevel, (callback) => {

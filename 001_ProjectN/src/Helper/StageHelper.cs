@@ -6,7 +6,7 @@ using UnityEngine;
 using Galnovik;
 
 using ProjectN;
-using ProjectN.Consts;
+using static ProjectN.Consts;
 using ProjectN.Game;
 
 namespace ProjectN.Helper

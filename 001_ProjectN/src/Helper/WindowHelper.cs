@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Galnovik;
-using ProjectN.Consts;
+using static ProjectN.Consts;
 using ProjectN.Game;
 using ProjectN.Window;
 
@@ -65,7 +65,7 @@ namespace ProjectN.Helper
 			switch (type) {
 			case ProjectN.Consts.ITEM_TYPE.COIN: return "shop_icon_coin0";
 			case ProjectN.Consts.ITEM_TYPE.HEART: return "shop_icon_heart0";
-			case ProjectN.Consts.ITEM_TYPE.DIAMOND: return "shop_icon_diamond0";
+			case ProjectN.Consts.ITEM_TYPE.CASH: return "shop_icon_diamond0";
 			case ProjectN.Consts.ITEM_TYPE.BOOST1: return "boost1";
 			case ProjectN.Consts.ITEM_TYPE.BOOST2: return "boost2";
 			case ProjectN.Consts.ITEM_TYPE.BOOST3: return "boost3";
@@ -86,7 +86,7 @@ namespace ProjectN.Helper
 			switch(type) {
 				case ProjectN.Consts.ITEM_TYPE.COIN:
 					return "icon_coin_m";
-				case ProjectN.Consts.ITEM_TYPE.DIAMOND:
+				case ProjectN.Consts.ITEM_TYPE.CASH:
 					return "icon_cash_m";
 			}
 			// Any item other than coin or diamond shows the close button icon.
@@ -129,20 +129,20 @@ namespace ProjectN.Helper
 				case ITEM_TYPE.HEART:
 					name = "하트";
 					break;
-				case ITEM_TYPE.DIAMOND:
+				case ITEM_TYPE.CASH:
 					name = "다이아";
 					break;
 				case ITEM_TYPE.CONTINUE:
 					name = "계속하기";
 					break;
 					
-				case ITEM_TYPE.ADVANCED1:
+				case ITEM_TYPE.INBOOST1:
 					name = "티스푼";
 					break;
-				case ITEM_TYPE.ADVANCED2:
+				case ITEM_TYPE.INBOOST2:
 					name = "밀대";
 					break;
-				case ITEM_TYPE.ADVANCED3:
+				case ITEM_TYPE.INBOOST3:
 					name = "요술봉";
 					break;
 					

@@ -83,7 +83,7 @@ namespace ProjectN.Window
 		{
 		    while (true)
 		    {
-				var boost = Session.SessionManager.Session.UserState.Boost.GetBoost(this.type);
+				var boost = SessionManager.Session.UserState.Boost.GetBoost(this.type);
 				if (boost != null)
 				{
 					string text = L10n._("재충전까지 {0} 남음", OUtil.Time2HHMMSS(boost.remainTimeSeconds));

@@ -39,14 +39,16 @@ namespace ProjectN.Window
                 // With 5 friends, half is 2 and the range covers indices 2 to 4.
                 int half = friendDataList.Count / 2;
                 List<ClientFriendState> second = friendDataList.GetRange(half, friendDataList.Count - half);
-                // GetRange returns a copy, so shuffling second leaves the order of friendDataList
-                // unchanged.
+                // GetRange returns a copy, so the shuffled half is put back in place of the lower
+                // half.
                 second.Shuffle(1);
+                friendDataList.RemoveRange(half, second.Count);
+                friendDataList.AddRange(second);
             }
 
             FriendsList.Init(friendDataList.Count, (item, index) =>
             {
-                FriendHelpItem widgetItem = item as FriendHelpItem;
+                FriendsListItem widgetItem = item as FriendsListItem;
                 if (widgetItem)
                 {
                     widgetItem.Setup(friendDataList[index]);

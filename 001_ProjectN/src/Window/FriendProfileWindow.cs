@@ -70,7 +70,7 @@ namespace ProjectN.Window
             {
                 // Polled once a second; when the wait reaches zero, UpdateState re-enables sending
                 // and this loop ends.
-                int second = LogicHelper.GetSendMessageLeftTimeSeconds(Consts.MESSAGE_TYPE.MESSAGE_TYPE_HEART, friend.UID);
+                int second = LogicHelper.GetSendMessageLeftTimeSeconds(Consts.MESSAGE_TYPE.HEART, friend.UID);
                 if (second > 0)
                 {
                     OOO.Set(HeartText, OUtil.Time2HHMMSS(second));

@@ -1,8 +1,7 @@
-using Consts;
+using static ProjectN.Consts;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Galnovik;
-using Galnovik.Tracker;
 using ProjectN;
 using ProjectN.GameData;
 using ProjectN.Helper;
@@ -49,6 +48,7 @@ namespace ProjectN.Window
 			UserState userState = SessionManager.Session.UserState;
 			
 			cCoin = userState.Coin;
+			cHeart = userState.Heart;
 			cHeartTime = userState.HeartModifiedTime;
 			
 			// The "#,##0" format adds thousands separators, e.g. 12345 shows as "12,345".

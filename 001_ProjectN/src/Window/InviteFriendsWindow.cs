@@ -1,9 +1,8 @@
-using Consts;
+using static ProjectN.Consts;
 using Galnovik;
 using ProjectN;
 using ProjectN.GameData;
 using ProjectN.Helper;
-using ProjectN.Map;
 using ProjectN.Session;
 using ProjectN.State;
 using ProjectN.Window.Component;

@@ -1,9 +1,8 @@
-using Consts;
+using static ProjectN.Consts;
 using Galnovik;
 using ProjectN;
 using ProjectN.GameData;
 using ProjectN.Helper;
-using ProjectN.Map;
 using ProjectN.State;
 using ProjectN.State.SubState.Data;
 using ProjectN.Window.Component;
@@ -125,19 +124,19 @@ namespace ProjectN.Window
         //*================================================================================
 		protected List<ProjectN.State.SubState.Data.Request> filterMsgData(InternalMsgType msgType)
 		{
-			// Every message falls into exactly one tab: ITEM and COIN go to Gift, and every other
+			// Every message falls into exactly one tab: GIFT and GIFT_REQUEST go to Gift, and every other
 			// type goes to Message.
 			return this.cachedMailData.Where(m =>
 			{
 				if(msgType == InternalMsgType.Message)
 				{
-					return m.MessageType != MESSAGE_TYPE.ITEM
-						&& m.MessageType != MESSAGE_TYPE.COIN;
+					return m.MessageType != MESSAGE_TYPE.GIFT
+						&& m.MessageType != MESSAGE_TYPE.GIFT_REQUEST;
 				}
 				else
 				{
-					return m.MessageType == MESSAGE_TYPE.ITEM
-						|| m.MessageType == MESSAGE_TYPE.COIN;
+					return m.MessageType == MESSAGE_TYPE.GIFT
+						|| m.MessageType == MESSAGE_TYPE.GIFT_REQUEST;
 				}
 			}).ToList();
 		}

@@ -1,6 +1,6 @@
 using Galnovik;
 using UnityEngine;
-using Consts;
+using static ProjectN.Consts;
 using Social;
 
 namespace ProjectN.Window
@@ -78,11 +78,11 @@ namespace ProjectN.Window
 				return;
 			}
 			Close();
-			// Any type other than HEART asks for coins, and that includes CASH.
+			// Any type other than HEART asks friends for a gift, and that includes CASH.
 			if(this.type == ITEM_TYPE.HEART)
-				MonoSingleton<WindowManager>.Instance.OpenRequest(MESSAGE_TYPE.HEART);
+				MonoSingleton<WindowManager>.Instance.OpenRequest(MESSAGE_TYPE.HEART_REQUEST);
 			else
-				MonoSingleton<WindowManager>.Instance.OpenRequest(MESSAGE_TYPE.COIN);
+				MonoSingleton<WindowManager>.Instance.OpenRequest(MESSAGE_TYPE.GIFT_REQUEST);
 		}
     }
 }

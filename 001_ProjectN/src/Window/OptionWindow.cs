@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Consts;
+using static ProjectN.Consts;
 using Galnovik;
 using Galnovik.Sound;
 using ProjectN.Helper;

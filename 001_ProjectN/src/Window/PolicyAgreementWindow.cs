@@ -1,6 +1,7 @@
 using Galnovik;
 using ProjectN;
 using ProjectN.GameData;
+using ProjectN.Helper;
 using UnityEngine;
 
 namespace ProjectN.Window
@@ -48,7 +49,10 @@ namespace ProjectN.Window
 			// Each button's disabled state doubles as its agreed flag, so re-enabling a button
 			// undoes that agreement.
 			if(!PolicyAgreeButton.isEnabled && !PrivacyAgreeButton.isEnabled)
+			{
+				LogicHelper.CheckEULA();
 				Close();
+			}
         }
     }
 }

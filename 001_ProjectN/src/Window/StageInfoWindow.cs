@@ -185,7 +185,7 @@ namespace ProjectN.Window
 
             if(LogicHelper.IsHeartEmpty())
 			{
-                MonoSingleton<WindowManager>.Instance.Open<NotEnoughGoodsWindow>(global::Consts.ITEM_TYPE.HEART);
+                MonoSingleton<WindowManager>.Instance.Open<NotEnoughGoodsWindow>(ProjectN.Consts.ITEM_TYPE.HEART);
                 return;
 			}
 
@@ -230,6 +230,6 @@ namespace ProjectN.Window
         }
         #endregion
 
-        public System.Action<List<global::Consts.ITEM_TYPE>> onStart;
+        public System.Action<List<ProjectN.Consts.ITEM_TYPE>> onStart;
     }
 }

@@ -33,7 +33,8 @@ namespace ProjectN.Window
 			diffData = null;
 
 			int playerScore = 0;
-			// Without a stored score, prevScore keeps its earlier value (0 at first).
+			// Without a stored score for this level, prevScore is 0.
+			prevScore = 0;
 			if(SessionManager.Session.UserState.Episode.score.TryGetValue(Level, out playerScore))
 			{
 				prevScore = playerScore;

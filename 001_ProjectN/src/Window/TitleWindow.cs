@@ -57,7 +57,7 @@ namespace ProjectN.Window
 			if (LoginHelper.IsValidSocialSession() == true)
 			{
 				// A session that is already valid logs in with Facebook straight away.
-				this.StartLogin(Global.SOCIAL.FACEBOOK);
+				this.StartLogin(Consts.SOCIAL.FACEBOOK);
 			}
 		}
 
@@ -68,7 +68,7 @@ namespace ProjectN.Window
         #endregion
 
         #region Private Methods
-		private void StartLogin(global::Consts.SOCIAL socialType)
+		private void StartLogin(ProjectN.Consts.SOCIAL socialType)
 		{
 			// 로그인 시도
 			LoginHelper.Start(socialType, (result) =>
@@ -212,17 +212,17 @@ namespace ProjectN.Window
 		#region Event Callbacks
 		public void OnSocial()
 		{
-			this.StartLogin(Global.SOCIAL.FACEBOOK);
+			this.StartLogin(Consts.SOCIAL.FACEBOOK);
 		}
 
 		public void OnFacebook()
 		{
-			this.StartLogin(Global.SOCIAL.FACEBOOK);
+			this.StartLogin(Consts.SOCIAL.FACEBOOK);
 		}
 
 		public void OnGuest()
 		{
-			this.StartLogin(Global.SOCIAL.NONE);
+			this.StartLogin(Consts.SOCIAL.GUEST);
 		}
 		#endregion
 	}

@@ -59,7 +59,7 @@ namespace ProjectN.Window
 				return;
             }
 
-			MonoSingleton<WindowManager>.Instance.OpenRequest(Global.MESSAGE_TYPE.REQUEST_HELP);
+			MonoSingleton<WindowManager>.Instance.OpenRequest(Consts.MESSAGE_TYPE.UNLOCK_REQUEST);
         }
 
 		/// <summary>

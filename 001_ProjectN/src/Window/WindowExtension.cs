@@ -14,7 +14,7 @@ namespace ProjectN.Window
             OpenPopup(manager, PopupWindow.PopupTypes.YesNo, content, "확인", callback);
         }
 
-        public static void OpenYesPopup(this WindowManager manager, string content, PopupWindow.PopupCallback callback)
+        public static void OpenYesPopup(this WindowManager manager, string content, PopupWindow.PopupCallback callback = null)
         {
             OpenPopup(manager, PopupWindow.PopupTypes.Yes, content, "확인", callback);
         }
@@ -32,21 +32,21 @@ namespace ProjectN.Window
         public static void OpenShop(this WindowManager manager, GameAction.BaseAction.ERROR_CODE error)
         {
             // The -1 is never used, because the default branch always reassigns it. Unknown errors
-            // open the energy tab.
+            // open the heart tab.
             Consts.ITEM_TYPE index = (Consts.ITEM_TYPE)(-1);
             switch (error)
             {
-                case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_INVENTORY:
-                    index = Consts.ITEM_TYPE.INVENTORY;
+                case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_CASH:
+                    index = Consts.ITEM_TYPE.CASH;
                     break;
 
-                case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_FORGING_STONE:
-                    index = Consts.ITEM_TYPE.FORGING_STONE;
+                case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_COIN:
+                    index = Consts.ITEM_TYPE.COIN;
                     break;
 
-                case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_ENERGY:
+                case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_HEART:
                 default:
-                    index = Consts.ITEM_TYPE.ENERGY;
+                    index = Consts.ITEM_TYPE.HEART;
                     break;
             }
 

@@ -76,11 +76,11 @@ namespace ProjectN.Window
 		private GameObject objectPoolGroup 					 = null;
 
 		// Model / UI
-		public GameObject StageBtnPrefab;
-		public GameObject LockBtnPrefab;
-		public GameObject FriendTagPrefab;
-		public GameObject PlayerTagPrefab;
-		public GameObject MapAniObjPrefab;
+		public StageButton StageBtnPrefab;
+		public StageIDStore LockBtnPrefab;
+		public FriendTag FriendTagPrefab;
+		public PlayerTag PlayerTagPrefab;
+		public UITweenSprite MapAniObjPrefab;
 		public WorldmapScroll MapScroll;
 		
 		public bool ButtonClickAvailable 						 = true;
@@ -202,7 +202,7 @@ namespace ProjectN.Window
 		{
 			if (null == playerStageTag)
 			{
-				playerStageTag = NGUITools.AddChild(objectLayer, PlayerTagPrefab);
+				playerStageTag = NGUITools.AddChild(objectLayer, PlayerTagPrefab.gameObject);
 				
 				var onClickNotifier = playerStageTag.GetComponent<OUIButton>();
 				// player tag clicked event handler
@@ -385,7 +385,7 @@ namespace ProjectN.Window
 			stageBtnPool = new ObjectPool<GameObject>(
 				DEFAULT_STAGEBTN_POOL_COUNT,
 				() => {
-					var newObj = NGUITools.AddChild(this.objectLayer, this.StageBtnPrefab);
+					var newObj = NGUITools.AddChild(this.objectLayer, this.StageBtnPrefab.gameObject);
 					var btnElement = newObj.GetComponent<OUIButton>();
 					if (btnElement)
 					{
@@ -408,7 +408,7 @@ namespace ProjectN.Window
 			lockBtnPool = new ObjectPool<GameObject>(
 				DEFAULT_LOCKBTN_POOL_COUNT,
 				() => {
-					var newObj = NGUITools.AddChild(this.objectLayer, this.LockBtnPrefab);
+					var newObj = NGUITools.AddChild(this.objectLayer, this.LockBtnPrefab.gameObject);
 					var btnElement = newObj.GetComponent<OUIButton>();
 					if (btnElement)
 					{
@@ -427,7 +427,7 @@ namespace ProjectN.Window
 			friendTagPool = new ObjectPool<GameObject>(
 				DEFAULT_FRIENDTAG_POOL_COUNT,
 				() => {
-					var newObj = UnityEngine.Object.Instantiate(FriendTagPrefab) as GameObject;
+					var newObj = UnityEngine.Object.Instantiate(FriendTagPrefab.gameObject) as GameObject;
 					newObj.transform.parent = objectPoolGroup.transform;
 					var btnElement = newObj.GetComponent<OUIButton>();
 					if (btnElement)
@@ -453,7 +453,7 @@ namespace ProjectN.Window
 				DEFAULT_MAPANIOBJ_POOL_COUNT,
 				() =>
 				{
-					var newObj = NGUITools.AddChild( this.objectLayer, this.MapAniObjPrefab );
+					var newObj = NGUITools.AddChild( this.objectLayer, this.MapAniObjPrefab.gameObject );
 					newObj.SetActive( false );
 					return newObj;
 				},
@@ -758,7 +758,7 @@ namespace ProjectN.Window
 			var state = SessionManager.Session.UserState.Episode;
 			
 			// stage clear조건으로 lock이 걸려있는지 여부
-			var bStageClearLocked = state.UnlockCondition[state.LastUnlockIndex] == state.CurrentStage + 1 && state.IsClearedStage(state.CurrentStage);
+			var bStageClearLocked = state.LastUnlockIndex < state.UnlockCondition.Length && state.UnlockCondition[state.LastUnlockIndex] == state.CurrentStage + 1 && state.IsClearedStage(state.CurrentStage);
 			
 			int lockStage = lockObj.GetComponent<StageIDStore>().IDData;
 			int lastUnlock = this.getLastUnlockIndex();

@@ -1,5 +1,4 @@
-using Consts;
-using Core;
+using static ProjectN.Consts;
 using ProjectN.Game;
 using ProjectN.State;
 using ProjectN.State.SubState;
@@ -69,7 +68,7 @@ namespace ProjectN.Window
             if (this.WorldmapScroll != null)
                 this.WorldmapScroll.OnShow();
             // Plays the lobby music each time the window is shown.
-            OOO.PlayBGM(Consts.SoundType.bgm_lobby);
+            OOO.PlayBGM(SoundType.bgm_lobby);
         }
 
         public override void Close() {

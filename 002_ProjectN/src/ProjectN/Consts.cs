@@ -65,6 +65,7 @@ namespace ProjectN
         public enum SOCIAL 
         {
             SELF,
+            GUEST = SELF, // the client's name for the game's own (guest) account
             KAKAO,
             FACEBOOK,
             GOOGLEPLAY,

@@ -65,7 +65,7 @@ namespace ProjectN.Client.Network
 				SyncNow();
 			}
 
-			SessionManager.Instance.SaveTokenAndActions(AccessToken, ActionQueue);
+			SessionManager.Instance.SaveTokenAndActions(AccessToken, ActionQueue.Concat(ReservedActionQueue).ToList());
 		}
 
 		public void PushRequest(RequestWithCallbackWrapper request)
@@ -191,7 +191,7 @@ namespace ProjectN.Client.Network
 					while (true) {
 						int size = responseStream.Read(theBuffer, currSize, theSize - currSize);
 						currSize += size;
-						if (currSize >= theSize)
+						if (size == 0 || currSize >= theSize)
 							break;
 					}
 				}
@@ -411,7 +411,7 @@ namespace ProjectN.Client.Network
 		{
 			var syncResult = LanneRo.Convert.JsonConverter.ToObject<ProjectN.Packet.Response.SyncResponse>(result);
 
-			if (syncResult.SyncResult == ProjectN.Packet.Response.SyncResponse.SyncResultCode.InvalidToken)
+			if (syncResult.SyncResult == ProjectN.Packet.Response.SyncResponse.SyncResultCode.EXPIRED_TOKEN)
 			{
 				ActionQueue.Clear();
 				Unlock();
@@ -420,7 +420,7 @@ namespace ProjectN.Client.Network
 					if (OLOD.Instance.Session.LoginState.IsRelease) {
 						if (OLOD.Instance.Session.LoginState.IsTestlevel ||
 						    OLOD.Instance.Session.LoginState.IsTestUser) {
-							MonoSingleton<WindowManager>.Instance.OpenYesPopup("Information", OConstant.TEST_USER, (bool ok) => {
+							MonoSingleton<WindowManager>.Instance.OpenYesPopup(OConstant.TEST_USER, (bool ok) => {
 							});
 						}
 					}
@@ -430,7 +430,7 @@ namespace ProjectN.Client.Network
 			}
 
 			SessionManager.Session.UserState = syncResult.UserState;
-			int maxActionIdReceived = Int32.MinValue;
+			int maxActionIdReceived = LastActionId;
 			foreach (ProjectN.State.ActionExecuteResult aer in syncResult.Results)
 			{
 				if (aer.ActionId > maxActionIdReceived)

@@ -6,7 +6,8 @@ namespace ProjectN.Game.Logic
 	using System.Linq;
 	using FiveRocks;
 	using UnityEngine;
-	using Consts = NTable.Consts;
+	using Consts = ProjectN.Consts;
+	using Extension;
 	
 	/// <summary>
 	/// Boost item.
@@ -86,11 +87,11 @@ namespace ProjectN.Game.Logic
 				switch(selectedType)
 				{
 				// Spoon and column smash act on whatever is on top of the tapped cell.
-				case Consts.ITEM_TYPE.INITBOOST_001:
-				case Consts.ITEM_TYPE.INITBOOST_004:
+				case Consts.ITEM_TYPE.INBOOST1:
+				case Consts.ITEM_TYPE.INBOOST2:
 					block = container.GetTopBlock(col, row);
 					break;
-				case Consts.ITEM_TYPE.INITBOOST_002:
+				case Consts.ITEM_TYPE.INBOOST3:
 					block = container.GetBlock(col, row);
 					// Arrow conversion only accepts a plain coloured block that is not already a
 					// line candy. Other taps are ignored and nothing is selected.
@@ -119,11 +120,11 @@ namespace ProjectN.Game.Logic
 			// RunPreBoost.
 			switch(this.selectedType)
 			{
-			case NTable.Consts.ITEM_TYPE.INITBOOST_001:			
+			case Consts.ITEM_TYPE.INBOOST1:			
 				return Inboost1Logic(this.selectedBlock);
-			case Consts.ITEM_TYPE.INITBOOST_002:			
+			case Consts.ITEM_TYPE.INBOOST3:			
 				return Inboost2Logic(this.selectedBlock);
-			case Consts.ITEM_TYPE.INITBOOST_004:			
+			case Consts.ITEM_TYPE.INBOOST2:			
 				return Inboost3Logic(this.selectedBlock);
 			}
 			
@@ -142,13 +143,13 @@ namespace ProjectN.Game.Logic
 				.Shuffle(1);
 
 			// Plus 3 moves
-			if(boostTypes.Contains (Consts.ITEM_TYPE.INITBOOST_003))
+			if(boostTypes.Contains (Consts.ITEM_TYPE.BOOST1))
 			{
 				state.BonusMoves += 3;
 			}
 			
 			// Set random line two
-			if(boostTypes.Contains (Consts.ITEM_TYPE.INITBOOST_005))
+			if(boostTypes.Contains (Consts.ITEM_TYPE.BOOST2))
 			{
 				// If fewer than two plain blocks exist, only as many as are available are
 				// converted.
@@ -163,7 +164,7 @@ namespace ProjectN.Game.Logic
 			}
 
 			// Set random rainbow one
-			if(boostTypes.Contains (Consts.ITEM_TYPE.INITBOOST_006))
+			if(boostTypes.Contains (Consts.ITEM_TYPE.BOOST3))
 			{ 
 				int n = Mathf.Min(list.Count, 1);
 				while(n-- > 0)

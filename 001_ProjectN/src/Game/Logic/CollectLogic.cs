@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
+using Extension;
 
 namespace ProjectN.Game.Logic
 {

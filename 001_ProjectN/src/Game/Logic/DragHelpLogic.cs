@@ -111,7 +111,7 @@ namespace ProjectN.Game.Logic
                     blockList.Add(b);
                     tweenerList.Add(t);
                 });
-                Sound.PlaySound(SoundType.hint_link);
+                OOO.PlaySound(SoundType.hint_link);
             }
         }
 

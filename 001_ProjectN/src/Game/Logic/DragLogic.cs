@@ -288,7 +288,7 @@ namespace ProjectN.Game.Logic
 
             // Link sound pitch rises with chain length, capped at the twentieth sound.
             string link = string.Format("positive_link_{0}", Mathf.Min(draggedCells.Count + 1, 20));
-            Sound.PlaySound(link);
+            OOO.PlaySound(link);
 
             if (newPressedCell)
             {

@@ -110,7 +110,7 @@ namespace ProjectN.Game.Logic
                 var pos = cam.WorldToViewportPoint(block.transform.position);
                 var name = BlockUtil.SpriteName(block);
 
-                view.TopBar.BeginMaterialAnimation<Block.Types>(Block.Types.mouse, name, pos);
+                view.TopBar.BeginMaterialAnimation(Block.Types.mouse, name, pos);
                 stage.UpdateMaterial(Block.Types.mouse, numMouse);
             }
         }
@@ -238,7 +238,7 @@ namespace ProjectN.Game.Logic
 
             if (genMouse)
             {
-                var seq = OOO.GenerateRandomPermutation(BlockConfig.Column);
+                var seq = OUtil.GenerateRandomPermutation(BlockConfig.Column);
                 int curSeqIndex = 0;
 
                 // 计步器
@@ -325,7 +325,7 @@ namespace ProjectN.Game.Logic
                         OOO.PlaySound(SoundType.mouse_appears);
                         break;
                     }
-                    while (curSeqIndex < seq.Length && curRow == -1);
+                    while (curSeqIndex < seq.Length);
 
                     if (curSeqIndex >= seq.Length)
                     {

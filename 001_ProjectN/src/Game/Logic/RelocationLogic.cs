@@ -3,6 +3,7 @@ using ProjectN.Game.StageMaker;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Extension;
 
 namespace ProjectN.Game.Logic
 {
@@ -140,7 +141,7 @@ namespace ProjectN.Game.Logic
 
             logic.Foreach((col, row, block) =>
             {
-                if (block != null && block.CanDrag && block.Color != ColorTypes.None && !logic.IsThereRibbon(col, row))
+                if (block != null && block.CanDrag && block.Color != Block.Colors.none && !logic.IsThereRibbon(col, row))
                 {
                     collection.Add(block);
                     draggableBlocks[col, row] = block;

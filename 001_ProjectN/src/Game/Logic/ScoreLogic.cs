@@ -61,7 +61,7 @@ namespace ProjectN.Game.Logic
 
         private void BindMaterialUI(Block.Types type)
         {
-            if (type == Block.Types.None)
+            if (type == Block.Types.none)
             {
                 return;
             }

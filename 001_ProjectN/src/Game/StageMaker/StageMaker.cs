@@ -7,7 +7,6 @@ using ProjectN.State.SubState;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using ProjectN.Game.Form;
-using ProjectN.Sound;
 
 namespace ProjectN.Game.StageMaker
 {

@@ -76,7 +76,7 @@ namespace ProjectN.Window.Component
 			{
 				// Slots bound to null are left alone, so they are not refreshed against the user's
 				// boost state.
-				if(obj.type != Consts.ITEM_TYPE.NULL)
+				if(obj.type != Consts.ITEM_TYPE.NONE)
 				{
 					obj.Refresh(state);
 				}

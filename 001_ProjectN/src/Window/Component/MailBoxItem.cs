@@ -71,7 +71,7 @@ namespace ProjectN.Window.Component
 				OOO.Active(Gifts, !isRecieved);
 				// The delete button appears only for gift requests, not for gifts already
 				// delivered.
-				OOO.Active(DeleteBtn , source.MessageType == Consts.MESSAGE_TYPE.ASK_GIFT_OPEN);
+				OOO.Active(DeleteBtn , source.MessageType == Consts.MESSAGE_TYPE.GIFT_REQUEST);
 				OOO.Active(DeletedLbl, isRecieved);
 			}
 			else
@@ -107,7 +107,7 @@ namespace ProjectN.Window.Component
 				}
 				break;
 				
-				case Consts.MESSAGE_TYPE.ASK_KEY:
+				case Consts.MESSAGE_TYPE.UNLOCK_REQUEST:
 				{
 					if (LogicHelper.AcceptUnlockEpisode(source))
 					{
@@ -117,7 +117,7 @@ namespace ProjectN.Window.Component
 				}
 				break;
 
-				case Consts.MESSAGE_TYPE.ASK_HEART:
+				case Consts.MESSAGE_TYPE.HEART_REQUEST:
 				{
 					if(LogicHelper.AcceptHeartMessage(source))
 					{
@@ -126,7 +126,7 @@ namespace ProjectN.Window.Component
 					}
 				}
 				break;
-				case Consts.MESSAGE_TYPE.KEY:
+				case Consts.MESSAGE_TYPE.UNLOCK_RESPONSE:
 					if(LogicHelper.AcceptMessage(source)) {
 						OOO.Enable(Button, false);
 					}
@@ -147,7 +147,7 @@ namespace ProjectN.Window.Component
 			{
 				// A gift request is not marked received here; it only opens the send window for
 				// that friend.
-				case Consts.MESSAGE_TYPE.ASK_GIFT_OPEN:
+				case Consts.MESSAGE_TYPE.GIFT_REQUEST:
 				{
 					var frnd = SocialHelper.GetFriendData(source.From);
 					WindowManager.Instance.Open<SendGiftWindow>(frnd);
@@ -179,7 +179,7 @@ namespace ProjectN.Window.Component
 
 			switch (source.MessageType)
 			{
-				case Consts.MESSAGE_TYPE.ASK_GIFT_OPEN:
+				case Consts.MESSAGE_TYPE.GIFT_REQUEST:
 				{
 					// Deleting a gift request accepts it on the server so it is cleared, without
 					// sending anything.
@@ -198,11 +198,11 @@ namespace ProjectN.Window.Component
 			switch(type) 
 			{
 				case Consts.MESSAGE_TYPE.HEART     : return "받기";
-				case Consts.MESSAGE_TYPE.ASK_HEART : return "보내기";
-				case Consts.MESSAGE_TYPE.ASK_KEY   : return "보내기";
-				case Consts.MESSAGE_TYPE.ASK_GIFT_OPEN: return "보내기";
+				case Consts.MESSAGE_TYPE.HEART_REQUEST : return "보내기";
+				case Consts.MESSAGE_TYPE.UNLOCK_REQUEST   : return "보내기";
+				case Consts.MESSAGE_TYPE.GIFT_REQUEST: return "보내기";
 				case Consts.MESSAGE_TYPE.GIFT : return "받기";
-				case Consts.MESSAGE_TYPE.KEY  : return "확인";
+				case Consts.MESSAGE_TYPE.UNLOCK_RESPONSE  : return "확인";
 				// Unknown types give an empty label and comment.
 				default : return string.Empty;
 			}
@@ -213,10 +213,10 @@ namespace ProjectN.Window.Component
 			switch(type) 
 			{
 				case Consts.MESSAGE_TYPE.HEART : return L10n._("하트 1개 받으세요");
-				case Consts.MESSAGE_TYPE.ASK_HEART : return L10n._("하트가 필요해요!");
-				case Consts.MESSAGE_TYPE.ASK_KEY   : return L10n._("열쇠를 보내주세요!");
-				case Consts.MESSAGE_TYPE.KEY       : return L10n._("잠금이 해제되었어요");
-				case Consts.MESSAGE_TYPE.ASK_GIFT_OPEN: return L10n._("선물을 보내주세요!");
+				case Consts.MESSAGE_TYPE.HEART_REQUEST : return L10n._("하트가 필요해요!");
+				case Consts.MESSAGE_TYPE.UNLOCK_REQUEST   : return L10n._("열쇠를 보내주세요!");
+				case Consts.MESSAGE_TYPE.UNLOCK_RESPONSE       : return L10n._("잠금이 해제되었어요");
+				case Consts.MESSAGE_TYPE.GIFT_REQUEST: return L10n._("선물을 보내주세요!");
 				case Consts.MESSAGE_TYPE.GIFT  : return L10n._("{0}이 도착했어요", WindowHelper.GetItemNameL10n(itemType));
 				default : return string.Empty;
 			}

@@ -38,7 +38,7 @@ namespace ProjectN.Window.Component
 		{
 			// Any running countdown stops first so two coroutines never update the same label.
 			StopAllCoroutines();
-			var canSend	= LogicHelper.CanSendMessage(Consts.MESSAGE_TYPE.PRIDE, friendState.UID);
+			var canSend	= LogicHelper.CanSendMessage(Consts.MESSAGE_TYPE.PROUD, friendState.UID);
 			if (canSend)
 			{
 				OOO.Set(ButtonLabel, "자랑하기");
@@ -56,7 +56,7 @@ namespace ProjectN.Window.Component
 			while (true)
 			{
 				var second =
-					LogicHelper.GetSendMessageLeftTimeSeconds(Consts.MESSAGE_TYPE.PRIDE, friendState.UID);
+					LogicHelper.GetSendMessageLeftTimeSeconds(Consts.MESSAGE_TYPE.PROUD, friendState.UID);
 				// At zero seconds left the state is checked again; this ends the loop and lets the
 				// button become enabled.
 				if (second > 0)
@@ -75,7 +75,7 @@ namespace ProjectN.Window.Component
 
 		public void OnSendButtonClicked()
 		{	
-			if (!LogicHelper.CanSendMessageWithErrorPopup(Consts.MESSAGE_TYPE.PRIDE, friendState.UID))
+			if (!LogicHelper.CanSendMessageWithErrorPopup(Consts.MESSAGE_TYPE.PROUD, friendState.UID))
 			{
 				return;
 			}

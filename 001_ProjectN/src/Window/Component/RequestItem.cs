@@ -148,9 +148,9 @@ namespace ProjectN.Window.Component
 			// Request types other than these three do nothing when pressed.
 			switch (requestType)
 			{
-				case Consts.MESSAGE_TYPE.ASK_GIFT_OPEN:	RequestGift();		break;
-				case Consts.MESSAGE_TYPE.ASK_HEART:	RequestHeart();		break;
-				case Consts.MESSAGE_TYPE.ASK_KEY:	RequestUnlock();	break;
+				case Consts.MESSAGE_TYPE.GIFT_REQUEST:	RequestGift();		break;
+				case Consts.MESSAGE_TYPE.HEART_REQUEST:	RequestHeart();		break;
+				case Consts.MESSAGE_TYPE.UNLOCK_REQUEST:	RequestUnlock();	break;
 			}
 		}
 	}

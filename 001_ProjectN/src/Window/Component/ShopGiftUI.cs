@@ -99,16 +99,16 @@ namespace ProjectN.Window.Component
 									});
 
 								// 친구가 보낸 선물하기 요청도 이결로 자동으로 처리...
-								var requestFromFriendToMe = Helper.UserHelper.Request.Messages.Values.ToList().Where((x) =>
+								var requestFromFriendToMe = SessionManager.Session.UserState.Messages.Values.ToList().Where((x) =>
 									{
-										return (x.MessageType == Consts.MESSAGE_TYPE.SEND_GIFT) && (x.From == state.UID);
+										return (x.MessageType == Consts.MESSAGE_TYPE.GIFT_REQUEST) && (x.From == state.UID);
 									}).ToList();
 								foreach (var request in requestFromFriendToMe)
 								{
 									Helper.LogicHelper.AcceptMessage(request);
 								}
 
-								Helper.SoundHelper.Play(SoundType.ui_success);
+								OOO.PlaySound(SoundType.ui_success);
 							}
 						});
 				});

@@ -52,7 +52,7 @@ namespace ProjectN.Window.Component
 
 			// lastUrl is set here so that a late load from an earlier setup of this recycled row
 			// is ignored.
-			string url = lastUrl = isFriend ? friend.ImageUrl : Session.SessionManager.Session.SocialUserData.ImageUrl;
+			string url = lastUrl = isFriend ? friend.ImageUrl : SessionManager.Session.SocialUserData.ImageUrl;
 
 			NameLbl.Set(Helper.SocialHelper.GetFriendName(uid));
 
@@ -95,7 +95,7 @@ namespace ProjectN.Window.Component
 		{
 			StopAllCoroutines();
 
-			bool canSend = Helper.LogicHelper.CanSendMessage(Consts.MESSAGE_TYPE.SEND_HEART, friend.UID);
+			bool canSend = Helper.LogicHelper.CanSendMessage(Consts.MESSAGE_TYPE.HEART, friend.UID);
 			if (canSend)
 			{
 				ButtonText.Set(String.Empty);
@@ -123,7 +123,7 @@ namespace ProjectN.Window.Component
 		{
 		    while (true)
 		    {
-				int second = Helper.LogicHelper.GetSendMessageLeftTimeSeconds(Consts.MESSAGE_TYPE.SEND_HEART, this.friend.UID);
+				int second = Helper.LogicHelper.GetSendMessageLeftTimeSeconds(Consts.MESSAGE_TYPE.HEART, this.friend.UID);
                 if (second > 0)
 				{
                     ButtonText.Set(OUtil.Time2HHMMSS(second));

@@ -58,7 +58,7 @@ namespace ProjectN.Window.Component
 
 			Helper.LogicHelper.GetFriendsRank(Level, (result, action) =>
 			{
-				if (result == GA.BaseAction.ERROR_CODE.SUCCEED)
+				if (result == GA.BaseAction.ERROR_CODE.SUCCESS)
 				{
 					var friendRankAction = action as GA.FriendRank;
 					if (friendRankAction != null)
@@ -85,7 +85,7 @@ namespace ProjectN.Window.Component
 		{
 			// The callback can arrive after this panel is hidden; in that case the results are
 			// dropped.
-			if (!OOO.GetActive(this.gameObject))
+			if (!OUtil.GetActive(this.gameObject))
 			{
 				return;
 			}
@@ -114,7 +114,7 @@ namespace ProjectN.Window.Component
 				++rank;
 			}
 
-			var myUid = Session.SessionManager.Session.UserState.SocialInfo.Uid;
+			var myUid = SessionManager.Session.UserState.SocialInfo.Uid;
 			var myIndex = rankMgr.FindIndex(x => x.uid == myUid);
 			var myCount = rankMgr.Count;
 
@@ -155,7 +155,7 @@ namespace ProjectN.Window.Component
 
 	    public void OnLogin()
 		{
-            Helper.LoginHelper.StartInBackground(Consts.SOCIAL.GOOGLE_PLUS, (result) =>
+            Helper.LoginHelper.StartInBackground(Consts.SOCIAL.GOOGLEPLAY, (result) =>
 			{
 				if (result)
 				{

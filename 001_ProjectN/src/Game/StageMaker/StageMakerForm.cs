@@ -1,0 +1,167 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using ProjectN.Game.StageMaker;
+using ProjectN.Window;
+
+namespace ProjectN.Game.Form
+{
+	/// <summary>
+	/// The stage editor's form: new, load and save a stage, set its values, pick the tutorial step
+	/// whose drag cells the board edits, test-play it and run the balance bot on it.
+	/// </summary>
+	public class StageMakerForm : MonoBehaviour
+	{
+		public StageMaker.StageMaker Stage;
+
+		public int StageID = 1;
+
+		public string SavePath = "stage.json";
+
+		StageMakerViewModel Model
+		{
+			get { return Stage.ViewModel; }
+		}
+
+		public void OnNew()
+		{
+			Model.tutorialData = null;
+			Model.ClearView();
+			Model.ClearModel();
+			Model.UpdateMapSize();
+		}
+
+		/// <summary>
+		/// Loads a stage of Map/map into the editor; the editor works on a copy, not on the cached
+		/// stage.
+		/// </summary>
+		public void OnLoad(string stageID)
+		{
+			StageID = int.Parse(stageID);
+			var data = StageDataProvider.Get(StageID);
+			if (data == null)
+			{
+				Debug.Log("no stage " + stageID);
+				return;
+			}
+
+			Edit(Copy(data));
+		}
+
+		public void OnLoadJson(string path)
+		{
+			SavePath = string.IsNullOrEmpty(path) ? SavePath : path;
+			Edit(StageDataProvider.ConvertJson2StageData(File.ReadAllText(SavePath)));
+		}
+
+		public void OnSaveJson(string path)
+		{
+			SavePath = string.IsNullOrEmpty(path) ? SavePath : path;
+			File.WriteAllText(SavePath, StageDataProvider.ConvertStateData2Json(StageDataProvider.ConvertModel2StageData(Model)));
+			Debug.Log("saved " + SavePath);
+		}
+
+		/// <summary>
+		/// Sets one stage value, written "Name=Value" (for example "ModeType=Jelly", "EndVolume=25").
+		/// </summary>
+		public void OnSet(string assignment)
+		{
+			Set(Model.data, assignment);
+
+			if (assignment.StartsWith("NineByNine"))
+			{
+				var data = StageDataProvider.ConvertModel2StageData(Model);
+				Edit(data);
+			}
+		}
+
+		public void OnAddTutorial()
+		{
+			var tutorial = new TutorialData();
+			Model.data.isTutorial = true;
+			Model.data.tutorials.Add(tutorial);
+			SelectTutorial(tutorial);
+		}
+
+		public void OnSelectTutorial(string index)
+		{
+			SelectTutorial(Model.data.tutorials[int.Parse(index)]);
+		}
+
+		/// <summary>
+		/// Sets one value of the selected tutorial step ("skip=drag", "content=...").
+		/// </summary>
+		public void OnSetTutorial(string assignment)
+		{
+			Set(Model.tutorialData, assignment);
+		}
+
+		/// <summary>
+		/// Plays the edited stage with the editor's brain, then comes back to the editor.
+		/// </summary>
+		public void OnTest()
+		{
+			var data = Copy(StageDataProvider.ConvertModel2StageData(Model));
+			var controller = MonoSingleton<StageController>.Instance;
+
+			Stage.SetVisible(false);
+			controller.SetVisible(true);
+			WindowManager.Instance.OpenImmediate<GameWindow>();
+
+			controller.BeginGame<StageMakerBrain>(data, StageID, null, null, true, false, (state) =>
+			{
+				WindowManager.Instance.Close<GameWindow>();
+				controller.SetVisible(false);
+				Stage.SetVisible(true);
+			});
+		}
+
+		public void OnBalance(string count)
+		{
+			var data = Copy(StageDataProvider.ConvertModel2StageData(Model));
+			var controller = MonoSingleton<StageController>.Instance;
+
+			Stage.SetVisible(false);
+			controller.SetVisible(true);
+			WindowManager.Instance.OpenImmediate<GameWindow>();
+
+			Stage.Balance.OnEnd = (isLeave) =>
+			{
+				WindowManager.Instance.Close<GameWindow>();
+				controller.SetVisible(false);
+				Stage.SetVisible(true);
+			};
+			Stage.Balance.Balance(StageID.ToString(), data, int.Parse(count));
+		}
+
+		void Edit(StageData data)
+		{
+			Model.tutorialData = null;
+			StageDataProvider.ConvertStageData2Model(Stage, data, Model);
+		}
+
+		void SelectTutorial(TutorialData tutorial)
+		{
+			Model.tutorialData = tutorial;
+			Model.UpdateTutorialTile();
+		}
+
+		static StageData Copy(StageData data)
+		{
+			return StageDataProvider.ConvertJson2StageData(StageDataProvider.ConvertStateData2Json(data));
+		}
+
+		static void Set(object target, string assignment)
+		{
+			int at = assignment.IndexOf('=');
+			string name = assignment.Substring(0, at).Trim();
+			string text = assignment.Substring(at + 1);
+
+			PropertyInfo prop = target.GetType().GetProperty(name);
+			Type type = prop.PropertyType;
+			object value = type.IsEnum ? Enum.Parse(type, text.Trim()) : Convert.ChangeType(text.Replace("\\n", "\n"), type);
+			prop.SetValue(target, value, null);
+		}
+	}
+}

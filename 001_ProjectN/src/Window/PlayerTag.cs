@@ -1,0 +1,38 @@
+using UnityEngine;
+
+namespace ProjectN.Window
+{
+	/// <summary>
+	/// The player's picture on the world map at the current stage.
+	/// </summary>
+	public class PlayerTag : MonoBehaviour
+	{
+		public UITexture picture;
+
+		protected string lastUrl;
+
+		public void SetPicture(string url)
+		{
+			this.lastUrl = url;
+			OOO.Load(url, (resUrl, resTex) =>
+			{
+				if (this.lastUrl == resUrl)
+				{
+					OOO.Set(this.picture, resTex);
+				}
+			});
+		}
+
+		/// <summary>
+		/// The widgets of the tag take depths from depth on, in their order.
+		/// </summary>
+		public void SetDepth(int depth)
+		{
+			UIWidget[] widgets = GetComponentsInChildren<UIWidget>(true);
+			for (int i = 0; i < widgets.Length; i++)
+			{
+				widgets[i].depth = depth + i;
+			}
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace ProjectN.Window
+{
+    /// <summary>
+    /// How a window comes in and goes out (WindowTweener).
+    /// </summary>
+    public enum TweenType
+    {
+        None,
+        Slide,
+    }
+}

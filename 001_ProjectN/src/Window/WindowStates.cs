@@ -1,0 +1,9 @@
+namespace ProjectN.Window
+{
+    public enum WindowStates
+    {
+        Close,
+        Open,
+        Reserve,
+    }
+}
