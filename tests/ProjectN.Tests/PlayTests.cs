@@ -1,0 +1,80 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace ProjectN.Tests
+{
+    /// <summary>
+    /// The game server stand-in in its own process (as a user starts it), for the tests that play.
+    /// </summary>
+    public class ServerFixture : IDisposable
+    {
+        Process server;
+
+        public ServerFixture()
+        {
+            server = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            });
+            server.StandardOutput.ReadLine(); // "GameServer listening on ..."
+        }
+
+        public void Dispose()
+        {
+            server.StandardInput.WriteLine("quit");
+            if (!server.WaitForExit(5000))
+                server.Kill();
+        }
+    }
+
+    [CollectionDefinition("Play")]
+    public class PlayCollection : ICollectionFixture<ServerFixture>
+    {
+    }
+
+    /// <summary>
+    /// Plays through the Player stand-in: the scene as the Player builds it, the commands a person types.
+    /// </summary>
+    [Collection("Play")]
+    public class PlayTests
+    {
+        public static void Start(string account = null)
+        {
+            Engine.Reset();
+            Engine.PrefsPath = Path.Combine(Path.GetTempPath(), "projectn-test-" + Guid.NewGuid().ToString("N") + ".json");
+            PlayerPrefs.DeleteAll();
+            Social.AccountSocialBridge.AccountName = account;
+            Engine.LoadLevelHandler = (name) => Player.Scenes.Build(name);
+            Application.LoadLevel("Game");
+            Player.Frames.Run(0.2f);
+        }
+
+        public static string Play(params string[] lines)
+        {
+            foreach (var line in lines)
+            {
+                Player.Commands.Run(line);
+                Player.Frames.Run(0.1f);
+            }
+            return Player.ScreenPrinter.Print();
+        }
+
+        [Fact]
+        public void GuestLogsInAndReachesTheWorldMapWithTheServersState()
+        {
+            Start();
+            string screen = Play("click TitleWindow OnGuest", "wait 5", "screen");
+
+            Assert.Contains("[WorldmapWindow]", screen);
+            Assert.Contains("[HUDWindow]", screen);
+            Assert.Contains("CoinLabel: 5,500", screen);
+        }
+    }
+}
