@@ -28,9 +28,13 @@ namespace ProjectN.Tests
 
         public void Dispose()
         {
-            server.StandardInput.WriteLine("quit");
-            if (!server.WaitForExit(5000))
-                server.Kill();
+            // A server that could not take the port (one already runs there) has ended by itself.
+            if (!server.HasExited)
+            {
+                server.StandardInput.WriteLine("quit");
+                if (!server.WaitForExit(5000))
+                    server.Kill();
+            }
         }
     }
 
