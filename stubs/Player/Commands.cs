@@ -36,9 +36,10 @@ namespace Player
 
         static GameObject Named(string name)
         {
-            var found = Live().LastOrDefault(o => o.name == name);
+            var found = Live().LastOrDefault(o => o.name == name)
+                ?? Live().LastOrDefault(o => o.GetComponent<UIButton>() != null && o.GetComponentsInChildren<UILabel>().Any(l => l.text == name));
             if (found == null)
-                throw new ArgumentException("no active object named " + name);
+                throw new ArgumentException("no active object or button labelled " + name);
             return found;
         }
 
@@ -58,6 +59,33 @@ namespace Player
                 throw new ArgumentException(typeName + " has no handler " + handler);
 
             var parameters = method.GetParameters();
+            if (arg != null && parameters.Length == 0)
+            {
+                // A handler shared by many buttons: ARG names the pressed one ("row/child" reaches a child), made
+                // OUIButton.current as its wired click would; the handler runs on the row of that type holding it.
+                var path = arg.Split(new[] { '/' }, 2);
+                var pressed = path.Length > 1 ? Named(path[0]).transform.Find(path[1]).gameObject : Named(arg);
+                for (var t = pressed.transform; t != null; t = t.parent)
+                {
+                    var holder = t.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == typeName);
+                    if (holder != null)
+                    {
+                        target = holder;
+                        break;
+                    }
+                }
+                var previous = OUIButton.current;
+                OUIButton.current = pressed.GetComponent<OUIButton>() ?? pressed.AddComponent<OUIButton>();
+                try
+                {
+                    method.Invoke(target, null);
+                }
+                finally
+                {
+                    OUIButton.current = previous;
+                }
+                return;
+            }
             var values = new object[parameters.Length];
             for (int i = 0; i < values.Length; i++)
                 values[i] = (i == 0 && arg != null) ? ConvertArg(arg, parameters[0].ParameterType) : parameters[i].DefaultValue;

@@ -33,13 +33,61 @@ namespace Player
             gameManager.transform.parent = root.transform;
             gameManager.AddComponent<GameManager>();
 
+            BuildStage(root.transform);
+
             if (name == "StageMaker")
             {
                 var maker = (GameObject)Object.Instantiate(Resources.Load("StageMaker/StageMaker"));
                 maker.transform.parent = root.transform;
+
+                // The editor's board: its touch receiver sits on the view model's touch area (cells at local
+                // Unit2Pos), and the form beside it holds the new/load/save/test/balance handlers.
+                var stageMaker = maker.GetComponent<ProjectN.Game.StageMaker.StageMaker>();
+                var touchArea = stageMaker.ViewModel.TouchArea;
+                Object.Destroy(stageMaker.touchInput.gameObject);
+                stageMaker.touchInput = touchArea.gameObject.AddComponent<ProjectN.Game.InputReceiver>();
+                var form = new GameObject("StageMakerForm");
+                form.transform.parent = root.transform;
+                form.AddComponent<ProjectN.Game.Form.StageMakerForm>().Stage = stageMaker;
             }
 
             root.SetActive(true);
+        }
+
+        // The stage rig the scene holds (StageController's fields are scene references), built while the root
+        // is inactive: StageLogic.Awake reads view.BlockParent.
+        static void BuildStage(Transform parent)
+        {
+            var stage = new GameObject("Stage");
+            stage.transform.parent = parent;
+            var view = stage.AddComponent<ProjectN.Game.StageView>();
+            var logic = stage.AddComponent<ProjectN.Game.StageLogic>();
+            logic.view = view;
+            var controller = stage.AddComponent<ProjectN.Game.StageController>();
+            controller.Logic = logic;
+            controller.View = view;
+
+            view.Background = Child(stage.transform, "Background").AddComponent<tk2dSlicedSprite>();
+            var board = Child(stage.transform, "Board");
+            view.Board = board.transform;
+            view.BlockParent = Child(board.transform, "Blocks").transform;
+            view.FxLayer = Child(board.transform, "FxLayer").AddComponent<ProjectN.Game.FxLayer>();
+            var back = Child(board.transform, "Back").AddComponent<ProjectN.Game.StageBoardBack>();
+            back.spriteCollection = Child(back.transform, "spriteCollection").AddComponent<tk2dSpriteCollectionData>();
+            back.batcher = Child(back.transform, "batcher").AddComponent<tk2dStaticSpriteBatcher>();
+            view.Back = back;
+            view.Touch = Child(board.transform, "TouchArea").AddComponent<tk2dSprite>();
+            var touch = Child(board.transform, "Touch");
+            touch.transform.localPosition = Vector3.zero;
+            touch.AddComponent<BoxCollider>();
+            view.TouchInput = touch.AddComponent<ProjectN.Game.InputReceiver>();
+        }
+
+        static GameObject Child(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent;
+            return go;
         }
     }
 }

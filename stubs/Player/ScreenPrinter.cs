@@ -22,6 +22,8 @@ namespace Player
                 text.AppendLine("[" + window.GetType().Name + "]");
                 foreach (var line in Widgets(window.transform))
                     text.AppendLine("  " + line);
+                foreach (var layer in window.GetComponentsInChildren<ProjectN.Window.WorldmapObjectLayer>())
+                    text.AppendLine("  map: " + Map(layer));
             }
             if (windows.Count == 0)
                 text.AppendLine("(no window open)");
@@ -40,13 +42,72 @@ namespace Player
                 }
                 text.AppendLine("      " + string.Join(" ", Enumerable.Range(0, BlockConfig.Column).Select(c => c.ToString().PadRight(6))).TrimEnd());
             }
+
+            var model = Object.FindObjectOfType<ProjectN.Game.StageMaker.StageMakerViewModel>();
+            if (model != null && model.isActiveAndEnabled)
+                Editor(text, model);
             return text.ToString();
+        }
+
+        /// <summary>The stage editor's board: the top tile of each cell, "+W" on a warp, "+T" on a drag cell of the selected tutorial step.</summary>
+        static void Editor(StringBuilder text, ProjectN.Game.StageMaker.StageMakerViewModel model)
+        {
+            text.AppendLine(string.Format("editor: tool {0}, mode {1}, {2} moves, tutorial steps {3}", ProjectN.Game.StageMaker.StageMaker.curAction, model.data.ModeType, model.data.EndVolume, model.data.tutorials.Count));
+            for (int row = BlockConfig.Row; row >= 0; row--)
+            {
+                var cells = new List<string>();
+                for (int column = 0; column < BlockConfig.Column; column++)
+                {
+                    var tile = model.GetTile(column, row);
+                    string cell = tile == null ? "." : tile.action.ToString();
+                    if (model.GetWarp(column, row) != null)
+                        cell += "+W";
+                    if (model.tutorialData != null && model.GetTutorial(column, row) != null)
+                        cell += "+T";
+                    cells.Add(cell.PadRight(8));
+                }
+                text.AppendLine(string.Format("  {0} | {1}", row, string.Join(" ", cells).TrimEnd()));
+            }
+            text.AppendLine("      " + string.Join(" ", Enumerable.Range(0, BlockConfig.Column).Select(c => c.ToString().PadRight(8))).TrimEnd());
+        }
+
+        /// <summary>The loaded world map points, bottom up: stage number with stars (* each), "locked" when its button is off, "(here)" on the current stage; gates; friends' tags.</summary>
+        static string Map(ProjectN.Window.WorldmapObjectLayer layer)
+        {
+            var points = new List<string>();
+            // the layer's prefab fields are placeholders beside the map's own objects: not on screen
+            var prefabs = new Object[] { layer.StageBtnPrefab, layer.LockBtnPrefab, layer.FriendTagPrefab, layer.PlayerTagPrefab };
+            foreach (var point in layer.GetComponentsInChildren<ProjectN.Window.StageIDStore>().OrderBy(p => p.transform.localPosition.y))
+            {
+                if (prefabs.Any(prefab => prefab != null && ((Component)prefab).gameObject == point.gameObject))
+                    continue;
+                var button = point.GetComponent<ProjectN.Window.StageButton>();
+                var enabled = point.GetComponent<OUIButton>().isEnabled;
+                if (button == null)
+                {
+                    points.Add("[gate " + (point.IDData + 1) + (enabled ? " open]" : " closed]"));
+                    continue;
+                }
+                int stars = new[] { button.star0, button.star1, button.star2 }.Count(s => s != null && s.gameObject.activeSelf);
+                string word = (button.number != null ? button.number.text : (point.IDData + 1).ToString()) + new string('*', stars);
+                if (!enabled) word += " locked";
+                if (button.currentMark != null && button.currentMark.gameObject.activeSelf) word += " (here)";
+                points.Add(word);
+            }
+            foreach (var tag in Object.FindObjectsOfType<ProjectN.Window.FriendTag>().Where(t => t.gameObject.activeInHierarchy && t != layer.FriendTagPrefab))
+            {
+                var friend = ProjectN.Helper.SocialHelper.GetFriendList().FirstOrDefault(f => f.UID == tag.FriendID);
+                points.Add("friend " + (friend != null ? friend.Name : tag.FriendID) + " at " + (tag.StageID + 1));
+            }
+            return points.Count == 0 ? "(nothing loaded)" : string.Join(", ", points);
         }
 
         static IEnumerable<string> Widgets(Transform root)
         {
             foreach (var label in root.GetComponentsInChildren<UILabel>())
             {
+                if (label.GetComponentInParent<ProjectN.Window.WorldmapObjectLayer>() != null)
+                    continue;
                 if (!string.IsNullOrEmpty(label.text))
                     yield return label.name + ": " + label.text.Replace("\n", " ");
             }

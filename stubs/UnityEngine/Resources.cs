@@ -14,11 +14,12 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		const int PlaceholderDepth = 3;
+		const int PlaceholderDepth = 5;
 		const int PlaceholderArrayLength = 4;
 
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Type> componentTypes = new Dictionary<string, Type>();
+		static Type placeholderRoot;
 		static readonly string[] imageExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".gif", ".bmp" };
 		static readonly string[] audioExtensions = { ".wav", ".mp3", ".ogg", ".aif", ".aiff" };
 		static readonly string[] imageFolders = { "image", "images", "texture", "textures", "sprite", "sprites", "worldmap" };
@@ -168,11 +169,13 @@ namespace UnityEngine
 				{
 					prefab = new GameObject(name);
 					Component c = prefab.AddComponent(type);
+					placeholderRoot = type;
 					Fill(c, 0, new HashSet<Type> { type });
 				}
 				finally
 				{
 					Engine.buildingAsset = was;
+					placeholderRoot = null;
 				}
 			}
 			cache[key] = prefab;
@@ -236,7 +239,7 @@ namespace UnityEngine
 				if (IsReference(ft))
 				{
 					if (current == null)
-						f.SetValue(component, Child(component.transform, f.Name, ft, depth, onPath));
+						f.SetValue(component, Required(component, ft) ?? Child(component.transform, f.Name, ft, depth, onPath));
 				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsReference(ft.GetElementType()))
 				{
@@ -261,6 +264,18 @@ namespace UnityEngine
 			}
 		}
 
+		// A field typed by a component that the script's own class requires ([RequireComponent]) is that component
+		// on the same object, as its art wires it.
+		static object Required(Component component, Type type)
+		{
+			foreach (RequireComponent r in component.GetType().GetCustomAttributes(typeof(RequireComponent), false))
+			{
+				if (r.m_Type0 == type || r.m_Type1 == type || r.m_Type2 == type)
+					return component.GetComponent(type);
+			}
+			return null;
+		}
+
 		// A child object named after the field, holding the field's component type.
 		static object Child(Transform parent, string name, Type type, int depth, HashSet<Type> onPath)
 		{
@@ -270,7 +285,7 @@ namespace UnityEngine
 				return child;
 			if (type == typeof(Transform))
 				return child.transform;
-			Component c = child.AddComponent(type);
+			Component c = child.AddComponent(Derived(type));
 			if (!onPath.Contains(type))
 			{
 				onPath.Add(type);
@@ -278,6 +293,29 @@ namespace UnityEngine
 				onPath.Remove(type);
 			}
 			return c;
+		}
+		// A field typed by a base script that only its subclasses fill (a list row): the subclass from the same assembly
+		// whose name shares the longest start (4 letters or more) with the prefab's own script, as its art would hold.
+		static Type Derived(Type type)
+		{
+			if (placeholderRoot == null || !typeof(MonoBehaviour).IsAssignableFrom(type) || SerializedFields(type).Any())
+				return type;
+			Type best = type;
+			int bestLength = 3;
+			foreach (Type t in type.Assembly.GetTypes())
+			{
+				if (t.IsAbstract || !t.IsSubclassOf(type))
+					continue;
+				int n = 0;
+				while (n < t.Name.Length && n < placeholderRoot.Name.Length && char.ToLowerInvariant(t.Name[n]) == char.ToLowerInvariant(placeholderRoot.Name[n]))
+					n++;
+				if (n > bestLength)
+				{
+					best = t;
+					bestLength = n;
+				}
+			}
+			return best;
 		}
 		#endregion
 	}

@@ -79,6 +79,8 @@ namespace ProjectN.Tests
             Assert.Contains("[WorldmapWindow]", screen);
             Assert.Contains("[HUDWindow]", screen);
             Assert.Contains("CoinLabel: 5,500", screen);
+            Assert.Contains("CashLbl: 10", screen);
+            Assert.Contains("map: 1 (here), 2 locked", screen);
         }
     }
 }

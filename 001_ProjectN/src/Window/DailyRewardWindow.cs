@@ -66,6 +66,12 @@ namespace ProjectN.Window
             LogicHelper.RunDailyReward();
 
             yield return new WaitForSeconds(tweenTime_s);
+            // DailyReward runs on the server, so the claim is in the state only once its answer
+            // has come back.
+            while (SessionManager.Session.UserState.DailyReward.CanReward())
+            {
+                yield return null;
+            }
             UpdateItemsState();
 
             yield return new WaitForSeconds(1.0f);

@@ -54,6 +54,7 @@ namespace ProjectN.Window
 			// The "#,##0" format adds thousands separators, e.g. 12345 shows as "12,345".
 			OOO.Set(CoinLabel, cCoin.ToString("#,##0"));
 			OOO.Set(HeartLabel, userState.Heart);
+			OOO.Set(CashLbl, userState.Cash);
 			
 			//====================================================================================================
 			WindowModel.Coin.SetValue(cCoin);

@@ -17,12 +17,12 @@ namespace ProjectN.Window
         public Transform gimmickSet;
         public Transform tutorialSet;
         public UILabel curCursorLbl;
-        public GameObject buttonPrefab;
-        public GameObject view0;	// 블럭
-        public GameObject view1;	// 캔디
-        public GameObject view2;	// 장애물
-        public GameObject view3;	// 배경
-		public GameObject view4;	// TutorialMode
+        public StageMakerButton buttonPrefab;
+        public UIGrid view0;	// 블럭
+        public UIGrid view1;	// 캔디
+        public UIGrid view2;	// 장애물
+        public UIGrid view3;	// 배경
+		public UIGrid view4;	// TutorialMode
 
         public override void Init()
         {
@@ -67,7 +67,7 @@ namespace ProjectN.Window
         {
         }
 
-        protected void SetupView(GameObject view, params Actions[] actions)
+        protected void SetupView(MonoBehaviour view, params Actions[] actions)
         {
             // Takes the first UIGrid under the view, inactive ones included; a view with no grid
             // throws here, so the null check below never guards this lookup.
@@ -76,7 +76,7 @@ namespace ProjectN.Window
             int index = 0;
             foreach (Actions action in actions)
             {
-                StageMakerButton iconPair = OOO.Create<StageMakerButton>(buttonPrefab, grid.gameObject);
+                StageMakerButton iconPair = OOO.Create<StageMakerButton>(buttonPrefab.gameObject, grid.gameObject);
                 if (iconPair != null)
                 {
                     // Index counts only buttons actually created, so a failed Create leaves no gap

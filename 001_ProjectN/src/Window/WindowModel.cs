@@ -89,9 +89,10 @@ namespace ProjectN.Window
 
         #region Properties
         /// <summary>
-        /// Set by LogicHelper.GameFinish and read by the result windows.
+        /// Set by LogicHelper.GameFinish and read by the result windows; the stage editor's test
+        /// play asks no server, so its result windows show no reward.
         /// </summary>
-        public static GameFinishResult GameFinishResult { get; set; }
+        public static GameFinishResult GameFinishResult { get; set; } = new GameFinishResult();
 
         public static List<string> NoticeUrls { get; set; }
 

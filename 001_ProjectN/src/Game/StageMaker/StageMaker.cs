@@ -38,6 +38,9 @@ namespace ProjectN.Game.StageMaker
 			SessionManager.Session.UserState = new UserState();
 			SessionManager.Session.UserState.Boost = new BoostState();
 			SessionManager.Session.UserState.Boost.Init();
+			// Nobody signs in to the editor: it plays as a guest, so the result windows ask no
+			// friend ranking.
+			MonoSingleton<Social.SocialHandler>.Instance.IsGuestMode = true;
 		}
 		
 		// Use this for initialization

@@ -3,6 +3,7 @@ using ProjectN.Game.Logic;
 
 namespace ProjectN.Game.StageMaker
 {
+	[RequireComponent(typeof(OUIButton))]
 	public class StageMakerButton : MonoBehaviour
 	{
 		public UITexture			image;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -24,9 +25,20 @@ namespace ProjectN.Game.Form
 			get { return Stage.ViewModel; }
 		}
 
+		/// <summary>
+		/// The editor scene has no title: the windows are registered here and the palette opens on
+		/// a new stage.
+		/// </summary>
+		IEnumerator Start()
+		{
+			OnNew();
+			yield return StartCoroutine(WindowManager.Instance.Initialize());
+			WindowManager.Instance.OpenImmediate<StageMakerWindow>();
+		}
+
 		public void OnNew()
 		{
-			Model.tutorialData = null;
+			SelectTutorial(null);
 			Model.ClearView();
 			Model.ClearModel();
 			Model.UpdateMapSize();
@@ -137,12 +149,19 @@ namespace ProjectN.Game.Form
 
 		void Edit(StageData data)
 		{
-			Model.tutorialData = null;
+			SelectTutorial(null);
 			StageDataProvider.ConvertStageData2Model(Stage, data, Model);
 		}
 
+		/// <summary>
+		/// Shows the drag cells of one tutorial step (none for null). The tiles of the step shown
+		/// so far are taken off first, without touching its data, and the view model forgets them.
+		/// </summary>
 		void SelectTutorial(TutorialData tutorial)
 		{
+			Model.tutorialData = null;
+			Model.UpdateTutorialTile();
+			Model.Reset();
 			Model.tutorialData = tutorial;
 			Model.UpdateTutorialTile();
 		}

@@ -1,0 +1,111 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace ProjectN.Tests
+{
+    /// <summary>
+    /// The start, the logins and the world map, played through the Player as a person types.
+    /// </summary>
+    [Collection("Play")]
+    public class LoginFlowTests
+    {
+        static readonly string[] AgreeToTheTerms = { "click PolicyAgreementWindow OnPolicyAgreeButtonClicked", "click PolicyAgreementWindow OnPrivacyAgreeButtonClicked", "wait 6", "back", "back", "wait 1" };
+
+        static string NewGuest()
+        {
+            PlayTests.Start();
+            PlayTests.Play("click TitleWindow OnGuest", "wait 5");
+            return PlayTests.Play(AgreeToTheTerms);
+        }
+
+        [Fact]
+        public void BackOnTheTitleAsksToQuit()
+        {
+            PlayTests.Start();
+
+            Assert.Contains("[QuitWindow]", PlayTests.Play("back", "wait 1"));
+            Assert.DoesNotContain("[QuitWindow]", PlayTests.Play("click QuitWindow OnNo", "wait 1"));
+        }
+
+        [Fact]
+        public void SocialLoginOverAGuestGameFoundAnotherSaveAndOverwritesIt()
+        {
+            PlayTests.Start("Morgan");
+            PlayTests.Play("click TitleWindow OnFacebook", "wait 5");
+            PlayTests.Start("Morgan");
+            PlayTests.Play("click TitleWindow OnGuest", "wait 5");
+            PlayTests.Play(AgreeToTheTerms);
+
+            string asked = PlayTests.Play("click HUDWindow OnOption", "wait 1", "click OptionWindow OnFacebook", "wait 5");
+            Assert.Contains("[AskOverwriteWindow]", asked);
+            Assert.Contains("Level 1 game found!", asked);
+
+            string screen = PlayTests.Play("click AskOverwriteWindow OnOverwrite", "wait 5", "back", "wait 1", "click HUDWindow OnOption", "wait 1");
+            Assert.DoesNotContain("[AskOverwriteWindow]", screen);
+            Assert.Contains("Member number: 100004", screen);
+        }
+
+        [Fact]
+        public void AfterTheTermsTheDailyRewardIsStampedAndPaid()
+        {
+            PlayTests.Start();
+            Assert.Contains("[PolicyAgreementWindow]", PlayTests.Play("click TitleWindow OnGuest", "wait 5"));
+
+            string screen = PlayTests.Play("click PolicyAgreementWindow OnPolicyAgreeButtonClicked", "click PolicyAgreementWindow OnPrivacyAgreeButtonClicked", "wait 6");
+            Assert.Contains("[DailyRewardWindow]", screen);
+            Assert.Contains("You got 500 Coins!", screen);
+            Assert.Contains("CoinLabel: 6,000", screen);
+        }
+
+        [Fact]
+        public void TheWorldMapShowsAFriendWhoIsFurther()
+        {
+            PlayTests.Start("Quinn");
+            PlayTests.Play("click TitleWindow OnFacebook", "wait 8", "click HUDWindow OnHack", "wait 2", "click HackWindow OnClear1", "wait 3");
+
+            PlayTests.Start("Avery");
+            Assert.Contains("friend Quinn at ", PlayTests.Play("click TitleWindow OnFacebook", "wait 8"));
+        }
+
+        [Fact]
+        public void UnregisterDeletesTheAccountAndReloadsTheGame()
+        {
+            NewGuest();
+            PlayTests.Play("click HUDWindow OnOption", "wait 1", "click OptionWindow OnUnregister", "wait 1", "click PopupWindow OnYes", "wait 2");
+
+            string screen = PlayTests.Play("click PopupWindow OnYes", "wait 3");
+            Assert.Contains("[TitleWindow]", screen);
+            Assert.DoesNotContain("[WorldmapWindow]", screen);
+        }
+
+        [Fact]
+        public void HackWindowSkipsAStage()
+        {
+            NewGuest();
+
+            string screen = PlayTests.Play("click HUDWindow OnHack", "wait 2", "click HackWindow OnClear1", "wait 3");
+            Assert.Contains("map: 1*, 2 (here), 3 locked", screen);
+        }
+
+        [Fact]
+        public void ARestartWithTheSamePrefsKeepsTheGame()
+        {
+            NewGuest();
+            string saved = Engine.PrefsPath;
+
+            // A copy under a new path makes PlayerPrefs read the file again, as a new Player process does.
+            Engine.Reset();
+            Engine.PrefsPath = saved + ".restart.json";
+            File.Copy(saved, Engine.PrefsPath, true);
+            Engine.LoadLevelHandler = (name) => Player.Scenes.Build(name);
+            Application.LoadLevel("Game");
+            Player.Frames.Run(0.2f);
+
+            string screen = PlayTests.Play("click TitleWindow OnGuest", "wait 5");
+            Assert.DoesNotContain("[PolicyAgreementWindow]", screen);
+            Assert.DoesNotContain("[DailyRewardWindow]", screen);
+            Assert.Contains("CoinLabel: 6,000", screen);
+        }
+    }
+}
