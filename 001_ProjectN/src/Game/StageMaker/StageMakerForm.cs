@@ -90,7 +90,8 @@ namespace ProjectN.Game.Form
 
 		public void OnAddTutorial()
 		{
-			var tutorial = new TutorialData();
+			// A new step starts with an empty text, as the text box gives it.
+			var tutorial = new TutorialData() { content = string.Empty };
 			Model.data.isTutorial = true;
 			Model.data.tutorials.Add(tutorial);
 			SelectTutorial(tutorial);
