@@ -29,12 +29,22 @@ namespace GameServer
         readonly string prefix;
         readonly HttpListener listener = new HttpListener();
         readonly AccountStore store;
+        readonly string noticeDir;
         Thread thread;
 
         public Server(string prefix = DefaultPrefix, string dataDir = null)
         {
             this.prefix = prefix;
             this.store = new AccountStore(dataDir ?? Path.Combine(AppContext.BaseDirectory, "Resources", "GameData"));
+            this.noticeDir = Path.Combine(AppContext.BaseDirectory, "Resources", "Notice");
+        }
+
+        /// <summary>The notice images (blank placeholders) that a login lists; they are served under notice/.</summary>
+        List<string> NoticeUrls()
+        {
+            if (!Directory.Exists(noticeDir))
+                return new List<string>();
+            return Directory.GetFiles(noticeDir).OrderBy(f => f).Select(f => prefix + "notice/" + Path.GetFileName(f)).ToList();
         }
 
         public void Start()
@@ -76,6 +86,13 @@ namespace GameServer
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 body = reader.ReadToEnd();
 
+            if (context.Request.Url.AbsolutePath.Contains("/notice/"))
+            {
+                string file = Path.Combine(noticeDir, Path.GetFileName(name));
+                Reply(context, File.Exists(file) ? 200 : 404, "image/png", File.Exists(file) ? File.ReadAllBytes(file) : new byte[0]);
+                return;
+            }
+
             string data = null;
             foreach (var part in body.Split('&'))
             {
@@ -91,7 +108,11 @@ namespace GameServer
                 {
                     switch (name)
                     {
-                        case "login": reply = JsonConverter.ToJSON(store.Login(JsonConverter.ToObject<LoginRequest>(data))); break;
+                        case "login":
+                            var login = store.Login(JsonConverter.ToObject<LoginRequest>(data));
+                            login.NoticeURLs = NoticeUrls();
+                            reply = JsonConverter.ToJSON(login);
+                            break;
                         case "sync": reply = JsonConverter.ToJSON(store.Sync(JsonConverter.ToObject<SyncRequest>(data))); break;
                         case "unregister": reply = JsonConverter.ToJSON(store.Unregister(JsonConverter.ToObject<UnregisterRequest>(data))); break;
                         default: status = 404; reply = "{}"; break;
@@ -105,9 +126,13 @@ namespace GameServer
                 reply = "{}";
             }
 
-            var bytes = Encoding.UTF8.GetBytes(reply);
+            Reply(context, status, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(reply));
+        }
+
+        static void Reply(HttpListenerContext context, int status, string contentType, byte[] bytes)
+        {
             context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json; charset=utf-8";
+            context.Response.ContentType = contentType;
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.OutputStream.Close();

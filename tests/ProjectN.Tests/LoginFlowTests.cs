@@ -47,7 +47,7 @@ namespace ProjectN.Tests
         }
 
         [Fact]
-        public void AfterTheTermsTheDailyRewardIsStampedAndPaid()
+        public void AfterTheTermsTheDailyRewardIsPaidAndTheNoticeShown()
         {
             PlayTests.Start();
             Assert.Contains("[PolicyAgreementWindow]", PlayTests.Play("click TitleWindow OnGuest", "wait 5"));
@@ -56,6 +56,7 @@ namespace ProjectN.Tests
             Assert.Contains("[DailyRewardWindow]", screen);
             Assert.Contains("You got 500 Coins!", screen);
             Assert.Contains("CoinLabel: 6,000", screen);
+            Assert.Contains("[EventWindow]", PlayTests.Play("back", "back", "wait 2")); // the server's notice follows
         }
 
         [Fact]
