@@ -81,6 +81,12 @@ namespace Player
             touch.transform.localPosition = Vector3.zero;
             touch.AddComponent<BoxCollider>();
             view.TouchInput = touch.AddComponent<ProjectN.Game.InputReceiver>();
+
+            // The moves-left balloon (StageView.Init finds it in the scene): pivot > ballon > content.
+            var hint = Child(parent, "StageHint").AddComponent<ProjectN.Game.StageHintUI>();
+            hint.pivot = Child(hint.transform, "pivot").transform;
+            hint.ballon = Child(hint.pivot, "ballon").transform;
+            hint.content = Child(hint.ballon, "content").AddComponent<UILabel>();
         }
 
         static GameObject Child(Transform parent, string name)

@@ -32,12 +32,21 @@ namespace Player
             var stage = MonoSingleton<StageController>.Instance.State;
             if (logic != null && logic.isActiveAndEnabled && logic.Con != null && stage != null)
             {
-                text.AppendLine(string.Format("stage {0}: moves left {1}, score {2}, stars {3}", stage.level + 1, stage.EndRemainVolume, stage.score, stage.Star));
+                text.AppendLine(string.Format("stage {0}: moves left {1}, score {2}, stars {3}", stage.level + 1, stage.EndRemainVolume - stage.NumLastBonus, stage.score, stage.Star));
+                var hint = Object.FindObjectOfType<StageHintUI>();
+                if (hint != null && hint.pivot != null && hint.pivot.gameObject.activeInHierarchy)
+                    text.AppendLine("  balloon: " + hint.content.text);
                 for (int row = BlockConfig.Row - 1; row >= 0; row--)
                 {
                     var cells = new List<string>();
                     for (int column = 0; column < BlockConfig.Column; column++)
-                        cells.Add(Cell(logic.Con.GetTopBlock(column, row)).PadRight(6));
+                    {
+                        // A piece over a fixed block (jelly, a collect way...) shows both: "a/jelly".
+                        var top = logic.Con.GetTopBlock(column, row);
+                        var under = logic.Con.GetTopObstacle2(column, row);
+                        string cell = Cell(top) + (under != null && under != top && under.Type != Block.Types.back && under.Type != Block.Types.empty ? "/" + Cell(under) : "");
+                        cells.Add(cell.PadRight(6));
+                    }
                     text.AppendLine(string.Format("  {0} | {1}", row, string.Join(" ", cells).TrimEnd()));
                 }
                 text.AppendLine("      " + string.Join(" ", Enumerable.Range(0, BlockConfig.Column).Select(c => c.ToString().PadRight(6))).TrimEnd());

@@ -239,7 +239,7 @@ namespace UnityEngine
 				if (IsReference(ft))
 				{
 					if (current == null)
-						f.SetValue(component, Required(component, ft) ?? Child(component.transform, f.Name, ft, depth, onPath));
+						f.SetValue(component, Required(component, ft) ?? Ancestor(component, ft, onPath) ?? Child(component.transform, f.Name, ft, depth, onPath));
 				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsReference(ft.GetElementType()))
 				{
@@ -272,6 +272,21 @@ namespace UnityEngine
 			{
 				if (r.m_Type0 == type || r.m_Type1 == type || r.m_Type2 == type)
 					return component.GetComponent(type);
+			}
+			return null;
+		}
+
+		// A field typed by a script that an object above it on the path holds (a back reference, such as a layer's
+		// scroll) is that object's component, as its art wires it.
+		static object Ancestor(Component component, Type type, HashSet<Type> onPath)
+		{
+			if (!onPath.Contains(type))
+				return null;
+			for (Transform t = component.transform; t != null; t = t.parent)
+			{
+				Component c = t.GetComponent(type);
+				if (c != null)
+					return c;
 			}
 			return null;
 		}

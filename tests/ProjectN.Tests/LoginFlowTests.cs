@@ -63,7 +63,7 @@ namespace ProjectN.Tests
         public void TheWorldMapShowsAFriendWhoIsFurther()
         {
             PlayTests.Start("Quinn");
-            PlayTests.Play("click TitleWindow OnFacebook", "wait 8", "click HUDWindow OnHack", "wait 2", "click HackWindow OnClear1", "wait 3");
+            PlayTests.Play("click TitleWindow OnFacebook", "wait 8", "click HUDWindow OnHack", "wait 2", "click HackWindow OnClear1", "wait 12"); // the skip reaches the server with the next sync
 
             PlayTests.Start("Avery");
             Assert.Contains("friend Quinn at ", PlayTests.Play("click TitleWindow OnFacebook", "wait 8"));
@@ -87,6 +87,15 @@ namespace ProjectN.Tests
 
             string screen = PlayTests.Play("click HUDWindow OnHack", "wait 2", "click HackWindow OnClear1", "wait 3");
             Assert.Contains("map: 1*, 2 (here), 3 locked", screen);
+        }
+
+        [Fact]
+        public void AfterSkippingStagesTheMapScrollsToTheCurrentStage()
+        {
+            NewGuest();
+
+            string screen = PlayTests.Play("click HUDWindow OnHack", "wait 2", "click HackWindow OnClear10", "wait 3");
+            Assert.Contains("11 (here)", screen);
         }
 
         [Fact]

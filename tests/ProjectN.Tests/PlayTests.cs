@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,10 @@ namespace ProjectN.Tests
         public static void Start(string account = null)
         {
             Engine.Reset();
+            // A new Player process starts with empty statics: the network queues and the login state.
+            foreach (var queue in new[] { "ActionQueue", "RequestQueue", "ReservedActionQueue" })
+                ((System.Collections.IList)typeof(ProjectN.Client.Network.NetworkBehaviour).GetField(queue, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            typeof(ProjectN.Helper.LoginHelper).GetField("state", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ProjectN.Helper.LoginHelper.State.IDLE);
             Engine.PrefsPath = Path.Combine(Path.GetTempPath(), "projectn-test-" + Guid.NewGuid().ToString("N") + ".json");
             PlayerPrefs.DeleteAll();
             Social.AccountSocialBridge.AccountName = account;

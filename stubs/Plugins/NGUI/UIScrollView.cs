@@ -49,7 +49,8 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
-	// Back to the start: the content's top left corner at the clip's top left corner, on the axes the view moves along.
+	// Back to the start: the content's bottom left corner at the clip's bottom left corner, on the axes the view moves
+	// along (a vertical view starts at its bottom, as the world map's zero offset is).
 	public void ResetPosition()
 	{
 		UIPanel p = this.panel;
@@ -70,7 +71,7 @@ public class UIScrollView : MonoBehaviour
 		}
 		if (this.canMoveVertically)
 		{
-			offset.y = (clip.y + clip.w * 0.5f) - b.max.y;
+			offset.y = (clip.y - clip.w * 0.5f) - b.min.y;
 		}
 		if (offset.x != 0f || offset.y != 0f)
 		{

@@ -17,7 +17,8 @@ public class UIWidget : MonoBehaviour
 		BottomRight,
 	}
 
-	[SerializeField] protected int mWidth = 100;
+	// A placeholder widget (no art) is as wide as the 640-unit design width of the UI.
+	[SerializeField] protected int mWidth = 640;
 	[SerializeField] protected int mHeight = 100;
 	[SerializeField] protected int mDepth = 0;
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
