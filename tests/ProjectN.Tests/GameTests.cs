@@ -15,6 +15,11 @@ namespace ProjectN.Tests
     [Collection("Play")]
     public class GameTests
     {
+        public GameTests(ServerFixture server)
+        {
+            server.Restart();
+        }
+
         static StageController StartStage(params string[] edits)
         {
             Engine.Reset();

@@ -10,13 +10,16 @@ namespace ProjectN.Tests
     [Collection("Play")]
     public class LoginFlowTests
     {
+        public LoginFlowTests(ServerFixture server)
+        {
+            server.Restart();
+        }
+
         static readonly string[] AgreeToTheTerms = { "click PolicyAgreementWindow OnPolicyAgreeButtonClicked", "click PolicyAgreementWindow OnPrivacyAgreeButtonClicked", "wait 6", "back", "back", "wait 1" };
 
         static string NewGuest()
         {
-            PlayTests.Start();
-            PlayTests.Play("click TitleWindow OnGuest", "wait 5");
-            return PlayTests.Play(AgreeToTheTerms);
+            return PlayTests.LogIn();
         }
 
         [Fact]
@@ -62,11 +65,10 @@ namespace ProjectN.Tests
         [Fact]
         public void TheWorldMapShowsAFriendWhoIsFurther()
         {
-            PlayTests.Start("Quinn");
-            PlayTests.Play("click TitleWindow OnFacebook", "wait 8", "click HUDWindow OnHack", "wait 2", "click HackWindow OnClear1", "wait 12"); // the skip reaches the server with the next sync
+            PlayTests.LogIn("Quinn");
+            PlayTests.Play("click HUDWindow OnHack", "wait 2", "click HackWindow OnClear1", "wait 12"); // the skip reaches the server with the next sync
 
-            PlayTests.Start("Avery");
-            Assert.Contains("friend Quinn at ", PlayTests.Play("click TitleWindow OnFacebook", "wait 8"));
+            Assert.Contains("friend Quinn at ", PlayTests.LogIn("Avery"));
         }
 
         [Fact]

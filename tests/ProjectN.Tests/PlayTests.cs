@@ -18,6 +18,14 @@ namespace ProjectN.Tests
 
         public ServerFixture()
         {
+            Restart();
+        }
+
+        /// <summary>A new server holds no accounts, so each test plays on its own.</summary>
+        public void Restart()
+        {
+            if (server != null)
+                Dispose();
             server = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\"")
             {
                 RedirectStandardInput = true,
@@ -50,6 +58,11 @@ namespace ProjectN.Tests
     [Collection("Play")]
     public class PlayTests
     {
+        public PlayTests(ServerFixture server)
+        {
+            server.Restart();
+        }
+
         public static void Start(string account = null)
         {
             Engine.Reset();
@@ -63,6 +76,23 @@ namespace ProjectN.Tests
             Engine.LoadLevelHandler = (name) => Player.Scenes.Build(name);
             Application.LoadLevel("Game");
             Player.Frames.Run(0.2f);
+        }
+
+        /// <summary>Logs in (a guest when no account is named) and answers what follows a first login: terms, daily reward, notice.</summary>
+        public static string LogIn(string account = null)
+        {
+            Start(account);
+            string screen = Play(account == null ? "click TitleWindow OnGuest" : "click TitleWindow OnFacebook", "wait 5", "screen");
+            for (int i = 0; i < 8; i++)
+            {
+                if (screen.Contains("[PolicyAgreementWindow]"))
+                    screen = Play("click PolicyAgreementWindow OnPolicyAgreeButtonClicked", "click PolicyAgreementWindow OnPrivacyAgreeButtonClicked", "wait 3", "screen");
+                else if (screen.Contains("[DailyRewardWindow]") || screen.Contains("[RewardWindow]") || screen.Contains("[EventWindow]"))
+                    screen = Play("back", "wait 1", "screen");
+                else
+                    break;
+            }
+            return screen;
         }
 
         public static string Play(params string[] lines)

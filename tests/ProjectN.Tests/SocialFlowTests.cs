@@ -9,10 +9,14 @@ namespace ProjectN.Tests
     [Collection("Play")]
     public class SocialFlowTests
     {
+        public SocialFlowTests(ServerFixture server)
+        {
+            server.Restart();
+        }
+
         static string Login(string account = null)
         {
-            PlayTests.Start(account);
-            return PlayTests.Play(account == null ? "click TitleWindow OnGuest" : "click TitleWindow OnFacebook", "wait 5", "screen");
+            return PlayTests.LogIn(account);
         }
 
         /// <summary>The list row ("itemPrefabN") whose Name label a person reads in the window's part of the screen.</summary>
@@ -29,7 +33,7 @@ namespace ProjectN.Tests
         {
             Login();
             string screen = PlayTests.Play("click HUDWindow OnCoin", "wait 1", "click ShopWindow OnBuyItem COIN5000/priceLbl", "click PopupWindow OnYes", "wait 3", "screen");
-            Assert.Contains("CoinLabel: 10,500", screen);
+            Assert.Contains("CoinLabel: 11,000", screen); // 5,500 + 500 of the daily reward + 5,000 bought
 
             screen = PlayTests.Play("click PopupWindow OnYes", "click HUDWindow OnCash", "wait 1", "click ShopWindow OnBuyItem CASH10/priceLbl", "wait 3", "screen");
             Assert.Contains("content: 구입이 취소 됐어요.", screen);
@@ -38,6 +42,7 @@ namespace ProjectN.Tests
         [Fact]
         public void FriendsWindowSendsAHeartAndShowsItsCooltime()
         {
+            Login("Jordan"); // a friend who plays
             string screen = Login("Morgan");
             screen = PlayTests.Play("click HUDWindow OnFriends", "wait 2", "screen");
             string row = Row(screen, "FriendsWindow", "Jordan");
@@ -50,6 +55,7 @@ namespace ProjectN.Tests
         [Fact]
         public void AHeartRequestFromTheShopIsAnsweredInTheFriendsMailbox()
         {
+            Login("Morgan"); // a friend who plays
             Login("Quinn");
             string screen = PlayTests.Play("click HUDWindow OnHeart", "wait 1", "click ShopWindow OnHeartRequest", "wait 2", "screen");
             Assert.Contains("TitleLbl: 하트 요청", screen);
@@ -66,6 +72,7 @@ namespace ProjectN.Tests
         [Fact]
         public void AGiftRequestReachesTheFriendsMailboxAndOpensTheGiftWindow()
         {
+            Login("Morgan"); // a friend who plays
             Login("Jordan");
             string screen = PlayTests.Play("click HUDWindow OnCoin", "wait 1", "click ShopWindow OnGiftRequest", "wait 2", "screen");
             Assert.Contains("TitleLbl: 선물 조르기", screen);

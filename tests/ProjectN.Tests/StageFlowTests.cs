@@ -12,6 +12,11 @@ namespace ProjectN.Tests
     [Collection("Play")]
     public class StageFlowTests
     {
+        public StageFlowTests(ServerFixture server)
+        {
+            server.Restart();
+        }
+
         static StageController Stage
         {
             get { return MonoSingleton<StageController>.Instance; }

@@ -14,6 +14,11 @@ namespace ProjectN.Tests
     [Collection("Play")]
     public class StageMakerTests
     {
+        public StageMakerTests(ServerFixture server)
+        {
+            server.Restart();
+        }
+
         static StageMakerViewModel Start()
         {
             Engine.Reset();
