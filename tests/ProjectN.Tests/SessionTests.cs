@@ -17,6 +17,17 @@ namespace ProjectN.Tests
     public class SessionTests
     {
         [Fact]
+        public void WithTheServerDownTheLoginShowsTheNetworkPopup()
+        {
+            // The server stand-in runs only for the "Play" collection, so nothing answers here.
+            PlayTests.Start();
+            string screen = PlayTests.Play("click TitleWindow OnGuest", "wait 3", "screen");
+
+            Assert.Contains("[TitleWindow]", screen);
+            Assert.Contains("서버 연결이 원활하지 않아요.", screen);
+        }
+
+        [Fact]
         public void TokenAndQueuedActionsSurviveARestart()
         {
             string defaultPrefs = Engine.PrefsPath;
