@@ -46,15 +46,11 @@ namespace UnityEngine
 
 		public static bool isEditor { get { return false; } }
 
-		public static bool isPlaying { get { return true; } }
-
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
 
 		public static int targetFrameRate { get; set; } = -1;
-
-		public static bool runInBackground { get; set; }
 
 		public static string dataPath
 		{
@@ -103,11 +99,6 @@ namespace UnityEngine
 			{
 				Engine.QuitHandler();
 			}
-		}
-
-		public static void OpenURL(string url)
-		{
-			Debug.Log("Application.OpenURL " + url);
 		}
 
 		public static void RegisterLogCallback(LogCallback handler)

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Camera (Unity engine): screen/viewport/world conversions by plain geometry (orthographic or
 // perspective, looking along the transform's forward axis); nothing is drawn.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -15,23 +14,6 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public float depth;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-
-		public static Camera current;
-
-		// The first enabled camera tagged "MainCamera" (else the first enabled camera).
-		public static Camera main
-		{
-			get
-			{
-				Camera[] all = allCameras;
-				return all.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? all.FirstOrDefault();
-			}
-		}
-
-		public static Camera[] allCameras
-		{
-			get { return Engine.FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray(); }
-		}
 
 		public Rect pixelRect
 		{

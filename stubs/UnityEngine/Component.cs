@@ -57,15 +57,6 @@ namespace UnityEngine
 		public Component GetComponentInParent(Type type) { return attachedTo.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return attachedTo.GetComponentInParent<T>(); }
 
-		public void SendMessage(string methodName) { attachedTo.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { attachedTo.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { attachedTo.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { attachedTo.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { attachedTo.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { attachedTo.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { attachedTo.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { attachedTo.BroadcastMessage(methodName, parameter, options); }
-
 		// Unity 4 shortcuts.
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }

@@ -1,31 +1,9 @@
-// Stand-in for the Unity engine enums SendMessageOptions, HideFlags and Space.
-using System;
-
+// Stand-in for the Unity engine enum SendMessageOptions.
 namespace UnityEngine
 {
 	public enum SendMessageOptions
 	{
 		RequireReceiver = 0,
 		DontRequireReceiver = 1
-	}
-
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
-	public enum Space
-	{
-		World = 0,
-		Self = 1
 	}
 }

@@ -50,7 +50,7 @@ namespace UnityEngine
 					mb.started = true;
 					IEnumerator routine = CallMessage(mb, "Start") as IEnumerator;
 					if (routine != null)
-						StartCoroutine(mb, routine, null);
+						StartCoroutine(mb, routine);
 				}
 			}
 			foreach (MonoBehaviour mb in behaviours)
@@ -316,7 +316,7 @@ namespace UnityEngine
 						CallMessage(mb, "OnDisable");
 					}
 					StopCoroutines(mb);
-					CancelInvoke(mb, null);
+					CancelInvoke(mb);
 					if (mb.awoken)
 						CallMessage(mb, "OnDestroy");
 				}
@@ -346,7 +346,7 @@ namespace UnityEngine
 						if (mb == null || mb.destroyed)
 							continue;
 						StopCoroutines(mb);
-						CancelInvoke(mb, null);
+						CancelInvoke(mb);
 						if (mb.awoken)
 							CallMessage(mb, "OnDestroy");
 					}
@@ -463,7 +463,7 @@ namespace UnityEngine
 		#endregion
 
 		#region coroutines
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 				return null;
@@ -472,7 +472,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine(owner, routine, methodName);
+			Coroutine c = new Coroutine(owner, routine);
 			owner.coroutines.Add(c);
 			coroutines.Add(c);
 			c.Advance();
@@ -525,22 +525,16 @@ namespace UnityEngine
 			public MonoBehaviour target;
 			public string method;
 			public float time;
-			public float repeat;
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour target, string method, float time)
 		{
-			invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time, repeat = repeat });
+			invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour target, string method)
+		internal static void CancelInvoke(MonoBehaviour target)
 		{
-			invokes.RemoveAll(e => e.target == (object)target && (method == null || e.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Any(e => e.target == (object)target && (method == null || e.method == method));
+			invokes.RemoveAll(e => e.target == (object)target);
 		}
 
 		static void RunInvokes()
@@ -554,10 +548,7 @@ namespace UnityEngine
 					invokes.Remove(e);
 					continue;
 				}
-				if (e.repeat < 0f)
-					invokes.Remove(e);
-				else
-					e.time += Math.Max(e.repeat, 1e-4f);
+				invokes.Remove(e);
 				MethodInfo m = FindMethod(e.target.GetType(), e.method, null);
 				if (m == null)
 					Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");

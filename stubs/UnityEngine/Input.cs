@@ -19,26 +19,12 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	public enum KeyCode
 	{
-		None,
-		Backspace,
-		Tab,
-		Return,
-		Escape,
-		Space,
-		Delete,
-		Menu,
-		Home,
-		Mouse0,
-		Mouse1,
-		Mouse2
+		Escape
 	}
 
 	public static class Input
@@ -52,29 +38,12 @@ namespace UnityEngine
 
 		static readonly List<Touch> touchList = new List<Touch>();
 
-		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-
-		static bool multiTouch = true;
-
-		public static bool multiTouchEnabled
-		{
-			get { return multiTouch; }
-			set { multiTouch = value; }
-		}
 
 		// On a device the first touch also drives the mouse (position and button 0).
 		public static bool simulateMouseWithTouches { get; set; } = true;
 
-		public static bool touchSupported { get { return true; } }
-
 		public static Vector3 mousePosition { get { return mouse; } }
-
-		public static bool GetMouseButton(int button)
-		{
-			return button >= 0 && button < MouseButtons && mouseHeld[button];
-		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
@@ -88,31 +57,15 @@ namespace UnityEngine
 
 		public static int touchCount { get { return touchList.Count; } }
 
-		public static Touch[] touches { get { return touchList.ToArray(); } }
-
 		public static Touch GetTouch(int index)
 		{
 			return touchList[index];
-		}
-
-		public static bool GetKey(KeyCode key)
-		{
-			return keysHeld.Contains(key);
 		}
 
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return keysDown.Contains(key);
 		}
-
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return keysUp.Contains(key);
-		}
-
-		public static bool anyKey { get { return keysHeld.Count > 0 || GetMouseButton(0) || GetMouseButton(1) || GetMouseButton(2); } }
-
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || GetMouseButtonDown(0) || GetMouseButtonDown(1) || GetMouseButtonDown(2); } }
 
 		#region host feeding (the Player and tests)
 
@@ -148,8 +101,6 @@ namespace UnityEngine
 			Touch t = new Touch();
 			t.fingerId = fingerId;
 			t.position = position;
-			t.deltaPosition = Vector2.zero;
-			t.tapCount = 1;
 			t.phase = TouchPhase.Began;
 			if (i < 0)
 			{
@@ -175,9 +126,7 @@ namespace UnityEngine
 				return;
 			}
 			Touch t = touchList[i];
-			t.deltaPosition = t.deltaPosition + (position - t.position);
 			t.position = position;
-			t.deltaTime = Time.unscaledDeltaTime;
 			if (t.phase != TouchPhase.Began)
 			{
 				t.phase = TouchPhase.Moved;
@@ -189,25 +138,15 @@ namespace UnityEngine
 			}
 		}
 
-		// The finger lifts (phase Ended, or Canceled, for the next frame; then the touch is gone).
+		// The finger lifts (phase Ended for the next frame; then the touch is gone).
 		public static void EndTouch(int fingerId, Vector2 position)
 		{
 			FinishTouch(fingerId, position, TouchPhase.Ended);
 		}
 
-		public static void CancelTouch(int fingerId)
-		{
-			int i = IndexOf(fingerId);
-			if (i >= 0)
-			{
-				FinishTouch(fingerId, touchList[i].position, TouchPhase.Canceled);
-			}
-		}
-
-		// A key is pressed: GetKeyDown for the next frame, released (GetKeyUp) in the frame after it.
+		// A key is pressed: GetKeyDown for the next frame.
 		public static void PressKey(KeyCode key)
 		{
-			keysHeld.Add(key);
 			keysDown.Add(key);
 		}
 
@@ -221,9 +160,7 @@ namespace UnityEngine
 				mouseUp[b] = false;
 			}
 			touchList.Clear();
-			keysHeld.Clear();
 			keysDown.Clear();
-			keysUp.Clear();
 		}
 
 		#endregion
@@ -246,17 +183,9 @@ namespace UnityEngine
 					continue;
 				}
 				t.phase = TouchPhase.Stationary;
-				t.deltaPosition = Vector2.zero;
 				touchList[i] = t;
 			}
 
-			// a key pressed in this frame is released now: GetKeyUp in the next frame
-			keysUp.Clear();
-			foreach (KeyCode key in keysDown)
-			{
-				keysHeld.Remove(key);
-				keysUp.Add(key);
-			}
 			keysDown.Clear();
 		}
 
@@ -280,9 +209,7 @@ namespace UnityEngine
 				return;
 			}
 			Touch t = touchList[i];
-			t.deltaPosition = t.deltaPosition + (position - t.position);
 			t.position = position;
-			t.deltaTime = Time.unscaledDeltaTime;
 			t.phase = phase;
 			touchList[i] = t;
 			if (simulateMouseWithTouches && i == 0)

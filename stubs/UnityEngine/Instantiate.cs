@@ -68,7 +68,6 @@ namespace UnityEngine
 			g.activeSelfFlag = src.activeSelfFlag;
 			g.layer = src.layer;
 			g.tag = src.tag;
-			g.hideFlags = src.hideFlags;
 			g.transform.CopyLocal(src.transform);
 			map[src] = g;
 			map[src.transform] = g.transform;

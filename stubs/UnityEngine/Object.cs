@@ -15,8 +15,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		internal bool destroyPending;
 
-		public HideFlags hideFlags;
-
 		public Object()
 		{
 			instanceId = nextInstanceId++;
@@ -26,11 +24,6 @@ namespace UnityEngine
 		{
 			get { return objectName; }
 			set { objectName = value; }
-		}
-
-		public int GetInstanceID()
-		{
-			return instanceId;
 		}
 
 		// A copy of a plain asset (material, texture...) with an id of its own.
@@ -98,13 +91,6 @@ namespace UnityEngine
 			if (!Alive(obj))
 				return;
 			Engine.ScheduleDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!Alive(obj))
-				return;
-			Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)

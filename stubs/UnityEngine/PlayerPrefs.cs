@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine type PlayerPrefs: int, float and string values by key, kept in a JSON file at
+// Stand-in for Unity's engine type PlayerPrefs: int and string values by key, kept in a JSON file at
 // Engine.PrefsPath (set by the Player, so two players keep two saves). Loaded on first use (again when the path
 // changes), written on every change and on Save(). With no path set the values live in memory only.
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -41,11 +40,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static int GetInt(string key)
-		{
-			return GetInt(key, 0);
-		}
-
 		public static int GetInt(string key, int defaultValue)
 		{
 			int value;
@@ -57,29 +51,6 @@ namespace UnityEngine
 			Remove(key);
 			Prefs.ints[key] = value;
 			Save();
-		}
-
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			float value;
-			return Prefs.floats.TryGetValue(key, out value) ? value : defaultValue;
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Remove(key);
-			Prefs.floats[key] = value;
-			Save();
-		}
-
-		public static string GetString(string key)
-		{
-			return GetString(key, "");
 		}
 
 		public static string GetString(string key, string defaultValue)
@@ -95,23 +66,10 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static bool HasKey(string key)
-		{
-			Store s = Prefs;
-			return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Remove(key);
-			Save();
-		}
-
 		public static void DeleteAll()
 		{
 			Store s = Prefs;
 			s.ints.Clear();
-			s.floats.Clear();
 			s.strings.Clear();
 			Save();
 		}
@@ -135,7 +93,6 @@ namespace UnityEngine
 		{
 			Store s = Prefs;
 			s.ints.Remove(key);
-			s.floats.Remove(key);
 			s.strings.Remove(key);
 		}
 	}

@@ -5,16 +5,6 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
-		public static int seed
-		{
-			set { rng = new System.Random(value); }
-		}
-
-		public static void InitState(int seed)
-		{
-			rng = new System.Random(seed);
-		}
-
 		public static float value
 		{
 			get { return (float)rng.NextDouble(); }

@@ -7,12 +7,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public string sortingLayerName = "Default";
 		public int sortingOrder;
-		public int sortingLayerID;
-
-		public bool isVisible
-		{
-			get { return enabled && gameObject.activeInHierarchy; }
-		}
 	}
 
 	public class MeshRenderer : Renderer

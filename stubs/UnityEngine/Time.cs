@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		internal static void Reset()
 		{
@@ -23,7 +22,6 @@ namespace UnityEngine
 			realtimeSinceStartup = 0f;
 			frameCount = 0;
 			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
 		}
 	}
 }

@@ -105,20 +105,5 @@ namespace UnityEngine
 			}
 			return Encoding.ASCII.GetString(WebUtility.UrlEncodeToBytes(e.GetBytes(s), 0, e.GetByteCount(s)));
 		}
-
-		public static string UnEscapeURL(string s)
-		{
-			return UnEscapeURL(s, Encoding.UTF8);
-		}
-
-		public static string UnEscapeURL(string s, Encoding e)
-		{
-			if (s == null)
-			{
-				return null;
-			}
-			byte[] raw = e.GetBytes(s);
-			return e.GetString(WebUtility.UrlDecodeToBytes(raw, 0, raw.Length));
-		}
 	}
 }

@@ -34,9 +34,7 @@ namespace Galnovik.Billing
 			{ "continue_3", "₩3,300" },
 		};
 
-		public static readonly Dictionary<string, bool> Registered = new Dictionary<string, bool>();
 		public static readonly List<Purchase> Pending = new List<Purchase>();
-		public static string Platform { get; private set; }
 		public static string PackageName { get; private set; }
 		public static bool IsConnected { get; private set; }
 
@@ -45,15 +43,14 @@ namespace Galnovik.Billing
 
 		public static void Connect(string platform, string packageName)
 		{
-			Platform = platform;
 			PackageName = packageName;
 			IsConnected = true;
 			Debug.Log("[store] connected " + platform);
 		}
 
+		// The store knows its products from ProductTable; a registration adds nothing to it.
 		public static void Register(string sku, bool consumable)
 		{
-			Registered[sku] = consumable;
 		}
 
 		/// <summary>

@@ -76,7 +76,6 @@ namespace Holoville.HOTween
 			if (runner == null)
 			{
 				GameObject go = new GameObject("HOTween");
-				go.hideFlags = HideFlags.HideAndDontSave;
 				Object.DontDestroyOnLoad(go);
 				runner = go.AddComponent<HOTweenRunner>();
 			}

@@ -1,14 +1,11 @@
 // Replacement for NGUI's SpringPanel (NGUI plug-in): moves a scroll view's object (and its panel's clip offset back)
-// towards a target local position, a part each frame by the strength, and calls onFinished on arrival.
+// towards a target local position, a part each frame by the strength, and stops on arrival.
 using UnityEngine;
 
 public class SpringPanel : MonoBehaviour
 {
-	public delegate void OnFinished();
-
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
-	public OnFinished onFinished;
 
 	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
 	{
@@ -19,7 +16,6 @@ public class SpringPanel : MonoBehaviour
 		}
 		sp.target = pos;
 		sp.strength = strength;
-		sp.onFinished = null;
 		sp.enabled = true;
 		return sp;
 	}
@@ -50,10 +46,6 @@ public class SpringPanel : MonoBehaviour
 		if (arrived)
 		{
 			this.enabled = false;
-			if (this.onFinished != null)
-			{
-				this.onFinished();
-			}
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Replacement for NGUI's UIInput (NGUI plug-in): a text field; setting value shows it on the label and runs onChange
-// with UIInput.current set; Submit runs onSubmit (the Player's "type" command sets the value).
+// with UIInput.current set (the Player's "type" command sets the value).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +9,6 @@ public class UIInput : MonoBehaviour
 
 	public UILabel label;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	[SerializeField] protected string mValue = "";
 
@@ -28,26 +27,16 @@ public class UIInput : MonoBehaviour
 			{
 				this.label.text = v;
 			}
-			this.Run(this.onChange);
-		}
-	}
-
-	public void Submit()
-	{
-		this.Run(this.onSubmit);
-	}
-
-	void Run(List<EventDelegate> list)
-	{
-		UIInput previous = current;
-		current = this;
-		try
-		{
-			EventDelegate.Execute(list);
-		}
-		finally
-		{
-			current = previous;
+			UIInput previous = current;
+			current = this;
+			try
+			{
+				EventDelegate.Execute(this.onChange);
+			}
+			finally
+			{
+				current = previous;
+			}
 		}
 	}
 }

@@ -8,7 +8,6 @@ public class UIToggle : MonoBehaviour
 	public static UIToggle current;
 
 	public int group = 0;
-	public bool optionCanBeNone = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] protected bool mIsActive = false;
@@ -48,14 +47,14 @@ public class UIToggle : MonoBehaviour
 		}
 	}
 
-	// A tap on a group's active toggle leaves it on, unless the group may have none.
+	// A tap on a group's active toggle leaves it on.
 	protected virtual void OnClick()
 	{
 		if (!this.enabled)
 		{
 			return;
 		}
-		if (this.mIsActive && this.group != 0 && !this.optionCanBeNone)
+		if (this.mIsActive && this.group != 0)
 		{
 			return;
 		}

@@ -2,7 +2,7 @@
 // It signs in as the account named by AccountName (the Player's --account NAME) from accounts.json:
 // that account's profile, its friends who play (app friends) and those who don't (non-app friends).
 // With no account named, or an unknown one, a login is refused as a user who cancels.
-// Messages are not delivered anywhere; each sent one is recorded in SentMessages.
+// Messages are not delivered anywhere.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,21 +33,8 @@ namespace Social
 			public List<Account> Accounts = new List<Account>();
 		}
 
-		public class SentMessage
-		{
-			public string From;
-			public string To;
-			public string Text;
-		}
-
 		/// <summary>The account to sign in as (name or uid); null or empty: every login is cancelled.</summary>
 		public static string AccountName { get; set; }
-
-		/// <summary>Path of accounts.json; when null it is looked for beside the program, then in
-		/// stubs/Plugins/Social of the folders enclosing the working and program folders.</summary>
-		public static string AccountsPath { get; set; }
-
-		public static readonly List<SentMessage> SentMessages = new List<SentMessage>();
 
 		public Action<bool> LoginCallback { get; set; }
 		public Action<bool, SocialUserInfo> GetMyInfoCallback { get; set; }
@@ -136,8 +123,6 @@ namespace Social
 		{
 			Account friend = signedIn == null ? null : Friends().FirstOrDefault(a => a.Uid == uid);
 			bool sent = friend != null && !friend.MessageBlocked;
-			if (sent)
-				SentMessages.Add(new SentMessage { From = signedIn.Uid, To = uid, Text = text });
 			if (SendMessageCallback != null)
 				SendMessageCallback(sent, sent ? 0 : 1);
 		}
@@ -151,7 +136,7 @@ namespace Social
 		{
 			if (accounts == null)
 			{
-				string path = AccountsPath ?? FindAccountsFile();
+				string path = FindAccountsFile();
 				accounts = path != null && File.Exists(path)
 					? JsonConvert.DeserializeObject<AccountsFile>(File.ReadAllText(path)).Accounts
 					: new List<Account>();
@@ -159,6 +144,8 @@ namespace Social
 			return accounts;
 		}
 
+		// accounts.json beside the program, else in stubs/Plugins/Social of the folders enclosing the working and
+		// program folders.
 		static string FindAccountsFile()
 		{
 			string beside = Path.Combine(AppContext.BaseDirectory, "accounts.json");

@@ -1,16 +1,13 @@
 // Stand-in for the game-services plug-in (achievements and leaderboards): signing in works for the
 // account the Player names (Social.AccountSocialBridge.AccountName), like the sign-in stand-in;
-// the UIs are not shown and a stage end posts its score to a recorded leaderboard.
+// the UIs are not shown and a stage end's score is logged.
 using System;
-using System.Collections.Generic;
 using ProjectN.Game;
 using UnityEngine;
 
 public static class SocialGameServices
 {
 	static bool loggedIn;
-
-	public static readonly List<string> Posted = new List<string>();
 
 	public static bool IsLoggedIn()
 	{
@@ -43,7 +40,6 @@ public static class SocialGameServices
 	{
 		if (!loggedIn)
 			return;
-		Posted.Add(state.level + ":" + state.score);
 		Debug.Log("[game services] stage " + state.level + " score " + state.score);
 	}
 }

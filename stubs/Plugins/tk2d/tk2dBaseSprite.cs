@@ -20,16 +20,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 		set { _spriteId = value; }
 	}
 
-	public tk2dSpriteDefinition CurrentSprite
-	{
-		get
-		{
-			if (Collection == null || _spriteId < 0 || _spriteId >= Collection.spriteDefinitions.Length)
-				return null;
-			return Collection.spriteDefinitions[_spriteId];
-		}
-	}
-
 	public void SetSprite(int newSpriteId)
 	{
 		_spriteId = newSpriteId;

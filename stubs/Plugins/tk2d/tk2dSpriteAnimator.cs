@@ -53,16 +53,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	float clipTime;
 	int frame = -1;
 
-	public tk2dSpriteAnimationClip CurrentClip
-	{
-		get { return currentClip; }
-	}
-
-	public bool Playing
-	{
-		get { return playing; }
-	}
-
 	public bool IsPlaying(string name)
 	{
 		return playing && currentClip != null && currentClip.name == name;

@@ -34,7 +34,6 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 			if (shared == null)
 			{
 				GameObject go = new GameObject("tk2dSpriteCollection");
-				go.hideFlags = HideFlags.HideAndDontSave;
 				DontDestroyOnLoad(go);
 				shared = go.AddComponent<tk2dSpriteCollectionData>();
 			}

@@ -1,5 +1,4 @@
-// Stand-in for 2D Toolkit's tk2dTextMesh: a text label's state (text, colors, scale, maxChars). Nothing is drawn,
-// so Commit has no mesh to build.
+// Stand-in for 2D Toolkit's tk2dTextMesh: a text label's state (text, colors, scale). Nothing is drawn.
 using UnityEngine;
 
 public class tk2dTextMesh : MonoBehaviour
@@ -8,9 +7,4 @@ public class tk2dTextMesh : MonoBehaviour
 	public Color color = Color.white;
 	public Color color2 = Color.white;
 	public Vector3 scale = Vector3.one;
-	public int maxChars = 16;
-
-	public void Commit()
-	{
-	}
 }
