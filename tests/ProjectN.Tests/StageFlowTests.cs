@@ -64,6 +64,47 @@ namespace ProjectN.Tests
             }
         }
 
+        /// <summary>A chain of three plain blocks of one colour, its first on a cell that fits first and the others on
+        /// cells that fit rest, as a drag command; null when the board has none.</summary>
+        static string Three(System.Func<int, int, bool> first, System.Func<int, int, bool> rest)
+        {
+            var con = Stage.Logic.Con;
+            var plain = (from col in Enumerable.Range(0, BlockConfig.Column)
+                         from row in Enumerable.Range(0, BlockConfig.Row)
+                         let block = con.GetBlock(col, row)
+                         where block != null && block.Type == Block.Types.block && block.Effect == Block.Effects.None
+                         select new { col, row, block.Color }).ToList();
+            return (from a in plain
+                         where first(a.col, a.row)
+                         from b in plain
+                         where b.Color == a.Color && rest(b.col, b.row) && BlockUtil.IsNear(a.col, a.row, b.col, b.row)
+                         from c in plain
+                         where c.Color == a.Color && c != a && rest(c.col, c.row) && BlockUtil.IsNear(b.col, b.row, c.col, c.row)
+                         select string.Format("drag {0} {1} {2} {3} {4} {5}", a.col, a.row, b.col, b.row, c.col, c.row)).FirstOrDefault();
+        }
+
+        static bool Any(int col, int row)
+        {
+            return true;
+        }
+
+        static bool OnJelly(int col, int row)
+        {
+            var under = Stage.Logic.Con.GetTopObstacle2(col, row);
+            return under != null && under.Type == Block.Types.jelly;
+        }
+
+        static bool OffJelly(int col, int row)
+        {
+            return !OnJelly(col, row);
+        }
+
+        /// <summary>The printed board's cells in one row.</summary>
+        static string[] Row(string screen, int row)
+        {
+            return screen.Split('\n').First(l => l.StartsWith("  " + row + " | ")).Substring(6).Split(new[] { ' ', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
+        }
+
         /// <summary>A guest skips the tutorial stage with the debug window and opens stage 2 from the map.</summary>
         static string OpenStage2()
         {
@@ -179,6 +220,85 @@ namespace ProjectN.Tests
             screen = Play("click ResultWindow OnNextButtonClicked", "wait 5");
             Assert.Contains("StageName: Stage 2", screen);
             Assert.Contains("map: 1*", screen);
+        }
+
+        [Fact]
+        public void EachModeShowsItsGoalEachObstacleIsOnItsBoardAndAChainBesideThemHitsThem()
+        {
+            // A mode's goal shows in the stage info; an obstacle on the board of its first stage (each start costs one
+            // of the guest's five hearts).
+            var goals = new Dictionary<int, string> { { 2, "goal_score" }, { 3, "goal_time" }, { 5, "goal_jelly" }, { 10, "goal_mouse" }, { 12, "goal_collect" } };
+            var obstacles = new Dictionary<int, string> { { 7, " cream " }, { 8, " choco " }, { 9, " bomb " }, { 11, " ribbon " } };
+            Start();
+            Play("click TitleWindow OnGuest", "wait 5");
+            string screen = null;
+            for (int number = 2; number <= 14; number++)
+            {
+                // The debug window clears the newest stage, so stage `number` becomes the newest on the map.
+                Play("click HUDWindow OnHack", "click HackWindow OnClear1", "wait 1", "back");
+                screen = Play("tap " + number, "wait 1");
+                if (goals.ContainsKey(number))
+                    Assert.Contains("infoIcon <" + goals[number] + ">", screen);
+                if (!obstacles.ContainsKey(number) && number < 14)
+                {
+                    Play("back", "wait 1");
+                    continue;
+                }
+                screen = Play("click StageInfoWindow OnStart", "wait 2", "click GameGoalWindow OnTouch", "wait 1");
+                if (number == 14)
+                    break;
+                Assert.Contains(obstacles[number], screen);
+                Play("click GameWindow OnMenu", "click PauseWindow OnBack", "wait 2");
+            }
+
+            // Stage 14 in Jelly mode: notplace in the top corners, a rock amid the board, jelly under the bottom row.
+            Assert.Contains("CountLbl: 7", screen);
+            Assert.Equal(new[] { ".", "rock", "." }, new[] { Row(screen, 6)[0], Row(screen, 3)[3], Row(screen, 6)[6] });
+            // A chain beside the rock breaks it (when the board has none there, another chain changes the board first).
+            System.Func<int, int, bool> besideRock = (col, row) => BlockUtil.IsNear(col, row, 3, 3);
+            for (int i = 0; i < 5 && Three(besideRock, OffJelly) == null; i++)
+                Play(Three(OffJelly, OffJelly), "wait 3");
+            screen = Play(Three(besideRock, OffJelly), "wait 3");
+            Assert.NotEqual("rock", Row(screen, 3)[3]);
+            Assert.Contains("CountLbl: 7", screen);
+
+            // A chain over jelly takes its hp off the goal.
+            screen = Play(Three(OnJelly, Any), "wait 3");
+            Assert.DoesNotContain("CountLbl: 7", screen);
+        }
+
+        [Fact]
+        public void OutOfMovesAContinueForCashAddsFiveMovesOnceThenTheFailWindowOffersARetry()
+        {
+            Start();
+            Play("click TitleWindow OnGuest", "wait 5", "click HUDWindow OnHack");
+            for (int i = 0; i < 4; i++)
+                Play("click HackWindow OnClear1", "wait 1");
+            // Stage 5 is Jelly mode: chains of three off the jelly spend its 20 moves without reaching the goal.
+            Play("back", "tap 5", "wait 1", "click StageInfoWindow OnStart", "wait 3", "click GameGoalWindow OnTouch", "wait 1");
+            System.Action spendMoves = () =>
+            {
+                for (int i = 0; i < 200 && Stage.State.IsPlaying; i++)
+                    Play(StageLogic.InputLock ? "wait 0.2" : Three(OffJelly, OffJelly) ?? Three(Any, Any), "wait 0.2");
+            };
+            spendMoves();
+            string screen = Play("wait 1");
+            Assert.Contains("[GameAskContinueWindow]", screen);
+            Assert.Contains("PriceLbl: 5", screen);
+            Assert.Equal(10, SessionManager.Session.UserState.Cash);
+
+            screen = Play("click GameAskContinueWindow OnContinueByGem", "wait 1", "click PopupWindow OnYes", "wait 2", "click PopupWindow OnYes", "wait 1");
+            Assert.Equal(5, Stage.State.EndRemainVolume);
+            Assert.Equal(5, SessionManager.Session.UserState.Cash);
+
+            // The one continue is used: the next fail goes straight to the fail bar and the fail window.
+            spendMoves();
+            screen = Play("wait 6");
+            Assert.Contains("[ResultFailWindow]", screen);
+            Assert.Contains("Header: 스테이지 5 실패!", screen);
+
+            screen = Play("click ResultFailWindow OnRetry", "wait 5");
+            Assert.Contains("StageName: Stage 5", screen);
         }
     }
 }
