@@ -122,7 +122,9 @@ namespace Player
             }
             foreach (var sprite in root.GetComponentsInChildren<UISprite>())
             {
-                if (!string.IsNullOrEmpty(sprite.spriteName))
+                // an active sprite with no image set (a marker such as a new-mail icon) shows as "<>"; the world map's
+                // own are in its map: line
+                if (!string.IsNullOrEmpty(sprite.spriteName) || sprite.GetComponentInParent<ProjectN.Window.WorldmapObjectLayer>() == null)
                     yield return sprite.name + " <" + sprite.spriteName + ">";
             }
             foreach (var toggle in root.GetComponentsInChildren<UIToggle>())

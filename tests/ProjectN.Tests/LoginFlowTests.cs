@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +48,37 @@ namespace ProjectN.Tests
             string screen = PlayTests.Play("click AskOverwriteWindow OnOverwrite", "wait 5", "back", "wait 1", "click HUDWindow OnOption", "wait 1");
             Assert.DoesNotContain("[AskOverwriteWindow]", screen);
             Assert.Contains("Member number: 100004", screen);
+        }
+
+        [Fact]
+        public void AGuestWhoDidNothingYetIsAskedToKeepOrOverwriteAtTheNextSocialLogin()
+        {
+            PlayTests.Start("Avery");
+            PlayTests.Play("click TitleWindow OnFacebook", "wait 5");
+            PlayTests.Start();
+            PlayTests.Play("click TitleWindow OnGuest", "wait 5");
+            RestartWithTheSamePrefs();
+            Social.AccountSocialBridge.AccountName = "Avery";
+
+            Assert.Contains("[AskOverwriteWindow]", PlayTests.Play("click TitleWindow OnFacebook", "wait 5"));
+        }
+
+        [Fact]
+        public void TheReviewPromptPaysItsCashOnceAndIsNotOfferedAgain()
+        {
+            PlayTests.Start();
+            PlayTests.Play("click TitleWindow OnGuest", "wait 5");
+            Assert.Contains("[ReviewPopup]", PlayTests.Play(AgreeToTheTerms.Concat(new[] { "back", "wait 1" }).ToArray()));
+
+            string screen = PlayTests.Play("click ReviewPopup OnReviewButtonClick", "wait 2");
+            Assert.Contains("CashLbl: 20", screen); // 10 + Consts.WriteReviewRewardDiamond
+            Assert.Contains("content: 감사의 마음으로 [BAFF00]10다이아[-]를 드려요!", screen);
+
+            PlayTests.Play("click PopupWindow OnYes", "wait 1");
+            RestartWithTheSamePrefs();
+            screen = PlayTests.Play("click TitleWindow OnGuest", "wait 5", "back", "wait 1");
+            Assert.Contains("CashLbl: 20", screen);
+            Assert.DoesNotContain("[ReviewPopup]", screen);
         }
 
         [Fact]
@@ -100,10 +132,9 @@ namespace ProjectN.Tests
             Assert.Contains("11 (here)", screen);
         }
 
-        [Fact]
-        public void ARestartWithTheSamePrefsKeepsTheGame()
+        /// <summary>A new Player process on the same --prefs file.</summary>
+        static void RestartWithTheSamePrefs()
         {
-            NewGuest();
             string saved = Engine.PrefsPath;
 
             // A copy under a new path makes PlayerPrefs read the file again, as a new Player process does.
@@ -113,6 +144,13 @@ namespace ProjectN.Tests
             Engine.LoadLevelHandler = (name) => Player.Scenes.Build(name);
             Application.LoadLevel("Game");
             Player.Frames.Run(0.2f);
+        }
+
+        [Fact]
+        public void ARestartWithTheSamePrefsKeepsTheGame()
+        {
+            NewGuest();
+            RestartWithTheSamePrefs();
 
             string screen = PlayTests.Play("click TitleWindow OnGuest", "wait 5");
             Assert.DoesNotContain("[PolicyAgreementWindow]", screen);

@@ -78,7 +78,7 @@ namespace ProjectN.Tests
             Player.Frames.Run(0.2f);
         }
 
-        /// <summary>Logs in (a guest when no account is named) and answers what follows a first login: terms, daily reward, notice.</summary>
+        /// <summary>Logs in (a guest when no account is named) and answers what follows a first login: terms, daily reward, notice, review prompt.</summary>
         public static string LogIn(string account = null)
         {
             Start(account);
@@ -87,7 +87,7 @@ namespace ProjectN.Tests
             {
                 if (screen.Contains("[PolicyAgreementWindow]"))
                     screen = Play("click PolicyAgreementWindow OnPolicyAgreeButtonClicked", "click PolicyAgreementWindow OnPrivacyAgreeButtonClicked", "wait 3", "screen");
-                else if (screen.Contains("[DailyRewardWindow]") || screen.Contains("[RewardWindow]") || screen.Contains("[EventWindow]"))
+                else if (screen.Contains("[DailyRewardWindow]") || screen.Contains("[RewardWindow]") || screen.Contains("[EventWindow]") || screen.Contains("[ReviewPopup]"))
                     screen = Play("back", "wait 1", "screen");
                 else
                     break;

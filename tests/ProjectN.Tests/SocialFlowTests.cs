@@ -120,7 +120,7 @@ namespace ProjectN.Tests
         {
             Login();
             string screen = PlayTests.Play("click HUDWindow OnOption", "wait 1", "click OptionWindow OnCoupon", "wait 1", "type CouponInput oldcoin", "click CouponWindow OnSubmit", "wait 3", "screen");
-            Assert.Contains("content: 쿠폰_기간만료", screen);
+            Assert.Contains("content: This coupon has expired.", screen);
 
             screen = PlayTests.Play("click PopupWindow OnYes", "type CouponInput welcome", "click CouponWindow OnSubmit", "wait 3", "screen");
             Assert.Contains("[RewardWindow]", screen);

@@ -16,7 +16,7 @@ namespace ProjectN.Helper
 		/// </summary>
 		static Dictionary<BaseAction.ERROR_CODE, string> errorMsgMap = new Dictionary<BaseAction.ERROR_CODE, string>
 		{
-			{BaseAction.ERROR_CODE.EPIC_FAIL,	"네트워크 연결이 불안정해요.\n잠시 후 다시 시도해 주세요."},
+			{BaseAction.ERROR_CODE.TIMEOUT,	"네트워크 연결이 불안정해요.\n잠시 후 다시 시도해 주세요."},
 			{BaseAction.ERROR_CODE.NETWORK_ERROR,		"네트워크 연결이 불안정해요.\n잠시 후 다시 시도해 주세요."},
 			{BaseAction.ERROR_CODE.WRONG_NOT_ENOUGH_HEART,			"하트가 부족해요."},
 			{BaseAction.ERROR_CODE.ACCEPT_MESSAGE_NOT_FOUND,	"이미 받은 메시지에요."},

@@ -89,6 +89,7 @@ namespace ProjectN.Window
 			{
 				RefreshMailBoxNewIcon();
 			};
+			RefreshMailBoxNewIcon();
 		}
 		
 		public override void Show(params object[] args)

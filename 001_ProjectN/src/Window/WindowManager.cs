@@ -280,8 +280,8 @@ namespace ProjectN.Window
         }
 
         /// <summary>
-        /// The popups after login, one after another: the terms, the daily reward, the notices and
-        /// the newest gift request of a friend.
+        /// The popups after login, one after another: the terms, the daily reward, the notices,
+        /// the newest gift request of a friend and, until the review is written, the review prompt.
         /// </summary>
         public void StartAfterLoginPopup()
         {
@@ -333,6 +333,11 @@ namespace ProjectN.Window
                 {
                     yield return waitForOpenCloseWindow<GiftRequestNotifyWindow>(0.1f, newest);
                 }
+            }
+
+            if (LogicHelper.CanWriteReview())
+            {
+                yield return waitForOpenCloseWindow<ReviewPopup>(0.1f);
             }
         }
 

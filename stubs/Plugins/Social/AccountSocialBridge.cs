@@ -1,7 +1,8 @@
 // Stand-in for the social platform SDKs (Kakao, Facebook, Naver, Google) behind Social.ISocialBridge.
 // It signs in as the account named by AccountName (the Player's --account NAME) from accounts.json:
 // that account's profile, its friends who play (app friends) and those who don't (non-app friends).
-// With no account named, or an unknown one, a login is refused as a user who cancels.
+// With no account named, or an unknown one, a login is refused as a user who cancels. The signed-in account is
+// kept in PlayerPrefs until Logout (the game's logout and unregister), so a valid session logs in by itself.
 // Messages are not delivered anywhere.
 using System;
 using System.Collections.Generic;
@@ -41,9 +42,26 @@ namespace Social
 		public Action<bool, List<SocialFriendInfo>, List<SocialNonAppFriendInfo>> GetFriendsCallback { get; set; }
 		public Action<bool, int> SendMessageCallback { get; set; }
 
+		const string SESSION_KEY = "social_session";
+
 		readonly Consts.SOCIAL social;
-		Account signedIn;
 		List<Account> accounts;
+
+		// The session is kept on the device (the PlayerPrefs file) as an SDK keeps it: across scene loads and
+		// restarts, until Logout.
+		Account SignedIn
+		{
+			get
+			{
+				string uid = PlayerPrefs.GetString(SESSION_KEY, string.Empty);
+				return uid == string.Empty ? null : Accounts().FirstOrDefault(a => a.Uid == uid);
+			}
+			set
+			{
+				PlayerPrefs.SetString(SESSION_KEY, value == null ? string.Empty : value.Uid);
+				PlayerPrefs.Save();
+			}
+		}
 
 		public AccountSocialBridge(Consts.SOCIAL social)
 		{
@@ -52,30 +70,26 @@ namespace Social
 
 		public bool IsValidSession()
 		{
-			return signedIn != null;
+			return SignedIn != null;
 		}
 
 		public void Login()
 		{
-			signedIn = null;
-			if (!string.IsNullOrEmpty(AccountName))
-			{
-				signedIn = Accounts().FirstOrDefault(a =>
-					string.Equals(a.Name, AccountName, StringComparison.OrdinalIgnoreCase) || a.Uid == AccountName);
-			}
-			Debug.Log(signedIn != null ? "[social] " + social + " signed in as " + signedIn.Name : "[social] " + social + " login cancelled");
+			SignedIn = string.IsNullOrEmpty(AccountName) ? null : Accounts().FirstOrDefault(a =>
+				string.Equals(a.Name, AccountName, StringComparison.OrdinalIgnoreCase) || a.Uid == AccountName);
+			Debug.Log(SignedIn != null ? "[social] " + social + " signed in as " + SignedIn.Name : "[social] " + social + " login cancelled");
 			if (LoginCallback != null)
-				LoginCallback(signedIn != null);
+				LoginCallback(SignedIn != null);
 		}
 
 		public void Logout()
 		{
-			signedIn = null;
+			SignedIn = null;
 		}
 
 		public void GetMyInfo()
 		{
-			if (signedIn == null)
+			if (SignedIn == null)
 			{
 				if (GetMyInfoCallback != null)
 					GetMyInfoCallback(false, null);
@@ -83,11 +97,11 @@ namespace Social
 			}
 			var info = new SocialUserInfo
 			{
-				Uid = signedIn.Uid,
-				Token = social + "-token-" + signedIn.Uid,
-				Name = signedIn.Name,
-				ImageUrl = signedIn.ImageUrl,
-				MessageBlocked = signedIn.MessageBlocked,
+				Uid = SignedIn.Uid,
+				Token = social + "-token-" + SignedIn.Uid,
+				Name = SignedIn.Name,
+				ImageUrl = SignedIn.ImageUrl,
+				MessageBlocked = SignedIn.MessageBlocked,
 			};
 			if (GetMyInfoCallback != null)
 				GetMyInfoCallback(true, info);
@@ -95,7 +109,7 @@ namespace Social
 
 		public void GetFriends()
 		{
-			if (signedIn == null)
+			if (SignedIn == null)
 			{
 				if (GetFriendsCallback != null)
 					GetFriendsCallback(false, null, null);
@@ -121,7 +135,7 @@ namespace Social
 		/// <summary>Succeeds for a friend of the signed-in account who does not block messages.</summary>
 		public void SendMessage(string uid, string text)
 		{
-			Account friend = signedIn == null ? null : Friends().FirstOrDefault(a => a.Uid == uid);
+			Account friend = SignedIn == null ? null : Friends().FirstOrDefault(a => a.Uid == uid);
 			bool sent = friend != null && !friend.MessageBlocked;
 			if (SendMessageCallback != null)
 				SendMessageCallback(sent, sent ? 0 : 1);
@@ -129,7 +143,7 @@ namespace Social
 
 		IEnumerable<Account> Friends()
 		{
-			return signedIn.Friends.Select(uid => Accounts().FirstOrDefault(a => a.Uid == uid)).Where(a => a != null);
+			return SignedIn.Friends.Select(uid => Accounts().FirstOrDefault(a => a.Uid == uid)).Where(a => a != null);
 		}
 
 		List<Account> Accounts()

@@ -83,6 +83,7 @@ namespace ProjectN.Client.Network
 			this.AccessToken = accessToken;
 			this.ActionId = 0;
 			this.LastActionId = 0;
+			SessionManager.Instance.SaveTokenAndActions(AccessToken, ActionQueue.Concat(ReservedActionQueue).ToList());
 		}
 
 		protected void PostWebRequest(string url, Dictionary<string, string> postDatas = null, Action<string, object> callback = null, Action<Exception, object> exceptionCallback = null, object state = null)
