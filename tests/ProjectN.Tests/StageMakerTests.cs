@@ -106,6 +106,19 @@ namespace ProjectN.Tests
         }
 
         [Fact]
+        public void NineByNineTurnedBackToSevenKeepsOnlyTheSevenBySevenBoard()
+        {
+            var model = Start();
+            PlayTests.Play("click StageMakerForm OnSet NineByNine=true", "tap 3.back", "touch 8 8", "touch 2 2", "tap 1.a", "touch 8 8", "touch 2 2",
+                "click StageMakerForm OnAddTutorial", "tap 1.tutorial", "touch 8 8",
+                "click StageMakerForm OnSet NineByNine=false", "click StageMakerForm OnTest", "wait 4");
+
+            Assert.Equal("back@2,2 a@2,2", Layout(model));
+            Assert.Empty(model.data.tutorials[0].dragList);
+            Assert.Equal(Block.Colors.a, MonoSingleton<StageController>.Instance.Logic.Con.GetTopBlock(2, 2).Color);
+        }
+
+        [Fact]
         public void BalanceBotPlaysTheStageAndRecordsItsAverages()
         {
             var model = Start();

@@ -125,6 +125,10 @@ namespace ProjectN.Game.StageMaker
 		
 		public void RunAction(int col, int row, Actions actionObj)
 		{
+			// A stage read back at a smaller size keeps only what fits, as Press and Drag do.
+			if(!CheckRange(col, row, actionObj))
+				return;
+			
 			StageMakerAction action = null;
 			switch(actionObj)
 			{

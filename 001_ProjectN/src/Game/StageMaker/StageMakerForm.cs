@@ -85,6 +85,7 @@ namespace ProjectN.Game.Form
 			{
 				var data = StageDataProvider.ConvertModel2StageData(Model);
 				Edit(data);
+				Model.data.tutorials.ForEach(t => t.dragList.RemoveAll(d => !Stage.CheckRange(d.col, d.row, d.action)));
 			}
 		}
 
@@ -125,6 +126,7 @@ namespace ProjectN.Game.Form
 			controller.BeginGame<StageMakerBrain>(data, StageID, null, null, true, false, (state) =>
 			{
 				WindowManager.Instance.Close<GameWindow>();
+				WindowManager.Instance.OpenImmediate<StageMakerWindow>();
 				controller.SetVisible(false);
 				Stage.SetVisible(true);
 			});
@@ -142,6 +144,7 @@ namespace ProjectN.Game.Form
 			Stage.Balance.OnEnd = (isLeave) =>
 			{
 				WindowManager.Instance.Close<GameWindow>();
+				WindowManager.Instance.OpenImmediate<StageMakerWindow>();
 				controller.SetVisible(false);
 				Stage.SetVisible(true);
 			};
