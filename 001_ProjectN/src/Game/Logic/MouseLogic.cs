@@ -191,11 +191,12 @@ namespace ProjectN.Game.Logic
                     }
 
 
-                    // Past the last buildable cell the mouse leaves the board: it returns to the
-                    // pool and a fresh random block drops into its old cell.
+                    // Past the last buildable cell the mouse leaves the board and counts as caught:
+                    // it returns to the pool and a fresh random block drops into its old cell.
                     if (r > endRow[c])
                     {
                         // 到最底端
+                        UpdateState(mouse);
                         container.DeleteBlock(mouse);
                         container.PushBlock(mouse);
 
@@ -204,7 +205,6 @@ namespace ProjectN.Game.Logic
                         block.SetPos(c, row + 1);
                         block.Move2(c, row, false);
                         container.SetBlock(c, row, block);
-                        --curNumMouseOnScreen;
                         OOO.PlaySound(SoundType.mouse_catch);
                     }
                     else
