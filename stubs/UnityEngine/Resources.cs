@@ -2,13 +2,15 @@
 // extension (a TextAsset, or a blank Texture2D/AudioClip for image and sound files); an asked-for image-like type comes
 // back blank; a prefab path whose last part names a component type comes back as a blank placeholder prefab asset
 // holding that component, with a child object for each serialized component or GameObject field ("missing art is a
-// blank placeholder"). Anything else is null, as in Unity.
+// blank placeholder"), and what the view's data file beside it gives (names, field values). Anything else is null, as
+// in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -171,6 +173,7 @@ namespace UnityEngine
 					Component c = prefab.AddComponent(type);
 					placeholderRoot = type;
 					Fill(c, 0, new HashSet<Type> { type });
+					Apply(prefab, path);
 				}
 				finally
 				{
@@ -180,6 +183,44 @@ namespace UnityEngine
 			}
 			cache[key] = prefab;
 			return prefab;
+		}
+
+		// The view's data shipped beside its path ("Windows/ShopWindow.prefab.json"), what its art holds: for each
+		// object, by its path below the prefab as the placeholder names it ("" is the prefab itself), "name" renames it
+		// and any other key sets the serialized field of that name on its component (enums as numbers).
+		static void Apply(GameObject prefab, string path)
+		{
+			string file = Path.Combine(Engine.ResourcesRoot, path + ".prefab.json");
+			if (!File.Exists(file))
+				return;
+			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+			{
+				// Every object is found before any is renamed, so the paths stay those of the placeholder.
+				List<KeyValuePair<Transform, JsonElement>> found = new List<KeyValuePair<Transform, JsonElement>>();
+				foreach (JsonProperty o in doc.RootElement.EnumerateObject())
+				{
+					Transform t = prefab.transform.Find(o.Name);
+					if (t == null)
+						throw new InvalidOperationException(file + ": no " + o.Name);
+					found.Add(new KeyValuePair<Transform, JsonElement>(t, o.Value));
+				}
+				foreach (KeyValuePair<Transform, JsonElement> pair in found)
+				{
+					foreach (JsonProperty v in pair.Value.EnumerateObject())
+					{
+						if (v.Name == "name")
+						{
+							pair.Key.gameObject.name = v.Value.GetString();
+							continue;
+						}
+						var target = pair.Key.GetComponents<Component>().SelectMany(c => SerializedFields(c.GetType()).Select(f => new { c, f }))
+							.FirstOrDefault(x => x.f.Name == v.Name);
+						if (target == null)
+							throw new InvalidOperationException(file + ": " + pair.Key.name + " has no field " + v.Name);
+						target.f.SetValue(target.c, JsonSerializer.Deserialize(v.Value.GetRawText(), target.f.FieldType));
+					}
+				}
+			}
 		}
 
 		// A component type of that name in any loaded assembly (scripts first).

@@ -116,6 +116,38 @@ namespace ProjectN.Tests
         }
 
         [Fact]
+        public void TheThirdFriendsKeyAcceptedInTheMailboxOpensTheEpisodeGateWithTheSamePopups()
+        {
+            var friends = new[] { "Jordan", "Quinn", "Morgan" }; // friends who play
+            foreach (var friend in friends)
+                Login(friend);
+            Login("Avery");
+            string screen = PlayTests.Play("click HUDWindow OnHack", "wait 1", "click HackWindow OnClear10", "wait 1", "click HackWindow OnClear10", "wait 1",
+                "click HackWindow OnClear10", "wait 1", "click HackWindow OnClear10", "wait 3", "back", "wait 1", "tap LockBtnPrefab(Clone)", "wait 2",
+                "click UnlockWindow OnHelp", "wait 2", "screen");
+            foreach (var friend in friends)
+                screen = PlayTests.Play("click RequestItem OnRequest " + Row(screen, "RequestWindow", friend), "click PopupWindow OnYes", "wait 3", "screen");
+            foreach (var friend in friends)
+            {
+                Login(friend);
+                screen = PlayTests.Play("click HUDWindow OnMessage", "wait 2", "screen");
+                PlayTests.Play("click MailBoxItem OnRecived " + Row(screen, "MailboxWindow", "from Avery"), "wait 3");
+            }
+
+            Login("Avery");
+            screen = PlayTests.Play("click HUDWindow OnMessage", "wait 2", "screen");
+            foreach (var from in new[] { "from Jojo", "from Quinn", "from Morgan" })
+                screen = PlayTests.Play("click MailBoxItem OnRecived " + Row(screen, "MailboxWindow", from), "wait 3", "screen");
+            Assert.Contains("[UnlockSuccessPopup]", screen);
+            Assert.All(friends, friend => Assert.Contains("username: " + friend, screen));
+
+            screen = PlayTests.Play("click UnlockSuccessPopup OnNextButtonClicked", "wait 2", "click EpisodeCompletePopup OnGetHeartButtonClicked", "wait 2", "screen");
+            Assert.Contains("[EpisodePridePopup]", screen);
+            screen = PlayTests.Play("click EpisodePridePopup OnCloseButtonClicked", "wait 2", "screen");
+            Assert.Contains("40*, [gate 1 open], 41 (here)", screen);
+        }
+
+        [Fact]
         public void ACouponPaysOnceAndAnExpiredOneIsRefused()
         {
             Login();

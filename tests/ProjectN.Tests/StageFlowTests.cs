@@ -99,6 +99,12 @@ namespace ProjectN.Tests
             return !OnJelly(col, row);
         }
 
+        /// <summary>Off the columns that hold a mouse, where a chain would let it fall back.</summary>
+        static bool OffMice(int col, int row)
+        {
+            return Enumerable.Range(0, BlockConfig.Row).Select(r => Stage.Logic.Con.GetBlock(col, r)).All(b => b == null || b.Type != Block.Types.mouse);
+        }
+
         /// <summary>The printed board's cells in one row.</summary>
         static string[] Row(string screen, int row)
         {
@@ -139,7 +145,7 @@ namespace ProjectN.Tests
 
             Assert.Equal(19, Stage.State.EndRemainVolume);
             Assert.True(Stage.State.score > 0);
-            Assert.Contains("endValue: 19", screen);
+            Assert.Contains("endValue (l): 19", screen);
         }
 
         [Fact]
@@ -210,7 +216,10 @@ namespace ProjectN.Tests
             // The drag step lets only its own cells be dragged.
             Assert.True(Stage.Logic.CanDrag(3, 2));
             Assert.False(Stage.Logic.CanDrag(0, 0));
-            Play("drag 3 2 3 3 3 4", "wait 3");
+            screen = Play("drag 3 2 3 3 3 4", "wait 3");
+            // Then the arrow at the moves left, which a touch ends.
+            Assert.Contains("content: Your moves left are shown here.", screen);
+            Play("click TutorialWindow OnTouch", "wait 2");
             for (int i = 0; i < 12 && Stage.State.IsPlaying; i++)
                 Play(LongestChain(), "wait 3");
             screen = Play("wait 10");
@@ -265,6 +274,22 @@ namespace ProjectN.Tests
             // A chain over jelly takes its hp off the goal.
             screen = Play(Three(OnJelly, Any), "wait 3");
             Assert.DoesNotContain("CountLbl: 7", screen);
+        }
+
+        [Fact]
+        public void MiceThatGetThroughTheLastCellCountAndClearAMouseStage()
+        {
+            Start();
+            Play("click TitleWindow OnGuest", "wait 5", "click HUDWindow OnHack");
+            for (int i = 0; i < 9; i++)
+                Play("click HackWindow OnClear1", "wait 1");
+            // Stage 10 is Mouse mode: chains of plain blocks never take a mouse, so only mice that get through count.
+            string screen = Play("back", "tap 10", "wait 1", "click StageInfoWindow OnStart", "wait 3", "click GameGoalWindow OnTouch", "wait 1");
+            Assert.Contains("CountLbl: 3", screen);
+            for (int i = 0; i < 200 && Stage.State.IsPlaying; i++)
+                Play(StageLogic.InputLock ? "wait 0.2" : Three(OffMice, OffMice) ?? Three(Any, Any), "wait 0.2");
+            screen = Play("wait 10");
+            Assert.Contains("Title: 스테이지 10 성공!", screen);
         }
 
         [Fact]

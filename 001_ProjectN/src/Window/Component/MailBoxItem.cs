@@ -127,8 +127,12 @@ namespace ProjectN.Window.Component
 				}
 				break;
 				case Consts.MESSAGE_TYPE.UNLOCK_RESPONSE:
+					var lastUnlockIndex = SessionManager.Session.UserState.Episode.LastUnlockIndex;
 					if(LogicHelper.AcceptMessage(source)) {
 						OOO.Enable(Button, false);
+						// The key that unlocks the episode opens the same popups as an unlock for cash.
+						if(SessionManager.Session.UserState.Episode.LastUnlockIndex != lastUnlockIndex)
+							WindowManager.Instance.EventQueue.SendEvent(WindowManager.WindowEvent.OpenUnlockPopup);
 					}
 					break;
 			}
