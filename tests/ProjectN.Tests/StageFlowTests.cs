@@ -271,7 +271,9 @@ namespace ProjectN.Tests
             Assert.NotEqual("rock", Row(screen, 3)[3]);
             Assert.Contains("CountLbl: 7", screen);
 
-            // A chain over jelly takes its hp off the goal.
+            // A chain over jelly takes its hp off the goal (when the board has none there, a chain off jelly changes it first).
+            for (int i = 0; i < 5 && Three(OnJelly, Any) == null; i++)
+                Play(Three(OffJelly, OffJelly), "wait 3");
             screen = Play(Three(OnJelly, Any), "wait 3");
             Assert.DoesNotContain("CountLbl: 7", screen);
         }
