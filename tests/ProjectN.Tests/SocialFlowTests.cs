@@ -98,12 +98,18 @@ namespace ProjectN.Tests
             Assert.Contains("rewardCount: x 1000", screen);
         }
 
+        /// <summary>The debug window clears stages 1 to 40, so the player stands before the first gate.</summary>
+        static string ClearTheFirstEpisode()
+        {
+            return PlayTests.Play("click HUDWindow OnHack", "wait 1", "click HackWindow OnClear10", "wait 1", "click HackWindow OnClear10", "wait 1",
+                "click HackWindow OnClear10", "wait 1", "click HackWindow OnClear10", "wait 3", "back", "wait 1", "screen");
+        }
+
         [Fact]
         public void TheEpisodeGateOpensAtOnceForCashAndTheEpisodeCompletePopupsFollow()
         {
             Login("Avery");
-            string screen = PlayTests.Play("click HUDWindow OnHack", "wait 1", "click HackWindow OnClear10", "wait 1", "click HackWindow OnClear10", "wait 1",
-                "click HackWindow OnClear10", "wait 1", "click HackWindow OnClear10", "wait 3", "back", "wait 1", "screen");
+            string screen = ClearTheFirstEpisode();
             Assert.Contains("40* (here), [gate 1 open], 41 locked", screen);
 
             screen = PlayTests.Play("tap LockBtnPrefab(Clone)", "wait 2", "click UnlockWindow OnImmediate", "click PopupWindow OnYes", "wait 3", "click PopupWindow OnYes", "wait 2", "screen");
@@ -122,9 +128,8 @@ namespace ProjectN.Tests
             foreach (var friend in friends)
                 Login(friend);
             Login("Avery");
-            string screen = PlayTests.Play("click HUDWindow OnHack", "wait 1", "click HackWindow OnClear10", "wait 1", "click HackWindow OnClear10", "wait 1",
-                "click HackWindow OnClear10", "wait 1", "click HackWindow OnClear10", "wait 3", "back", "wait 1", "tap LockBtnPrefab(Clone)", "wait 2",
-                "click UnlockWindow OnHelp", "wait 2", "screen");
+            ClearTheFirstEpisode();
+            string screen = PlayTests.Play("tap LockBtnPrefab(Clone)", "wait 2", "click UnlockWindow OnHelp", "wait 2", "screen");
             foreach (var friend in friends)
                 screen = PlayTests.Play("click RequestItem OnRequest " + Row(screen, "RequestWindow", friend), "click PopupWindow OnYes", "wait 3", "screen");
             foreach (var friend in friends)

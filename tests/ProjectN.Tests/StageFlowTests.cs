@@ -278,18 +278,30 @@ namespace ProjectN.Tests
             Assert.DoesNotContain("CountLbl: 7", screen);
         }
 
-        [Fact]
-        public void MiceThatGetThroughTheLastCellCountAndClearAMouseStage()
+        /// <summary>A guest clears the stages before this one with the debug window, then starts it from the map.</summary>
+        static string StartNewestStage(int number)
         {
             Start();
             Play("click TitleWindow OnGuest", "wait 5", "click HUDWindow OnHack");
-            for (int i = 0; i < 9; i++)
+            for (int i = 1; i < number; i++)
                 Play("click HackWindow OnClear1", "wait 1");
-            // Stage 10 is Mouse mode: chains of plain blocks never take a mouse, so only mice that get through count.
-            string screen = Play("back", "tap 10", "wait 1", "click StageInfoWindow OnStart", "wait 3", "click GameGoalWindow OnTouch", "wait 1");
-            Assert.Contains("CountLbl: 3", screen);
+            return Play("back", "tap " + number, "wait 1", "click StageInfoWindow OnStart", "wait 3", "click GameGoalWindow OnTouch", "wait 1");
+        }
+
+        /// <summary>Chains of three where the rule allows one (else anywhere) until the stage stops playing.</summary>
+        static void PlayOut(System.Func<int, int, bool> where)
+        {
             for (int i = 0; i < 200 && Stage.State.IsPlaying; i++)
-                Play(StageLogic.InputLock ? "wait 0.2" : Three(OffMice, OffMice) ?? Three(Any, Any), "wait 0.2");
+                Play(StageLogic.InputLock ? "wait 0.2" : Three(where, where) ?? Three(Any, Any), "wait 0.2");
+        }
+
+        [Fact]
+        public void MiceThatGetThroughTheLastCellCountAndClearAMouseStage()
+        {
+            // Stage 10 is Mouse mode: chains of plain blocks never take a mouse, so only mice that get through count.
+            string screen = StartNewestStage(10);
+            Assert.Contains("CountLbl: 3", screen);
+            PlayOut(OffMice);
             screen = Play("wait 10");
             Assert.Contains("Title: 스테이지 10 성공!", screen);
         }
@@ -297,18 +309,9 @@ namespace ProjectN.Tests
         [Fact]
         public void OutOfMovesAContinueForCashAddsFiveMovesOnceThenTheFailWindowOffersARetry()
         {
-            Start();
-            Play("click TitleWindow OnGuest", "wait 5", "click HUDWindow OnHack");
-            for (int i = 0; i < 4; i++)
-                Play("click HackWindow OnClear1", "wait 1");
             // Stage 5 is Jelly mode: chains of three off the jelly spend its 20 moves without reaching the goal.
-            Play("back", "tap 5", "wait 1", "click StageInfoWindow OnStart", "wait 3", "click GameGoalWindow OnTouch", "wait 1");
-            System.Action spendMoves = () =>
-            {
-                for (int i = 0; i < 200 && Stage.State.IsPlaying; i++)
-                    Play(StageLogic.InputLock ? "wait 0.2" : Three(OffJelly, OffJelly) ?? Three(Any, Any), "wait 0.2");
-            };
-            spendMoves();
+            StartNewestStage(5);
+            PlayOut(OffJelly);
             string screen = Play("wait 1");
             Assert.Contains("[GameAskContinueWindow]", screen);
             Assert.Contains("PriceLbl: 5", screen);
@@ -319,7 +322,7 @@ namespace ProjectN.Tests
             Assert.Equal(5, SessionManager.Session.UserState.Cash);
 
             // The one continue is used: the next fail goes straight to the fail bar and the fail window.
-            spendMoves();
+            PlayOut(OffJelly);
             screen = Play("wait 6");
             Assert.Contains("[ResultFailWindow]", screen);
             Assert.Contains("Header: 스테이지 5 실패!", screen);
