@@ -288,11 +288,24 @@ namespace ProjectN.Tests
             return Play("back", "tap " + number, "wait 1", "click StageInfoWindow OnStart", "wait 3", "click GameGoalWindow OnTouch", "wait 1");
         }
 
-        /// <summary>Chains of three where the rule allows one (else anywhere) until the stage stops playing.</summary>
+        /// <summary>Chains of three where the rule allows one (else anywhere, else the game's own draggable move)
+        /// until the stage stops playing.</summary>
         static void PlayOut(System.Func<int, int, bool> where)
         {
             for (int i = 0; i < 200 && Stage.State.IsPlaying; i++)
-                Play(StageLogic.InputLock ? "wait 0.2" : Three(where, where) ?? Three(Any, Any), "wait 0.2");
+                Play(StageLogic.InputLock ? "wait 0.2" : Three(where, where) ?? Three(Any, Any) ?? Draggable(), "wait 0.2");
+        }
+
+        static string Draggable()
+        {
+            // A mixable pair, or a flood-filled chain whose third block touches the second or else the first.
+            var blocks = BlockUtil.FindDraggableBlockList(Stage.Logic.Con1);
+            if (blocks == null)
+                return "wait 0.2";
+            if (blocks.Count > 2)
+                blocks = BlockUtil.IsNear(blocks[1].Column, blocks[1].Row, blocks[2].Column, blocks[2].Row)
+                    ? blocks.GetRange(0, 3) : new List<Block> { blocks[1], blocks[0], blocks[2] };
+            return "drag " + string.Join(" ", blocks.Select(b => b.Column + " " + b.Row));
         }
 
         [Fact]
