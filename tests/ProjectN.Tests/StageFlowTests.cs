@@ -266,14 +266,14 @@ namespace ProjectN.Tests
             // A chain beside the rock breaks it (when the board has none there, another chain changes the board first).
             System.Func<int, int, bool> besideRock = (col, row) => BlockUtil.IsNear(col, row, 3, 3);
             for (int i = 0; i < 5 && Three(besideRock, OffJelly) == null; i++)
-                Play(Three(OffJelly, OffJelly), "wait 3");
+                Play(Three(OffJelly, OffJelly) ?? Draggable(), "wait 3");
             screen = Play(Three(besideRock, OffJelly), "wait 3");
             Assert.NotEqual("rock", Row(screen, 3)[3]);
             Assert.Contains("CountLbl: 7", screen);
 
             // A chain over jelly takes its hp off the goal (when the board has none there, a chain off jelly changes it first).
             for (int i = 0; i < 5 && Three(OnJelly, Any) == null; i++)
-                Play(Three(OffJelly, OffJelly), "wait 3");
+                Play(Three(OffJelly, OffJelly) ?? Draggable(), "wait 3");
             screen = Play(Three(OnJelly, Any), "wait 3");
             Assert.DoesNotContain("CountLbl: 7", screen);
         }
