@@ -296,9 +296,10 @@ namespace ProjectN.Tests
                 Play(StageLogic.InputLock ? "wait 0.2" : Three(where, where) ?? Three(Any, Any) ?? Draggable(), "wait 0.2");
         }
 
+        /// <summary>The game's own draggable move as a drag command: a mixable pair, or the start of a flood-filled chain
+        /// (its third block touches the second or else the first).</summary>
         static string Draggable()
         {
-            // A mixable pair, or a flood-filled chain whose third block touches the second or else the first.
             var blocks = BlockUtil.FindDraggableBlockList(Stage.Logic.Con1);
             if (blocks == null)
                 return "wait 0.2";
