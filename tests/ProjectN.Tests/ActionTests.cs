@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using LanneRo.Convert;
 using ProjectN.GameAction;
 using ProjectN.Helper;
 using ProjectN.SessionContext;
+using ProjectN.State;
 using ProjectN.State.SubState.Data;
 using Xunit;
 
@@ -38,6 +40,21 @@ namespace ProjectN.Tests
             Run(new GameStart(0, new List<int>()), session);
 
             Assert.Equal(session.ActionTime, session.UserState.HeartModifiedTime);
+        }
+
+        [Fact]
+        public void HeartsSpentFromAboveTheCapRefillFromThatActionAndFullHeartsWaitForNothing()
+        {
+            int now = TestData.NewSession().ActionTime;
+            var state = JsonConverter.ToObject<UserState>("{\"Heart\":7,\"HeartModifiedTime\":" + (now - 4000) + "}");
+
+            Assert.True(state.ConsumeItem(Consts.ITEM_TYPE.HEART, 3, now));
+            Assert.Equal(4, state.Heart);
+            Assert.Equal(1800, state.CalculateNextHeartRefill(now));
+
+            state = JsonConverter.ToObject<UserState>("{\"Heart\":4,\"HeartModifiedTime\":" + (now - 2000) + "}");
+            Assert.Equal(0, state.CalculateNextHeartRefill(now));
+            Assert.Equal(5, state.Heart);
         }
 
         [Fact]
@@ -157,6 +174,7 @@ namespace ProjectN.Tests
             state.AddRequest(Request.CreateGiftHeart("f1", session.ActionTime));
 
             Assert.Equal(ERROR_CODE.ACCEPT_MESSAGE_NOT_FOUND, Run(new AcceptMessage(99), session));
+            Assert.Equal(ERROR_CODE.ACCEPT_MESSAGE_NOT_FOUND, Run(new AcceptHeartReq(99), session));
             Assert.Equal(ERROR_CODE.ACCEPT_MESSAGE_OVER_HEART, Run(new AcceptMessage(1), session));
 
             state.ConsumeItem(Consts.ITEM_TYPE.HEART, 1, session.ActionTime);

@@ -37,6 +37,32 @@ namespace ProjectN.Tests
             Assert.Equal(4000000000u, back.DataHash);
         }
 
+        class Odd
+        {
+            public enum Small : byte { A, B }
+            public Small Size { get; set; }
+            public short Count { get; set; }
+            public char Letter { get; set; }
+            public decimal Price { get; set; }
+            public DateTime When { get; set; }
+            public int this[int i] { get { return i; } set { } }
+            public string WriteOnly { set { } }
+        }
+
+        [Fact]
+        public void SmallNumbersEnumsOfOtherSizesAndDatesKeepTheirValueAndIndexersAreLeftOut()
+        {
+            var when = new DateTime(2026, 12, 14, 10, 0, 0);
+            string json = JsonConverter.ToJSON(new Odd { Size = Odd.Small.B, Count = 300, Letter = 'x', Price = 2.5m, When = when });
+            var back = JsonConverter.ToObject<Odd>(json);
+
+            Assert.Equal(Odd.Small.B, back.Size);
+            Assert.Equal(300, back.Count);
+            Assert.Equal('x', back.Letter);
+            Assert.Equal(2.5m, back.Price);
+            Assert.Equal(when, back.When);
+        }
+
         [Fact]
         public void MissingMembersTakeTheirDefaultValue()
         {

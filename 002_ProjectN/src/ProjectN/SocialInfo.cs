@@ -11,8 +11,7 @@ namespace ProjectN
         public override bool Equals(object obj)
         {
             SocialInfo other = obj as SocialInfo;
-            // If the other object's Uid is null, this line throws NullReferenceException.
-            if (other != null && other.Social == this.Social && other.Uid.Equals(this.Uid))
+            if (other != null && other.Social == this.Social && string.Equals(other.Uid, this.Uid))
             {
                 return true;
             }

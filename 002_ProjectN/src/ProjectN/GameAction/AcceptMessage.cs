@@ -83,6 +83,10 @@ namespace ProjectN.GameAction
 
         public override ERROR_CODE Run()
         {
+            var result = this.Try();
+            if (result != ERROR_CODE.SUCCESS)
+                return result;
+
             var recvRequest = this.SessionContext.UserState.Messages[this.MessageId];
 
             var sendMessage = Request.CreateGiftHeart(this.SessionContext.UserState.SocialInfo.Uid, this.SessionContext.ActionTime, 1);

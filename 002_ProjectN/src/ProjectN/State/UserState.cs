@@ -229,7 +229,7 @@ namespace ProjectN.State
 
 						// Leaving full starts the refill clock at this action, not at the last
 						// change.
-						if ( Heart == MaxHeart )
+						if ( Heart >= MaxHeart )
 							HeartModifiedTime = actionTime;
 						Heart -= value;
 						OnHeartChanged();
@@ -348,8 +348,8 @@ namespace ProjectN.State
                 return 0;
 
 			_updateHeart( time );
-			// Seconds until the next heart, e.g. clock 100 s old gives 1700.
-			return (HeartModifiedTime + 1800) - time;
+			// Seconds until the next heart, e.g. clock 100 s old gives 1700; 0 once the update fills the hearts.
+			return Heart >= MaxHeart ? 0 : (HeartModifiedTime + 1800) - time;
 		}
 
 		public int CalculateHeartFullRefill( int time = -1 )
@@ -361,8 +361,8 @@ namespace ProjectN.State
 
 			_updateHeart( time );
 			// Next heart plus 1800 s per remaining missing heart; e.g. Heart 2 of 5 with 1700 s
-			// left gives 1700 + 2*1800 = 5300.
-			return (HeartModifiedTime + 1800) - time + ((MaxHeart - (Heart+1)) * 1800);
+			// left gives 1700 + 2*1800 = 5300; 0 once the update fills the hearts.
+			return Heart >= MaxHeart ? 0 : (HeartModifiedTime + 1800) - time + ((MaxHeart - (Heart+1)) * 1800);
 		}
 
 		protected void OnHeartChanged()

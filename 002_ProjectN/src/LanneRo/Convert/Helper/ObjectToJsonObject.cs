@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using LanneRo.Types;
 using LanneRo.Convert;
@@ -33,6 +34,18 @@ namespace LanneRo.Convert.Helper
             else if (typ == typeof(long))
             {
                 return new JsonNumber((long)obj);
+            }
+            else if (typ == typeof(byte) || typ == typeof(sbyte) || typ == typeof(short) || typ == typeof(ushort) || typ == typeof(char))
+            {
+                return new JsonNumber(System.Convert.ToInt64(obj));
+            }
+            else if (typ == typeof(decimal))
+            {
+                return new JsonNumber((double)(decimal)obj);
+            }
+            else if (typ == typeof(DateTime))
+            {
+                return new JsonString(((DateTime)obj).ToString("o", CultureInfo.InvariantCulture), false);
             }
             else if (typ == typeof(float))
             {
@@ -90,7 +103,8 @@ namespace LanneRo.Convert.Helper
                 {
                     bool ignore = (property.GetCustomAttributes(typeof(JsonIgnoreAttribute), true).Length) == 1;
                     
-                    if (ignore)
+                    // Indexers and properties with no getter have no single value to write.
+                    if (ignore || property.GetIndexParameters().Length > 0 || property.GetGetMethod(true) == null)
                         continue;
 
                     bool not_readable = property.GetGetMethod() == null;
@@ -129,7 +143,7 @@ namespace LanneRo.Convert.Helper
             else if (typ.IsEnum)
             {
                 // Enums are written as their number, never their name.
-                return new JsonNumber((int)obj);
+                return new JsonNumber(System.Convert.ToInt64(obj));
             }
             else
             {
