@@ -204,6 +204,7 @@ namespace ProjectN.Game.Logic
                     PressedBlock(pressedCell, false);
                     prevCol = col;
                     prevRow = row;
+                    isMixedDrag = false;
                 }
                 else if (!draggedCells.Any(c => c.block == block))
                 {
