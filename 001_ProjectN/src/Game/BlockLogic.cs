@@ -1081,13 +1081,13 @@ namespace ProjectN.Game
 			
 			// First pass: any adjacent pair whose effects can be combined by dragging wins before
 			// a colour chain is looked for.
-			for (var col = 0; col < BlockConfig.Column - 1; col++)
+			for (var col = 0; col < BlockConfig.Column; col++)
 			{
-				for (var row = 0; row < BlockConfig.Row - 1; row++)
+				for (var row = 0; row < BlockConfig.Row; row++)
 				{
 					// 隣り合うもの
 					block1 = draggableBlocks[col, row];
-					block2 = draggableBlocks[col, row + 1];
+					block2 = CheckRange(col, row + 1) ? draggableBlocks[col, row + 1] : null;
 					if (block1 != null && block2 != null && LogicUtil.IsMixDrag(block1.Effect, block2.Effect))
 					{
 						return new List<Block>(){block1, block2};
@@ -1096,7 +1096,7 @@ namespace ProjectN.Game
 					
 					// 左上
 					block1 = draggableBlocks[col, row];
-					block2 = draggableBlocks[col + 1, row + (col % 2)];
+					block2 = CheckRange(col + 1, row + (col % 2)) ? draggableBlocks[col + 1, row + (col % 2)] : null;
 					if (block1 != null && block2 != null && LogicUtil.IsMixDrag(block1.Effect, block2.Effect))
 					{
 						return new List<Block>(){block1, block2};
@@ -1105,8 +1105,8 @@ namespace ProjectN.Game
 					// 右上
 					block1 = draggableBlocks[col, row];
 					add = row - 1 + (col % 2);
-					// A negative row is out of range, so that neighbour is treated as empty.
-					block2 = add >= 0 ? draggableBlocks[col + 1, add] : null;
+					// A neighbour off the board is out of range, so it is treated as empty.
+					block2 = CheckRange(col + 1, add) ? draggableBlocks[col + 1, add] : null;
 					if (block1 != null && block2 != null && LogicUtil.IsMixDrag(block1.Effect, block2.Effect))
 					{
 						return new List<Block>(){block1, block2};

@@ -164,14 +164,14 @@ namespace ProjectN.Game.Logic
 
             Block b1 = null;
             Block b2 = null;
-            // Loops stop one short of the last column and row so col + 1 and row + 1 stay in
-            // bounds; pairs that touch only the last column or row are never checked.
-            for (int col = 0; col < BlockConfig.Column - 1; col++)
+            // Every cell is checked; a neighbour off the board (col + 1 or row + 1 past the last)
+            // counts as empty.
+            for (int col = 0; col < BlockConfig.Column; col++)
             {
-                for (int row = 0; row < BlockConfig.Row - 1; row++)
+                for (int row = 0; row < BlockConfig.Row; row++)
                 {
                     b1 = draggableBlocks[col, row];
-                    b2 = draggableBlocks[col, row + 1];
+                    b2 = BlockUtil.CheckRange(col, row + 1) ? draggableBlocks[col, row + 1] : null;
                     if (b1 != null && b2 != null && LogicUtil.IsMixDrag(b1.Effect, b2.Effect))
                     {
                         return new List<Block>(){b1, b2};
@@ -180,7 +180,7 @@ namespace ProjectN.Game.Logic
                     b1 = draggableBlocks[col, row];
                     // Checks the right-hand neighbour on the next column; on odd columns it sits
                     // one row lower, so row + col % 2 picks row or row + 1.
-                    b2 = draggableBlocks[col + 1, row + col % 2];
+                    b2 = BlockUtil.CheckRange(col + 1, row + col % 2) ? draggableBlocks[col + 1, row + col % 2] : null;
                     if (b1 != null && b2 != null && LogicUtil.IsMixDrag(b1.Effect, b2.Effect))
                     {
                         return new List<Block>(){b1, b2};
@@ -188,10 +188,10 @@ namespace ProjectN.Game.Logic
 
                     b1 = draggableBlocks[col, row];
                     // Checks the other next-column neighbour: on even columns it sits one row
-                    // higher (row - 1), on odd columns it shares the row. A negative index yields
-                    // no neighbour.
+                    // higher (row - 1), on odd columns it shares the row. An index off the board
+                    // yields no neighbour.
                     int index = (col % 2 == 0 ? row - 1 : row);
-                    b2 = index >= 0 ? draggableBlocks[col + 1, index] : null;
+                    b2 = BlockUtil.CheckRange(col + 1, index) ? draggableBlocks[col + 1, index] : null;
                     if (b1 != null && b2 != null && LogicUtil.IsMixDrag(b1.Effect, b2.Effect))
                     {
                         return new List<Block>(){b1, b2};
