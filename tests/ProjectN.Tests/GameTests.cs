@@ -69,6 +69,32 @@ namespace ProjectN.Tests
         }
 
         [Fact]
+        public void AMixablePairInTheLastColumnIsAMoveAndTheIdleHint()
+        {
+            // five colours, so no plain chain is long enough to be hinted before a pair
+            var controller = StartStage("click StageMakerForm OnSet NumBlock=5", "tap 7.a1", "touch 6 2", "tap 8.b1", "touch 6 3");
+            var pair = controller.Logic.Con.Where(b => b.Effect == Block.Effects.Line);
+
+            PlayTests.Play("wait 2");
+
+            Assert.Equal(pair, BlockUtil.FindDraggableBlockList(controller.Logic.Con1));
+            Assert.All(pair, b => Assert.True(Holoville.HOTween.HOTween.IsTweening(b)));
+        }
+
+        [Fact]
+        public void DraggingBackOffAMixPairLetsTheChainGoOn()
+        {
+            var controller = StartStage("tap 7.a1", "touch 3 3", "tap 8.b1", "touch 3 4", "tap 1.a", "touch 3 2", "touch 3 1");
+            var plain = new HashSet<Block> { controller.Logic.Con.GetBlock(3, 2), controller.Logic.Con.GetBlock(3, 1) };
+            var deleted = new HashSet<Block>();
+            controller.Logic.DeleteBlockEvent += b => deleted.Add(b);
+
+            PlayTests.Play("drag 3 3 3 4 3 3 3 2 3 1", "wait 3");
+
+            Assert.Subset(deleted, plain);
+        }
+
+        [Fact]
         public void PreStageBoostOfExtraMovesIsGivenOnce()
         {
             var controller = StartStage();
