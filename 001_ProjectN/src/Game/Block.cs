@@ -111,7 +111,7 @@ namespace ProjectN.Game
         /// This is static, so the limit of one landing sound per second is shared by every block
         /// rather than kept per tile.
         /// </summary>
-        static float lastPlaySoundTime_s = Time.time;
+        static float lastPlaySoundTime_s;
 
         public void Awake()
         {
@@ -365,7 +365,7 @@ namespace ProjectN.Game
         public float Rotation
         {
             set { Image.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, value)); }
-            get { return Image.transform.localRotation.z; }
+            get { return Image.transform.localRotation.eulerAngles.z; }
         }
 
         public bool IsDie
