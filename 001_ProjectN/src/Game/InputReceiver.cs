@@ -349,8 +349,8 @@ namespace ProjectN.Game
 					}
 
 					// Click fires only while the total movement since the press stays under the
-					// drag threshold. It is dispatched after DragEnd and before Release.
-					if (currentTouch.totalDelta.magnitude < drag) {
+					// click threshold. It is dispatched after DragEnd and before Release.
+					if (currentTouch.totalDelta.magnitude < click) {
 						EventDispatch(InputState.Click, pos);
 					}
 
