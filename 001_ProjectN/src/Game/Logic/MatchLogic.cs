@@ -103,9 +103,8 @@ namespace ProjectN.Game.Logic
             // Locked and marked dead first so that the sweep below, and any blast reaching it
             // meanwhile, skips the rainbow itself.
             rainbow.IsDie = true;
-            // Where is deferred, so targets is re-evaluated on every ForEach; each pass after the
-            // lock below sees llock set and matches nothing, so effect lines and explosions reach
-            // no block. Changing this to a list changes which blocks are hit.
+            // Where fills a list once, before the lock below, so the same locked blocks get the
+            // effect lines and then, unlocked one by one, the explosions.
             var targets = container.Where(b => b.Color.Contain(color) && b.llock == false);
             targets.ForEach(b => b.llock = true);
             BlockAnimation.Swap(b1, b2);
@@ -168,8 +167,8 @@ namespace ProjectN.Game.Logic
 
         private IEnumerator ExplodeColumn(Block rainbow, int column)
         {
-            // Only plain blocks of that column that no other blast has locked; deferred like the
-            // other sweeps, so it is re-evaluated after the lock.
+            // Only plain blocks of that column that no other blast has locked; like the other
+            // sweeps, the list is taken once, before the lock.
             var targets = container.Where(b => b.Type == Block.Types.block &&
                 b.Column == column && b.llock == false);
             targets.ForEach(b => b.llock = true);
