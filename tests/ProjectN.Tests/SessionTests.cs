@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
 using System.Text;
+using System.Threading.Tasks;
 using Galnovik.Util;
 using ProjectN.Client.Network;
 using ProjectN.GameAction;
 using ProjectN.Helper;
 using ProjectN.Packet;
+using ProjectN.Packet.Response;
+using ProjectN.State;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +60,59 @@ namespace ProjectN.Tests
                 Engine.PrefsPath = defaultPrefs;
                 File.Delete(prefs);
             }
+        }
+
+        [Fact]
+        public void ASyncReplyWithoutAContentLengthIsRead()
+        {
+            var results = new List<BaseAction.ERROR_CODE>();
+            using (HttpListener server = StartSession())
+            {
+                Push(new DailyReward(), results);
+                Task<HttpListenerContext> sync = server.GetContextAsync();
+                RunUntil(() => sync.IsCompleted);
+                sync.Result.Response.SendChunked = true;
+                Reply(sync.Result, 1);
+                RunUntil(() => results.Count > 0);
+            }
+
+            Assert.Equal(new[] { BaseAction.ERROR_CODE.SUCCESS }, results);
+        }
+
+        /// <summary>A logged-in session whose syncs reach this listener on the game server's address.</summary>
+        static HttpListener StartSession()
+        {
+            PlayTests.Start();
+            SessionManager.Session.UserState = TestData.NewSession().UserState;
+            NetworkBehaviour.Instance.SetLoginInfo("token-1");
+            var server = new HttpListener();
+            server.Prefixes.Add(OUtil.ServerUrl);
+            server.Start();
+            return server;
+        }
+
+        static void Push(BaseAction action, List<BaseAction.ERROR_CODE> results)
+        {
+            ActionHelper.InitSessionContext(action);
+            NetworkBehaviour.Instance.PushAction(action, (code, done) => results.Add(code));
+        }
+
+        /// <summary>Runs frames until done (at most ten seconds).</summary>
+        static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+                Player.Frames.Run(0.1f);
+        }
+
+        /// <summary>Answers a sync: the action with this id ran on the server.</summary>
+        static void Reply(HttpListenerContext sync, int actionId)
+        {
+            var reply = new SyncResponse { Results = new List<ActionExecuteResult> { new ActionExecuteResult { ActionId = actionId, RunResult = BaseAction.ERROR_CODE.SUCCESS } }, UserState = SessionManager.Session.UserState };
+            byte[] bytes = Encoding.UTF8.GetBytes(LanneRo.Convert.JsonConverter.ToJSON(reply));
+            if (!sync.Response.SendChunked)
+                sync.Response.ContentLength64 = bytes.Length;
+            sync.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            sync.Response.Close();
         }
 
         [Fact]

@@ -185,16 +185,11 @@ namespace ProjectN.Client.Network
 
 				WebResponse response = asyncParam.WebRequest.EndGetResponse(ar);
 
-				int theSize = (int)response.ContentLength;
-				int currSize = 0;
-				byte[] theBuffer = new byte[theSize];
+				byte[] theBuffer;
 				using (Stream responseStream = response.GetResponseStream()) {
-					while (true) {
-						int size = responseStream.Read(theBuffer, currSize, theSize - currSize);
-						currSize += size;
-						if (size == 0 || currSize >= theSize)
-							break;
-					}
+					MemoryStream theStream = new MemoryStream();
+					responseStream.CopyTo(theStream);
+					theBuffer = theStream.ToArray();
 				}
 
 				string resultData = null;
