@@ -79,6 +79,24 @@ namespace ProjectN.Tests
             Assert.Equal(new[] { BaseAction.ERROR_CODE.SUCCESS }, results);
         }
 
+        [Fact]
+        public void AServerActionPushedDuringASyncLetsThatSyncFinish()
+        {
+            var results = new List<BaseAction.ERROR_CODE>();
+            using (HttpListener server = StartSession())
+            {
+                Push(new DailyReward(), results);
+                Task<HttpListenerContext> sync = server.GetContextAsync();
+                RunUntil(() => sync.IsCompleted);
+                Push(new FriendRank(1, new List<string>()), new List<BaseAction.ERROR_CODE>());
+                Player.Frames.Run(0.1f);
+                Reply(sync.Result, 1);
+                RunUntil(() => results.Count > 0);
+            }
+
+            Assert.Equal(new[] { BaseAction.ERROR_CODE.SUCCESS }, results);
+        }
+
         /// <summary>A logged-in session whose syncs reach this listener on the game server's address.</summary>
         static HttpListener StartSession()
         {

@@ -60,8 +60,6 @@ namespace ProjectN.Client.Network
 				{ ActionName = action.GetType().Name, Action = action, Args = args, ExecuteTime = action.SessionContext.ActionTime, ActionId = ++this.ActionId, ActionCallback = server_callback});
 			if (action.RunOnServer)
 			{
-				if (this.Locked && RequestQueue.Count == 0)
-					AbortRequest();
 				SyncNow();
 			}
 
