@@ -13,6 +13,7 @@ using ProjectN.Helper;
 using ProjectN.Packet;
 using ProjectN.Packet.Response;
 using ProjectN.State;
+using ProjectN.Window;
 using UnityEngine;
 using Xunit;
 
@@ -131,6 +132,24 @@ namespace ProjectN.Tests
                 sync.Response.ContentLength64 = bytes.Length;
             sync.Response.OutputStream.Write(bytes, 0, bytes.Length);
             sync.Response.Close();
+        }
+
+        [Fact]
+        public void TheLanguageChosenInTheOptionsIsTheOneTheTextsUse()
+        {
+            PlayTests.Start();
+            try
+            {
+                new GameObject("LocaleWindow").AddComponent<LocaleWindow>().OnKr();
+                PlayTests.Play("wait 1", "click PopupWindow OnYes", "wait 1");
+
+                Assert.Equal("현재 버전: {0}", Galnovik.L10n._("현재 버전: {0}"));
+            }
+            finally
+            {
+                // The language the other tests see: the stand-in device is Korean, which gets English.
+                Galnovik.L10n.language = SystemLanguage.English;
+            }
         }
 
         [Fact]
