@@ -363,8 +363,7 @@ namespace ProjectN.Helper
                 if (result)
                 {
                     ActionHelper.RunAction(new SendUnlockEpisode(uid, episodeID));
-                    // This tracks under the same "Send_Heart" event name as RunSendHeart.
-                    Tracker.SocialAction("Send_Heart");
+                    Tracker.SocialAction("Send_UnlockRequest");
                 }
 
                 if (callback != null)
@@ -524,14 +523,14 @@ namespace ProjectN.Helper
         }
         
         /// <summary>
-        /// The RunAction result is ignored: the boost is tracked and true is returned even when the
-        /// action fails.
+        /// The boost is tracked and true is returned only when the use action succeeds.
         /// </summary>
         public static bool UseBoost(StageState state, ITEM_TYPE type)
         {
             UseBoost action = new UseBoost((int)type);
 
-            ActionHelper.RunAction(action);
+            if (ActionHelper.RunAction(action) != BaseAction.ERROR_CODE.SUCCESS)
+                return false;
 
             Tracker.UseBoost(state.level, type.ToString());
             

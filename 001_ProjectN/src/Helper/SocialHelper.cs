@@ -15,8 +15,7 @@ namespace ProjectN.Helper
 		private const string EMPTY_NAME = "익명의 친구";
 		
 		/// <summary>
-		/// Cached on first read and never cleared here, so after switching accounts it can still
-		/// return the previous UID.
+		/// Cached on first read until the next game login clears it (ResetFriendListCache).
 		/// </summary>
 		public static string UserUid
 		{
@@ -131,6 +130,8 @@ namespace ProjectN.Helper
 		{
 			friendList = null;
 			nonFriendList = null;
+			cachedUid = null;
+			cachedUserName = null;
 		}
 		
 		#region ZUI 관련
