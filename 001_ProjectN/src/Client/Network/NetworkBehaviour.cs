@@ -383,9 +383,9 @@ namespace ProjectN.Client.Network
 		{
 			try {
 				RequestWithCallbackWrapper request = state as RequestWithCallbackWrapper;
-				request.RequestCallback.DynamicInvoke(ErrorCode.Timeout, null);
-
 				RequestQueue.RemoveAt(0);
+
+				request.RequestCallback.DynamicInvoke(ErrorCode.Timeout, null);
 
 				WebException webEx = e as WebException;
 				if (webEx != null && webEx.Response != null) {
