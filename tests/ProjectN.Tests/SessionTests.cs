@@ -98,6 +98,38 @@ namespace ProjectN.Tests
             Assert.Equal(new[] { BaseAction.ERROR_CODE.SUCCESS }, results);
         }
 
+        [Fact]
+        public void AnActionTakenDuringASyncStaysInTheState()
+        {
+            TakeDuringASync(new GameSkip(1, 1));
+
+            Assert.True(SessionManager.Session.UserState.Episode.IsClearedStage(1));
+        }
+
+        [Fact]
+        public void AnActionTakenDuringASyncStaysSavedForTheNextStart()
+        {
+            TakeDuringASync(new GameSkip(1, 1));
+
+            Assert.Equal("GameSkip", SessionManager.Instance.RestoreActions().Last().ActionName);
+        }
+
+        /// <summary>Takes the action while the sync of a server action is in flight, then that sync ends without it.</summary>
+        static void TakeDuringASync(BaseAction action)
+        {
+            var results = new List<BaseAction.ERROR_CODE>();
+            using (HttpListener server = StartSession())
+            {
+                Push(new DailyReward(), results);
+                Task<HttpListenerContext> sync = server.GetContextAsync();
+                RunUntil(() => sync.IsCompleted);
+                UserState serverState = LanneRo.Convert.JsonConverter.ToObject<UserState>(LanneRo.Convert.JsonConverter.ToJSON(SessionManager.Session.UserState));
+                ActionHelper.RunAction(action);
+                Reply(sync.Result, 1, serverState);
+                RunUntil(() => results.Count > 0);
+            }
+        }
+
         /// <summary>A logged-in session whose syncs reach this listener on the game server's address.</summary>
         static HttpListener StartSession()
         {
@@ -124,9 +156,9 @@ namespace ProjectN.Tests
         }
 
         /// <summary>Answers a sync: the action with this id ran on the server.</summary>
-        static void Reply(HttpListenerContext sync, int actionId)
+        static void Reply(HttpListenerContext sync, int actionId, UserState state = null)
         {
-            var reply = new SyncResponse { Results = new List<ActionExecuteResult> { new ActionExecuteResult { ActionId = actionId, RunResult = BaseAction.ERROR_CODE.SUCCESS } }, UserState = SessionManager.Session.UserState };
+            var reply = new SyncResponse { Results = new List<ActionExecuteResult> { new ActionExecuteResult { ActionId = actionId, RunResult = BaseAction.ERROR_CODE.SUCCESS } }, UserState = state ?? SessionManager.Session.UserState };
             byte[] bytes = Encoding.UTF8.GetBytes(LanneRo.Convert.JsonConverter.ToJSON(reply));
             if (!sync.Response.SendChunked)
                 sync.Response.ContentLength64 = bytes.Length;

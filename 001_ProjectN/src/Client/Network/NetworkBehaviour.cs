@@ -431,9 +431,11 @@ namespace ProjectN.Client.Network
 					maxActionIdReceived = aer.ActionId;
 			}
 
-			for (int i = 0; i < ActionQueue.Count; ++i)
+			// Actions pushed while this sync was in flight are not in it either.
+			List<ActionWithCallbackWrapper> rerunQueue = ActionQueue.Concat(ReservedActionQueue).ToList();
+			for (int i = 0; i < rerunQueue.Count; ++i)
 			{
-				ActionWithCallbackWrapper awc = ActionQueue[i];
+				ActionWithCallbackWrapper awc = rerunQueue[i];
 				if (awc.ActionId > maxActionIdReceived)
 				{
 					BaseAction action = awc.Action;
@@ -495,7 +497,7 @@ namespace ProjectN.Client.Network
 			LastActionId = maxActionIdReceived;
 			ActionQueue = leftQueue;
 
-			SessionManager.Instance.SaveTokenAndActions(AccessToken, ActionQueue);
+			SessionManager.Instance.SaveTokenAndActions(AccessToken, ActionQueue.Concat(ReservedActionQueue).ToList());
 
 			Unlock();
 		}
