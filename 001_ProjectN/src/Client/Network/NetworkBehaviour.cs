@@ -60,8 +60,6 @@ namespace ProjectN.Client.Network
 				{ ActionName = action.GetType().Name, Action = action, Args = args, ExecuteTime = action.SessionContext.ActionTime, ActionId = ++this.ActionId, ActionCallback = server_callback});
 			if (action.RunOnServer)
 			{
-				if (this.Locked && RequestQueue.Count == 0)
-					AbortRequest();
 				SyncNow();
 			}
 
@@ -185,16 +183,11 @@ namespace ProjectN.Client.Network
 
 				WebResponse response = asyncParam.WebRequest.EndGetResponse(ar);
 
-				int theSize = (int)response.ContentLength;
-				int currSize = 0;
-				byte[] theBuffer = new byte[theSize];
+				byte[] theBuffer;
 				using (Stream responseStream = response.GetResponseStream()) {
-					while (true) {
-						int size = responseStream.Read(theBuffer, currSize, theSize - currSize);
-						currSize += size;
-						if (size == 0 || currSize >= theSize)
-							break;
-					}
+					MemoryStream theStream = new MemoryStream();
+					responseStream.CopyTo(theStream);
+					theBuffer = theStream.ToArray();
 				}
 
 				string resultData = null;
@@ -390,9 +383,9 @@ namespace ProjectN.Client.Network
 		{
 			try {
 				RequestWithCallbackWrapper request = state as RequestWithCallbackWrapper;
-				request.RequestCallback.DynamicInvoke(ErrorCode.Timeout, null);
-
 				RequestQueue.RemoveAt(0);
+
+				request.RequestCallback.DynamicInvoke(ErrorCode.Timeout, null);
 
 				WebException webEx = e as WebException;
 				if (webEx != null && webEx.Response != null) {
@@ -438,9 +431,11 @@ namespace ProjectN.Client.Network
 					maxActionIdReceived = aer.ActionId;
 			}
 
-			for (int i = 0; i < ActionQueue.Count; ++i)
+			// Actions pushed while this sync was in flight are not in it either.
+			List<ActionWithCallbackWrapper> rerunQueue = ActionQueue.Concat(ReservedActionQueue).ToList();
+			for (int i = 0; i < rerunQueue.Count; ++i)
 			{
-				ActionWithCallbackWrapper awc = ActionQueue[i];
+				ActionWithCallbackWrapper awc = rerunQueue[i];
 				if (awc.ActionId > maxActionIdReceived)
 				{
 					BaseAction action = awc.Action;
@@ -502,7 +497,7 @@ namespace ProjectN.Client.Network
 			LastActionId = maxActionIdReceived;
 			ActionQueue = leftQueue;
 
-			SessionManager.Instance.SaveTokenAndActions(AccessToken, ActionQueue);
+			SessionManager.Instance.SaveTokenAndActions(AccessToken, ActionQueue.Concat(ReservedActionQueue).ToList());
 
 			Unlock();
 		}
