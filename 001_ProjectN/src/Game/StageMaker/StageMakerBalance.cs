@@ -100,24 +100,24 @@ namespace ProjectN.Game.StageMaker
 
 				yield return new WaitForSeconds( 1f );
 
-				// A Leave result ends the loop early, but the averages below still divide by the
-				// full count, so they come out lower than the games actually played.
-				if ( this.isLeave  ) break;
-
 				++i;
+
+				// A Leave result ends the loop early; the averages below divide by the games
+				// played, the left one included, as Record counted it.
+				if ( this.isLeave  ) break;
 			}
 
 			// count of zero skips the loop and makes every average NaN.
-			float successRate	=	this.succ	/	(float)	count;
-			float scoreAvg		=	this.score	/	(float)	count;
-			float starAvg		=	this.star	/	(float)	count;
-			float trunAvg		=	this.trun	/	(float)	count;
+			float successRate	=	this.succ	/	(float)	i;
+			float scoreAvg		=	this.score	/	(float)	i;
+			float starAvg		=	this.star	/	(float)	i;
+			float trunAvg		=	this.trun	/	(float)	i;
 
 			string diff			=	GetDifficultyText( successRate );
 
 			// Integer division: 10 games with 3 clears and 2 nearly-clears give 7 / 2 = 3. Max
 			// keeps the divisor at least 1.
-			int fuuuAvg		=	(count - succ) / Mathf.Max(this.numNearlyClear, 1);
+			int fuuuAvg		=	(i - succ) / Mathf.Max(this.numNearlyClear, 1);
 
 			var bd = new StageMakerBalanceData() {
 				id		= stageid,
