@@ -228,9 +228,9 @@ namespace ProjectN.Game.Logic
 				return;
 			}
 			data = state.data.tutorials[cur];
-			// A null step stops the run without calling End, so the popup stays open and
-			// isTutorial stays true.
+			// A null step ends the run as the end of the list does.
 			if (data == null) {
+				End();
 				return;
 			}
 			
@@ -243,9 +243,10 @@ namespace ProjectN.Game.Logic
 			CreateBlocker();
 			CreateModule(data.skip);
 			// If no module fits the step type (for example the obsolete arrow_ok) or Begin fails,
-			// the tutorial ends, and the next check leaves the loop because module is now null.
+			// the tutorial ends and the loop is left.
 			if (module == null || module.Begin() == false ) {
 				End();
+				yield break;
 			}
 			while( true ) {
 				
