@@ -114,7 +114,7 @@ namespace ProjectN.Game.Logic
                         {
                             if (state.data.ModeType == ModeTypes.Collect)
                             {
-                                // tmp flips for each cell on every use, so diagonal refills
+                                // tmp flips for each cell once a pass, so diagonal refills
                                 // alternate left and right instead of always favouring one side.
                                 // radd corrects the row for the offset of odd columns.
                                 var radd = col % 2;
@@ -168,7 +168,10 @@ namespace ProjectN.Game.Logic
                                 {
                                     var radd = col % 2;
                                     var cadd = tmp[col, row] ? 1 : -1;
-                                    tmp[col, row] = !tmp[col, row];
+                                    if (state.data.ModeType != ModeTypes.Collect)
+                                    {
+                                        tmp[col, row] = !tmp[col, row];
+                                    }
 
                                     if (swapBlock == null)
                                     {
