@@ -106,9 +106,9 @@ namespace ProjectN.Game
 			warpStack.Clear();
 
 			
-			// Any tk2dUIMask already under the parent is taken back into the warp pool so a
-			// restart does not leave stale warps active.
-			blockParent.GetComponentsInChildren<tk2dUIMask>().ToList().ForEach(w => {
+			// Any tk2dUIMask already under the parent, pooled or not, is taken back into the warp
+			// pool so a restart neither leaves stale warps active nor loses the pooled ones.
+			blockParent.GetComponentsInChildren<tk2dUIMask>(true).ToList().ForEach(w => {
 				PushWarp(w.gameObject);
 			});
 
