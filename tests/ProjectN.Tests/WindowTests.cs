@@ -1,4 +1,14 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using ProjectN.Game;
+using ProjectN.Session;
+using ProjectN.State;
 using ProjectN.Window;
+using ProjectN.Window.Component;
 using UnityEngine;
 using Xunit;
 
@@ -43,6 +53,85 @@ namespace ProjectN.Tests
 
             Assert.False(answer);
             Assert.Null(manager.Get<PopupWindow>());
+        }
+
+        static int ShieldsUp()
+        {
+            return Engine.Objects.Count(o => o.activeInHierarchy && o.GetComponent<ShieldWindow>() != null);
+        }
+
+        [Fact]
+        public void APopupOpenedTwiceLeavesNoShieldUpOnceItCloses()
+        {
+            Engine.Reset();
+            WindowManager manager = WindowManager.Instance;
+            manager.OpenYesPopup("first");
+            manager.OpenYesPopup("second");
+            Engine.Run(1f);
+
+            manager.Get<PopupWindow>().OnYes();
+            Engine.Run(1f);
+
+            Assert.Null(manager.Get<PopupWindow>());
+            Assert.Equal(0, ShieldsUp());
+        }
+
+        [Fact]
+        public void APopupOpenedAgainWhileItSlidesOutStaysOpenBehindOneShield()
+        {
+            Engine.Reset();
+            WindowManager manager = WindowManager.Instance;
+            manager.OpenYesPopup("first");
+            Engine.Run(1f);
+            manager.Get<PopupWindow>().OnYes();
+            Engine.Run(0.1f);
+
+            manager.OpenImmediate<PopupWindow>(PopupWindow.PopupTypes.Yes, "second", "확인", null);
+            Engine.Run(1f);
+
+            PopupWindow popup = manager.Get<PopupWindow>();
+            Assert.NotNull(popup);
+            Assert.True(popup.gameObject.activeInHierarchy);
+            Assert.Equal(1, ShieldsUp());
+        }
+
+        static WindowManager Initialized()
+        {
+            Engine.Reset();
+            WindowManager manager = WindowManager.Instance;
+            manager.StartCoroutine(manager.Initialize());
+            Engine.Run(0.2f);
+            return manager;
+        }
+
+        [Fact]
+        public void OpeningTheShownBodyWindowAgainKeepsItShown()
+        {
+            WindowManager manager = Initialized();
+            manager.OpenImmediate<StageMakerWindow>();
+            Engine.Run(0.1f);
+
+            manager.OpenImmediate<StageMakerWindow>();
+            Engine.Run(0.1f);
+
+            Assert.NotNull(manager.Get<StageMakerWindow>());
+        }
+
+        [Fact]
+        public void AQueuedCloseOfAReplacedBodyWindowLeavesTheShownOneCurrent()
+        {
+            // As the editor does when a test play ends: the game window's close is queued, the palette opens at once.
+            WindowManager manager = Initialized();
+            manager.OpenImmediate<GameWindow>();
+            Engine.Run(0.1f);
+            manager.Close<GameWindow>();
+            manager.OpenImmediate<StageMakerWindow>();
+            Engine.Run(0.1f);
+
+            manager.OpenImmediate<GameWindow>();
+            Engine.Run(0.1f);
+
+            Assert.Null(manager.Get<StageMakerWindow>());
         }
     }
 }

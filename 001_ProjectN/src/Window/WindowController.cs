@@ -259,7 +259,8 @@ namespace ProjectN.Window
                 case LayerType.Body:
                     // Only one body window is shown at a time. The old one's close starts as its
                     // own coroutine and is not awaited, so its hide tween overlaps this open.
-                    if (curWindow)
+                    // Reopening the current body window closes nothing.
+                    if (curWindow && curWindow != window)
                     {
                         Close(curWindow.GetType());
                     }
@@ -287,7 +288,11 @@ namespace ProjectN.Window
 
             if (data.shieldType != ShieldType.None)
             {
-                window.shield = ShieldPull();
+                // A window opened again before its close has finished keeps the shield it holds.
+                if (window.shield == null)
+                {
+                    window.shield = ShieldPull();
+                }
                 window.shield.Order = order - 1;
                 window.shield.ShowShield(data.shieldType, data.tweenType);
             }
@@ -353,7 +358,10 @@ namespace ProjectN.Window
             switch (data.layerType)
             {
                 case LayerType.Body:
-                    curWindow = null;
+                    if (curWindow == window)
+                    {
+                        curWindow = null;
+                    }
                     break;
 
                 case LayerType.Popup:
@@ -372,9 +380,9 @@ namespace ProjectN.Window
             if(tweenTime_s > 0)
                 yield return new WaitForSeconds(tweenTime_s);
 
-            // Skips the teardown if another open arrived while the hide tween was running. The
-            // window has already been hidden here, though.
-            if (data.isSingle && data.numOpened != 0)
+            // Skips the teardown if another open arrived while the hide tween was running: a
+            // single window counts it, any other popup is back in the stack.
+            if ((data.isSingle && data.numOpened != 0) || popupStack.Contains(window))
             {
                 yield break;
             }
@@ -395,6 +403,7 @@ namespace ProjectN.Window
             if (shield)
             {
                 ShieldPush(shield);
+                window.shield = null;
             }
             hasChanged = true;
             data.state = WindowStates.Close;
