@@ -133,5 +133,45 @@ namespace ProjectN.Tests
 
             Assert.Null(manager.Get<StageMakerWindow>());
         }
+
+        [Fact]
+        public void ARecycledPrideRowDropsTheEarlierFriendsPictureArrivingLate()
+        {
+            Engine.Reset();
+            SessionManager.Session.UserState = UserState.Create();
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://localhost:" + port + "/");
+            listener.Start();
+            string file = Path.GetTempFileName();
+            try
+            {
+                var request = listener.GetContextAsync();
+                var row = new GameObject("row").AddComponent<PrideFriendItem>();
+                row.ProfileTexture = new GameObject("picture").AddComponent<UITexture>();
+                row.Setup(new ClientFriendState("a") { Name = "A", ImageUrl = "http://localhost:" + port + "/a.png" });
+                row.Setup(new ClientFriendState("b") { Name = "B", ImageUrl = new Uri(file).AbsoluteUri });
+                Engine.Run(0.1f);
+                Texture picture = row.ProfileTexture.mainTexture;
+                Assert.NotNull(picture);
+
+                request.Result.Response.Close();
+                for (int i = 0; i < 20; i++)
+                {
+                    Thread.Sleep(25);
+                    Engine.Run(0.02f);
+                }
+
+                Assert.Same(picture, row.ProfileTexture.mainTexture);
+            }
+            finally
+            {
+                listener.Close();
+                File.Delete(file);
+            }
+        }
     }
 }

@@ -22,9 +22,9 @@ namespace ProjectN.Window.Component
 			OOO.Set(NameLabel, friendState.Name);
 			OOO.Load(friendState.ImageUrl, delegate(string resUrl, Texture2D resTex)
 			{
-				// The check uses the state's current URL, so a download for an outdated URL is
-				// dropped.
-				if (friendState.ImageUrl == resUrl)
+				// The check uses the URL of the friend the row shows now, so a download for an
+				// earlier friend of a recycled row is dropped.
+				if (this.friendState.ImageUrl == resUrl)
 				{
 					OOO.Set(ProfileTexture, resTex);
 					OOO.TweenAlpha(ProfileTexture, 0f, 1.0f, 1.0f);
