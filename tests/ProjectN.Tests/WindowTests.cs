@@ -173,5 +173,26 @@ namespace ProjectN.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void AGateButtonBackFromAnOpenedGateShowsTheLockedSpriteOnAClosedGate()
+        {
+            Engine.Reset();
+            SessionManager.Session.UserState = UserState.Create();
+            SessionManager.Session.UserState.Episode.LastUnlockIndex = 1;
+            var layer = OOO.Create<WorldmapObjectLayer>("Windows/WorldmapObjectLayer");
+            layer.WorldmapData = new WorldmapData();
+            layer.WorldmapData.MapPoints.Add(new WorldmapData.MapPoint(1, 0, new WorldmapData.Pos2D(320, 100), WorldmapData.MapPoint.Type.Lock));
+            layer.WorldmapData.MapPoints.Add(new WorldmapData.MapPoint(2, 1, new WorldmapData.Pos2D(320, 2000), WorldmapData.MapPoint.Type.Lock));
+            layer.Init();
+
+            // The opened gate scrolls out of view and its button serves the closed one.
+            layer.DynamicLoad(0, 1000);
+            layer.DynamicLoad(1500, 2500);
+
+            var gate = layer.GetComponentsInChildren<StageIDStore>().Single(p => p != layer.LockBtnPrefab && p.GetComponent<StageButton>() == null);
+            Assert.Equal(1, gate.IDData);
+            Assert.Equal(layer.LockBtnPrefab.GetComponent<OUIButton>().normalSprite, gate.GetComponent<OUIButton>().normalSprite);
+        }
     }
 }

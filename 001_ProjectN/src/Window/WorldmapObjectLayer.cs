@@ -781,9 +781,13 @@ namespace ProjectN.Window
 			// 이전 unlock 의 경우에는 스프라이트가 다르다
 			if (lockStage < lastUnlock)
 			{
-				// Only earlier unlocks get the unlocked sprite; other lock buttons keep whatever
-				// sprite they had, and pooled lock buttons are not reset on release.
+				// Only earlier unlocks get the unlocked sprite; other lock buttons get the prefab's
+				// locked sprite back, as a pooled button may come from an earlier unlock.
 				btnControl.GetComponent<OUIButton>().normalSprite = "stage_unlock";
+			}
+			else
+			{
+				btnControl.normalSprite = this.LockBtnPrefab.GetComponent<OUIButton>().normalSprite;
 			}
 		}
 		#endregion
