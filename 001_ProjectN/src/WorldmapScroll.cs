@@ -164,13 +164,13 @@ public class WorldmapScroll : MonoBehaviour {
                     curTrans = GridRoot.transform.Find(string.Format("BGTexture{0:d2}", childCount));
                     bgTexture = curTrans.GetComponent<UITexture>();
                     if (bgTexture == null) {
-                        // Each band advances by the image's source height, not by the scaled
-                        // texture height.
+                        // Without a texture the band advances by the image's source height;
+                        // otherwise by the texture's height, scaled as initBgImages set it.
                         BGtopY += image.height;
                         childCount++;
                         continue;
                     }
-                    BGbottomY = BGtopY + image.height;
+                    BGbottomY = BGtopY + bgTexture.height;
 
                     if (((bottomY >= BGtopY && bottomY <= BGbottomY) ||
                         (topY >= BGtopY && topY <= BGbottomY)) ||
@@ -184,7 +184,7 @@ public class WorldmapScroll : MonoBehaviour {
                         }
                     }
 
-                    BGtopY += image.height;
+                    BGtopY += bgTexture.height;
                     childCount++;
                 }
             }

@@ -194,5 +194,24 @@ namespace ProjectN.Tests
             Assert.Equal(1, gate.IDData);
             Assert.Equal(layer.LockBtnPrefab.GetComponent<OUIButton>().normalSprite, gate.GetComponent<OUIButton>().normalSprite);
         }
+
+        [Fact]
+        public void BackgroundsWiderThanTheMapLoadWhereTheirScaledHeightsAreInView()
+        {
+            Engine.Reset();
+            SessionManager.Session.UserState = UserState.Create();
+            var scroll = OOO.Create<WorldmapScroll>("Windows/WorldmapScroll");
+            scroll.objectLayer.WorldmapData = new WorldmapData();
+            // 1024 x 2048 images on the 640-wide texture: each is 1280 high on the map.
+            scroll.Init(Enumerable.Range(1, 3).Select(i => new WorldmapData.BackgroundImage { fileName = "worldmap_bg0" + i, width = 1024, height = 2048 }).ToList());
+            Engine.Run(0.1f);
+
+            scroll.GetComponent<UIScrollView>().MoveRelative(new Vector3(0, -1500, 0));
+            Engine.Run(0.1f);
+
+            Func<int, bool> loaded = i => scroll.GridRoot.transform.Find("BGTexture0" + i).GetComponent<UITexture>().mainTexture != null;
+            Assert.False(loaded(1));
+            Assert.True(loaded(3));
+        }
     }
 }
