@@ -206,6 +206,20 @@ namespace ProjectN.Tests
         }
 
         [Fact]
+        public void CancellingTheLeaveAskedAfterAMoveClosesThePauseAndPlaysOn()
+        {
+            OpenStage2();
+            Play("click StageInfoWindow OnStart", "wait 5");
+            Play(LongestChain(), "wait 3");
+            Play("click GameWindow OnMenu", "wait 1", "click PauseWindow OnBack", "wait 1");
+
+            string screen = Play("click PopupWindow OnNo", "wait 1");
+
+            Assert.DoesNotContain("[PauseWindow]", screen);
+            Assert.False(Stage.State.isPause);
+        }
+
+        [Fact]
         public void TheTutorialLeadsTheFirstChainAndTheClearGoesOnToTheNextStage()
         {
             Start();

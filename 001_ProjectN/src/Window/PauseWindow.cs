@@ -93,8 +93,8 @@ namespace ProjectN.Window
                 }
                 else
                 {
-                    // Cancelling resumes the game even though the pause window is still open.
-                    MonoSingleton<StageController>.Instance.ResumeGame();
+                    // Cancelling closes the pause window and resumes the game.
+                    OnResume();
                 }
             });
         }
