@@ -71,8 +71,9 @@ namespace ProjectN
 
             public void OnClear()
             {
-                // Only the text is cleared; the list is refiltered only when OnSearch runs.
+                // The text is cleared and the list refiltered, so every friend shows again.
                 SearchText.value = string.Empty;
+                OnSearch();
             }
         }
     }
