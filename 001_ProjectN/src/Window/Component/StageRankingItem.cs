@@ -84,6 +84,8 @@ namespace ProjectN.Window.Component
 
 			SendHeart.Active(false);
 
+			// A late load from an earlier setup of this recycled row is ignored.
+			lastUrl = null;
 			ProfileImage.Set(Helper.WindowHelper.GetBasicPicture());
 		}
 

@@ -17,15 +17,20 @@ namespace ProjectN.Window.Component
 		[SerializeField]
 		public UILabel		score;
 
+		// The URL of the picture this item waits for; a load of any other one is dropped.
+		private string		lastUrl;
+
 		public void SetupNull()
 		{
 			this.username.Set("-");
+			this.lastUrl = null;
 			this.picture.Set(null);
 		}
 
 		public void SetupFake()
 		{
 			this.username.Set(Helper.WindowHelper.GetDeveloperName());
+			this.lastUrl = null;
 			this.picture.Set(Helper.WindowHelper.GetBasicPicture());
 		}
 
@@ -38,12 +43,12 @@ namespace ProjectN.Window.Component
 			this.score.Set(score);
 
 			picture.Set(null);
-			// Compares against the URL captured for this call. A later Setup on the same item does
-			// not cancel an earlier load, so an earlier load that finishes last still sets the
-			// picture.
+			// Compares against the URL of the latest Setup, so an earlier load that finishes last
+			// is dropped.
+			this.lastUrl = url;
 			OOO.Load(url, (resUrl, resTex) =>
 			{
-                if (url == resUrl)
+                if (this.lastUrl == resUrl)
 				{
 					picture.Set(resTex);
 					picture.TweenAlpha(0.0f, 1.0f, 1.0f);
