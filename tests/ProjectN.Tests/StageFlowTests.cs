@@ -211,7 +211,7 @@ namespace ProjectN.Tests
             OpenStage2();
             Play("click StageInfoWindow OnStart", "wait 5");
             Play(LongestChain(), "wait 3");
-            Play("back", "wait 1", "click PauseWindow OnBack", "wait 1");
+            Play("click GameWindow OnMenu", "wait 1", "click PauseWindow OnBack", "wait 1");
 
             string screen = Play("click PopupWindow OnNo", "wait 1");
 

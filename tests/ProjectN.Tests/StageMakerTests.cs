@@ -98,7 +98,7 @@ namespace ProjectN.Tests
             Assert.Equal(Block.Colors.a, controller.Logic.Con.GetTopBlock(3, 3).Color);
             Assert.False(model.isActiveAndEnabled);
 
-            string screen = PlayTests.Play("click GameWindow OnMenu", "wait 1", "click PauseWindow OnBack", "wait 2", "screen");
+            string screen = PlayTests.Play("back", "wait 1", "click PauseWindow OnBack", "wait 2", "screen");
 
             Assert.DoesNotContain("[GameWindow]", screen);
             Assert.Contains("editor: tool a", screen);
