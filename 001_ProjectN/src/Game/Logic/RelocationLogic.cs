@@ -70,7 +70,7 @@ namespace ProjectN.Game.Logic
 
             // Positions are shuffled while the plain blocks are invisible, then they scale back in
             // column by column.
-            rr();
+            Relocate();
 
             for (int col = 0; col < BlockConfig.Column; ++col)
             {
@@ -93,7 +93,7 @@ namespace ProjectN.Game.Logic
         /// Only plain blocks without an effect swap positions; special blocks and obstacles keep
         /// their cells. If the shuffle still leaves no move, colours are forced.
         /// </summary>
-        public void rr()
+        public void Relocate()
         {
             var blocks = new List<Block>();
             var mark = new bool[BlockConfig.Column, BlockConfig.Row];
@@ -149,10 +149,8 @@ namespace ProjectN.Game.Logic
             });
 
 
-            foreach (var p in collection)
+            foreach (var block in collection)
             {
-                var block = p;
-
                 var list = FindNearBlocks(block, draggableBlocks);
 
                 if (list != null && list.Count >= 3)
