@@ -18,7 +18,7 @@ namespace ProjectN.Game.Logic
         protected StageState state;
 
         protected List<int> columnSeq;
-        protected bool[,] tmp;
+        protected bool[,] flipSide;
 
         public void Init(StageLogic stage, BlockContainer container, BlockLogic logic, StageView view, StageState state)
         {
@@ -30,7 +30,7 @@ namespace ProjectN.Game.Logic
 
             InitColumnSequence();
 
-            tmp = new bool[BlockConfig.Column, BlockConfig.Row];
+            flipSide = new bool[BlockConfig.Column, BlockConfig.Row];
         }
 
         /// <summary>
@@ -114,12 +114,12 @@ namespace ProjectN.Game.Logic
                         {
                             if (state.data.ModeType == ModeTypes.Collect)
                             {
-                                // tmp flips for each cell once a pass, so diagonal refills
+                                // flipSide flips for each cell once a pass, so diagonal refills
                                 // alternate left and right instead of always favouring one side.
                                 // radd corrects the row for the offset of odd columns.
                                 var radd = col % 2;
-                                var cadd = tmp[col, row] ? 1 : -1;
-                                tmp[col, row] = !tmp[col, row];
+                                var cadd = flipSide[col, row] ? 1 : -1;
+                                flipSide[col, row] = !flipSide[col, row];
 
                                 if (logic.GetWarpPoint2(col, row) == null)
                                 {
@@ -167,10 +167,10 @@ namespace ProjectN.Game.Logic
                                 else
                                 {
                                     var radd = col % 2;
-                                    var cadd = tmp[col, row] ? 1 : -1;
+                                    var cadd = flipSide[col, row] ? 1 : -1;
                                     if (state.data.ModeType != ModeTypes.Collect)
                                     {
-                                        tmp[col, row] = !tmp[col, row];
+                                        flipSide[col, row] = !flipSide[col, row];
                                     }
 
                                     if (swapBlock == null)
@@ -204,17 +204,17 @@ namespace ProjectN.Game.Logic
                     }
                 }
 
-                bool ret = false;
+                bool isMoving = false;
 
                 logic.Foreach((col, _, block) =>
                 {
                     if (block != null && block.IsMove)
                     {
-                        ret = true;
+                        isMoving = true;
                     }
                 });
 
-                if (!ret)
+                if (!isMoving)
                 {
                     break;
                 }
