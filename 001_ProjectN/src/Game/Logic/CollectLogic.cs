@@ -136,8 +136,8 @@ namespace ProjectN.Game.Logic
             int numRemain = numRemain1 + numRemain2;
             if (numRemain <= 0)
                 return;
-            bool turnermost = this.wayInList.Any(x => x.Column == block.Column && x.Row == block.Row);
-            if (!turnermost)
+            bool onWayIn = this.wayInList.Any(x => x.Column == block.Column && x.Row == block.Row);
+            if (!onWayIn)
                 return;
             // Spreads the remaining items over the moves left. Example: 6 remaining with 16 moves
             // left gives 6 / (16 - 4) = 0.5 per new block.
