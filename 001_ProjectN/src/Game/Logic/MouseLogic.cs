@@ -160,14 +160,14 @@ namespace ProjectN.Game.Logic
                 // 判断老鼠有没有传送门
                 if (logic.GetWarpPoint(col, row) != null)
                 {
-                    var tran = logic.GetWarpPoint(col, row);
-                    var block = container.GetBlock(tran.Column, tran.Row);
+                    var warp = logic.GetWarpPoint(col, row);
+                    var block = container.GetBlock(warp.Column, warp.Row);
 
                     if (block != null && !block.IsMove)
                     {
-                        container.SwapBlock(col, row, tran.Column, tran.Row);
+                        container.SwapBlock(col, row, warp.Column, warp.Row);
                         logic.WarpFakeBlcok(mouse, col, row, 1);
-                        logic.WarpFakeBlcok(block, tran.Column, tran.Row, -1);
+                        logic.WarpFakeBlcok(block, warp.Column, warp.Row, -1);
                         mouse.StopAnimation();
                         mouse.IsComplete = false;
                         mouse.SetPos(mouse.Column, mouse.Row - 1);
@@ -244,7 +244,7 @@ namespace ProjectN.Game.Logic
                 // 计步器
                 int deltaTurn = state.EndRemainVolume - ensureLastTurn;
 
-                float pershroot = (float)remainMouse / (float)(deltaTurn > 0 ? deltaTurn : 1);
+                float numPerTurn = (float)remainMouse / (float)(deltaTurn > 0 ? deltaTurn : 1);
 
                 int curColumn = 0;
                 int curRow = 0;
@@ -256,9 +256,9 @@ namespace ProjectN.Game.Logic
                     force = false;
 
                     // 第一次投放一视同仁
-                    if (pershroot < 1)
+                    if (numPerTurn < 1)
                     {
-                        pershroot = 1;
+                        numPerTurn = 1;
                     }
                 }
 
@@ -269,20 +269,20 @@ namespace ProjectN.Game.Logic
                 }
 
                 // 最后几步改为每步固定生成
-                if (pershroot < 1)
+                if (numPerTurn < 1)
                 {
                     if (lastCreateMouseTurn + createMousePerTurn < state.Moves)
                     {
-                        pershroot = 1;
+                        numPerTurn = 1;
                     }
                 }
 
                 // Each loop uses up one unit of the rate. A remainder under 1 acts as a
                 // probability for one more mouse; for example, 2.3 gives two certain mice and a
                 // 30% chance of a third.
-                while (OOO.Probability1(pershroot) && curNumMouseOnScreen < numMouseOnScreen)
+                while (OOO.Probability1(numPerTurn) && curNumMouseOnScreen < numMouseOnScreen)
                 {
-                    --pershroot;
+                    --numPerTurn;
 
                     // Columns come from a random permutation. Columns without a buildable cell, or
                     // whose top cell holds no plain live block, are skipped; the loop stops once
