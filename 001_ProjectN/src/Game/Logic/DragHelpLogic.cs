@@ -89,7 +89,7 @@ namespace ProjectN.Game.Logic
                 }
                 else if (lastReleaseTime_s + 3f < Time.time && !isTweening && !isDragging && isIdle)
                 {
-                    Helper();
+                    ShowHint();
                     isTweening = true;
                 }
                 // Checks once per second, so the hint may show up to a second after the 3 s
@@ -98,7 +98,7 @@ namespace ProjectN.Game.Logic
             }
         }
 
-        public void Helper()
+        public void ShowHint()
         {
             var list = FindDraggableBlockList();
             if (list != null)
@@ -199,7 +199,7 @@ namespace ProjectN.Game.Logic
                 }
             }
 
-            // Null when nothing qualifies; Helper then shows no hint.
+            // Null when nothing qualifies; ShowHint then shows no hint.
             return biggestList;
         }
 
