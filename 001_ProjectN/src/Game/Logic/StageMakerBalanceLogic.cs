@@ -131,12 +131,12 @@ namespace ProjectN.Game.Logic
 
 					if ( b1 == null || b2 == null ) return;
 
-					int validation = GetScoreMix(b1, b2);
+					int score = GetScoreMix(b1, b2);
 
-					if(validation > mixBlockScore)
+					if(score > mixBlockScore)
 					{
 						mixBlockChain = new List<Block>(){ b1, b2 };
-						mixBlockScore = validation;
+						mixBlockScore = score;
 					}
 				}
 			};
@@ -264,20 +264,20 @@ namespace ProjectN.Game.Logic
 
 			var mode	=	this.data.ModeType;
 
-			var top = container.GetBlock( column, row	);
-			var block = container.GetTopObstacle2( column, row );
+			var block = container.GetBlock( column, row	);
+			var obstacle = container.GetTopObstacle2( column, row );
 
 			switch(mode)
 			{
 				case ModeTypes.Jelly:
 				{
-					if (block && block.Type == Block.Types.jelly) ++spot;
+					if (obstacle && obstacle.Type == Block.Types.jelly) ++spot;
 					break;
 				}
 			}
 
 			// 폭탄 블록
-			if(top && top.Type == Block.Types.bomb)		spot += 100;
+			if(block && block.Type == Block.Types.bomb)		spot += 100;
 			return spot;
 		}
 
