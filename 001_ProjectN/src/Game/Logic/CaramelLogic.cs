@@ -134,10 +134,10 @@ namespace ProjectN.Game.Logic
 		
 			isChecked[column, row] = true;
 			
-			Block r = container.GetTopObstacle2(column, row);
+			Block ribbon = container.GetTopObstacle2(column, row);
 			// A live ribbon on the cell stops chocolate spreading into it. The cell is still
 			// marked as checked.
-			if(r != null && r.IsDie == false && r.Type == Block.Types.ribbon)
+			if(ribbon != null && ribbon.IsDie == false && ribbon.Type == Block.Types.ribbon)
 			{
 				return;
 			}
