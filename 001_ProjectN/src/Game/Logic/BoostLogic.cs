@@ -123,9 +123,9 @@ namespace ProjectN.Game.Logic
 			case Consts.ITEM_TYPE.INBOOST1:			
 				return Inboost1Logic(this.selectedBlock);
 			case Consts.ITEM_TYPE.INBOOST3:			
-				return Inboost2Logic(this.selectedBlock);
-			case Consts.ITEM_TYPE.INBOOST2:			
 				return Inboost3Logic(this.selectedBlock);
+			case Consts.ITEM_TYPE.INBOOST2:			
+				return Inboost2Logic(this.selectedBlock);
 			}
 			
 			return null;
@@ -196,7 +196,7 @@ namespace ProjectN.Game.Logic
 		}
 		
 		// Arrow conversion
-		private IEnumerator Inboost2Logic(Block block)
+		private IEnumerator Inboost3Logic(Block block)
 		{
 			var col = block.Column;
 			var row = block.Row;
@@ -209,7 +209,7 @@ namespace ProjectN.Game.Logic
 		}
 		
 		// Smash column
-		private IEnumerator Inboost3Logic(Block block)
+		private IEnumerator Inboost2Logic(Block block)
 		{
 			int col = block.Column;
 		
