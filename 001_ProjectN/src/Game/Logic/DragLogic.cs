@@ -9,7 +9,7 @@ namespace ProjectN.Game.Logic
         public enum DragTypes
         {
             Touch,
-            MIx,
+            Mix,
             Normal
         }
 
