@@ -25,34 +25,34 @@ namespace ProjectN.Game.Logic.Tutorial
         /// </summary>
         public override bool Begin()
         {
-            var window = WindowManager.Instance.Get<GameWindow>();
+            var gameWindow = WindowManager.Instance.Get<GameWindow>();
 
             // 没打开游戏窗口
-            if (window == null)
+            if (gameWindow == null)
             {
                 return false;
             }
 
             // 游戏窗口内部
-            var cc = window.GetComponentsInChildren<OUIButton>();
+            var buttons = gameWindow.GetComponentsInChildren<OUIButton>();
 
-            var r = cc.Where(x => x.name == buttonName);
+            var matches = buttons.Where(x => x.name == buttonName);
 
-            if (r.Count() <= 0)
+            if (matches.Count() <= 0)
             {
                 return false;
             }
 
-            var c = r.First();
+            var found = matches.First();
 
-            if (c == null)
+            if (found == null)
             {
                 return false;
             }
 
-            OOO.GlobalPositon(arrow, c.transform.position);
+            OOO.GlobalPositon(arrow, found.transform.position);
 
-            button = c;
+            button = found;
 
             return true;
         }

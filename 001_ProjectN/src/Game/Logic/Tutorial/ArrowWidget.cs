@@ -24,32 +24,32 @@ namespace ProjectN.Game.Logic.Tutorial
         /// </summary>
         public override bool Begin()
         {
-            var window = WindowManager.Instance.Get<GameWindow>();
+            var gameWindow = WindowManager.Instance.Get<GameWindow>();
 
             // 没打开游戏窗口
-            if (window == null)
+            if (gameWindow == null)
             {
                 return false;
             }
 
             // 游戏窗口内部
-            var ww = window.GetComponentsInChildren<UIWidget>();
+            var widgets = gameWindow.GetComponentsInChildren<UIWidget>();
 
-            var r = ww.Where(x => x.name == widgetName);
+            var matches = widgets.Where(x => x.name == widgetName);
 
-            if (r.Count() <= 0)
+            if (matches.Count() <= 0)
             {
                 return false;
             }
 
-            var w = r.First();
+            var widget = matches.First();
 
-            if (w == null)
+            if (widget == null)
             {
                 return false;
             }
 
-            OOO.GlobalPositon(arrow, w.transform.position);
+            OOO.GlobalPositon(arrow, widget.transform.position);
             OOO.Rotation(arrow, 0f, 0f, 180f);
 
             return true;
