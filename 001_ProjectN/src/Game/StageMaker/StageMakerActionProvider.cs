@@ -36,7 +36,7 @@ namespace ProjectN.Game.StageMaker
         /// Dictionary.Add throws on a duplicate key, so calling this a second time on a filled map
         /// fails at the first entry; only call it while the map is empty.
         /// </summary>
-        public static void InitInfo2()
+        public static void InitConvertDataMap()
         {
             if (convertDataMap == null)
             {
@@ -197,7 +197,7 @@ namespace ProjectN.Game.StageMaker
         {
             if (convertDataMap == null)
             {
-                InitInfo2();
+                InitConvertDataMap();
             }
 
             return convertDataMap[action];
