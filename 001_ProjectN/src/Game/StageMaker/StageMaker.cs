@@ -213,10 +213,10 @@ namespace ProjectN.Game.StageMaker
 				action = new StageMakerAddAction(Actions.mousea);
 				break;
 			case Actions.collect_wayin:
-				action = new StageMakerAddAction2(Actions.collect_wayin);
+				action = new StageMakerAddUncheckedAction(Actions.collect_wayin);
 				break;
 			case Actions.collect_wayout:
-				action = new StageMakerAddAction2(Actions.collect_wayout);
+				action = new StageMakerAddUncheckedAction(Actions.collect_wayout);
 				break;
 			case Actions.collection1:
 				action = new StageMakerAddAction(Actions.collection1);

@@ -65,9 +65,9 @@ namespace ProjectN.Game.StageMaker
     /// <summary>
     /// Places a tile with no order check, overwriting whatever is in the cell.
     /// </summary>
-    public class StageMakerAddAction2 : StageMakerAction
+    public class StageMakerAddUncheckedAction : StageMakerAction
     {
-        public StageMakerAddAction2(Actions action) : base(action) { }
+        public StageMakerAddUncheckedAction(Actions action) : base(action) { }
 
         public override void Run()
         {
