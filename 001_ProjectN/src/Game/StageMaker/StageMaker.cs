@@ -46,7 +46,7 @@ namespace ProjectN.Game.StageMaker
 		// Use this for initialization
 		void Start ()
 		{
-			Background.Dimension(640, Window.WindowSize.Height);
+			Background.Dimension(Window.WindowSize.Width, Window.WindowSize.Height);
 			
 			// Without a touchInput, no press or drag ever reaches the board.
 			if(touchInput)
