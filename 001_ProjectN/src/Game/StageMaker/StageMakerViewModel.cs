@@ -232,11 +232,11 @@ namespace ProjectN.Game.StageMaker
 
 			if( warp )
 			{
-				var count = warpList.IndexOf( warp );
+				var index = warpList.IndexOf( warp );
 
 				// Finds both halves of the pair: index 3 gives 2 and 3, index 4 gives 4 and 5.
-				var idx1 = count % 2 == 0 ? count		: count - 1;
-				var idx2 = count % 2 == 0 ? count + 1	: count;
+				var idx1 = index % 2 == 0 ? index		: index - 1;
+				var idx2 = index % 2 == 0 ? index + 1	: index;
 
 				var warp1 = (warpList.Count > idx1) ?	warpList[idx1] :	null;
 				var warp2 = (warpList.Count > idx2) ?	warpList[idx2] :	null;
@@ -427,8 +427,8 @@ namespace ProjectN.Game.StageMaker
 			}
 			else
 			{
-				BlockConfig.Column = 7;
-				BlockConfig.Row = 7;
+				BlockConfig.Column = BlockConfig.DefaultColumn;
+				BlockConfig.Row = BlockConfig.DefaultRow;
 			}
 
 			ClearView();
