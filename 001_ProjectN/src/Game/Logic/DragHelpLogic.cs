@@ -145,7 +145,7 @@ namespace ProjectN.Game.Logic
                         var list = GetDraggableBlockChain(col, row, _draggableBlocks, startBlock.Color);
                         // Only chains of 3 or more count, matching the minimum a drag needs to
                         // resolve. Ties keep the first chain found in column-then-row order.
-                        if (list.Count >= 3 && GetBlockChainScore(list) > max)
+                        if (list.Count >= BlockConfig.Match && GetBlockChainScore(list) > max)
                         {
                             biggestList = list;
                             max = GetBlockChainScore(list);

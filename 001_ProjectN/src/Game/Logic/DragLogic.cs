@@ -242,7 +242,7 @@ namespace ProjectN.Game.Logic
             {
                 InvokeMix();
             }
-            if (draggedCells.Count >= 3)
+            if (draggedCells.Count >= BlockConfig.Match)
             {
                 InvokeDrag();
             }

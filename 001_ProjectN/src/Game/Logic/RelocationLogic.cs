@@ -153,7 +153,7 @@ namespace ProjectN.Game.Logic
             {
                 var list = FindNearBlocks(block, draggableBlocks);
 
-                if (list != null && list.Count >= 3)
+                if (list != null && list.Count >= BlockConfig.Match)
                 {
                     list.ForEach(b =>
                     {
@@ -201,7 +201,7 @@ namespace ProjectN.Game.Logic
             // blocks reached by a failed search are not reused later.
             con[column, row] = null;
 
-            if (list.Count >= 3)
+            if (list.Count >= BlockConfig.Match)
             {
                 return;
             }
@@ -211,7 +211,7 @@ namespace ProjectN.Game.Logic
                 list.Add(block);
             }
 
-            if (list.Count >= 3)
+            if (list.Count >= BlockConfig.Match)
             {
                 return;
             }

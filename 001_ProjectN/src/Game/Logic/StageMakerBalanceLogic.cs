@@ -208,7 +208,7 @@ namespace ProjectN.Game.Logic
 			ret.Add( block );
 
 			// Three blocks is the shortest chain scored.
-			if ( ret.Count >= 3 )
+			if ( ret.Count >= BlockConfig.Match )
 			{
 				int score = GetScore( ret );
 
