@@ -221,7 +221,7 @@ namespace ProjectN.Game.Logic
 			for(int row=0; row<BlockConfig.Row; row++)
 			{
 				stage.matchLogic.ExplodeBlock(container.GetTopBlock(col, row));
-				yield return new WaitForSeconds(0.2f);
+				yield return new WaitForSeconds(BlockConfig.StickEffectFactor);
 			}
 		}
 	}
