@@ -30,7 +30,7 @@ namespace Player
 
             var logic = Object.FindObjectOfType<StageLogic>();
             var stage = MonoSingleton<StageController>.Instance.State;
-            if (logic != null && logic.isActiveAndEnabled && logic.Con != null && stage != null)
+            if (logic != null && logic.isActiveAndEnabled && logic.BlockContainer != null && stage != null)
             {
                 text.AppendLine(string.Format("stage {0}: moves left {1}, score {2}, stars {3}", stage.level + 1, stage.EndRemainVolume - stage.NumLastBonus, stage.score, stage.Star));
                 var hint = Object.FindObjectOfType<StageHintUI>();
@@ -42,8 +42,8 @@ namespace Player
                     for (int column = 0; column < BlockConfig.Column; column++)
                     {
                         // A piece over a fixed block (jelly, a collect way...) shows both: "a/jelly".
-                        var top = logic.Con.GetTopBlock(column, row);
-                        var under = logic.Con.GetTopObstacle2(column, row);
+                        var top = logic.BlockContainer.GetTopBlock(column, row);
+                        var under = logic.BlockContainer.GetTopObstacle2(column, row);
                         string cell = Cell(top) + (under != null && under != top && under.Type != Block.Types.back && under.Type != Block.Types.empty ? "/" + Cell(under) : "");
                         cells.Add(cell.PadRight(6));
                     }

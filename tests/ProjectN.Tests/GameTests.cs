@@ -49,7 +49,7 @@ namespace ProjectN.Tests
             Assert.Equal(StageState.Results.Clear, state.result);
             Assert.Equal(9, state.NumLastBonus);
             Assert.Equal(0, state.EndRemainVolume - state.NumLastBonus);
-            Assert.Empty(controller.Logic.Con.Where(b => b.Effect != Block.Effects.None));
+            Assert.Empty(controller.Logic.BlockContainer.Where(b => b.Effect != Block.Effects.None));
         }
 
         [Fact]
@@ -59,7 +59,7 @@ namespace ProjectN.Tests
                 "tap 9.rainbow", "touch 3 3", "tap 7.a1", "touch 3 4");
             var deleted = new HashSet<Block>();
             controller.Logic.DeleteBlockEvent += b => deleted.Add(b);
-            var sameColour = controller.Logic.Con.Where(b => b.Color == Block.Colors.a && b.Effect == Block.Effects.None);
+            var sameColour = controller.Logic.BlockContainer.Where(b => b.Color == Block.Colors.a && b.Effect == Block.Effects.None);
 
             PlayTests.Play("drag 3 3 3 4", "wait 6");
 
@@ -73,11 +73,11 @@ namespace ProjectN.Tests
         {
             // five colours, so no plain chain is long enough to be hinted before a pair
             var controller = StartStage("click StageMakerForm OnSet NumBlock=5", "tap 7.a1", "touch 6 2", "tap 8.b1", "touch 6 3");
-            var pair = controller.Logic.Con.Where(b => b.Effect == Block.Effects.Line);
+            var pair = controller.Logic.BlockContainer.Where(b => b.Effect == Block.Effects.Line);
 
             PlayTests.Play("wait 2");
 
-            Assert.Equal(pair, BlockUtil.FindDraggableBlockList(controller.Logic.Con1));
+            Assert.Equal(pair, BlockUtil.FindDraggableBlockList(controller.Logic.BlockLogic));
             Assert.All(pair, b => Assert.True(Holoville.HOTween.HOTween.IsTweening(b)));
         }
 
@@ -85,7 +85,7 @@ namespace ProjectN.Tests
         public void DraggingBackOffAMixPairLetsTheChainGoOn()
         {
             var controller = StartStage("tap 7.a1", "touch 3 3", "tap 8.b1", "touch 3 4", "tap 1.a", "touch 3 2", "touch 3 1");
-            var plain = new HashSet<Block> { controller.Logic.Con.GetBlock(3, 2), controller.Logic.Con.GetBlock(3, 1) };
+            var plain = new HashSet<Block> { controller.Logic.BlockContainer.GetBlock(3, 2), controller.Logic.BlockContainer.GetBlock(3, 1) };
             var deleted = new HashSet<Block>();
             controller.Logic.DeleteBlockEvent += b => deleted.Add(b);
 

@@ -25,7 +25,7 @@ namespace ProjectN.Tests
         /// <summary>The longest chain of plain blocks of one colour on the board, as a drag command.</summary>
         static string LongestChain()
         {
-            var con = Stage.Logic.Con;
+            var con = Stage.Logic.BlockContainer;
             var best = new List<int[]>();
             for (int col = 0; col < BlockConfig.Column; col++)
             {
@@ -68,7 +68,7 @@ namespace ProjectN.Tests
         /// cells that fit rest, as a drag command; null when the board has none.</summary>
         static string Three(System.Func<int, int, bool> first, System.Func<int, int, bool> rest)
         {
-            var con = Stage.Logic.Con;
+            var con = Stage.Logic.BlockContainer;
             var plain = (from col in Enumerable.Range(0, BlockConfig.Column)
                          from row in Enumerable.Range(0, BlockConfig.Row)
                          let block = con.GetBlock(col, row)
@@ -90,7 +90,7 @@ namespace ProjectN.Tests
 
         static bool OnJelly(int col, int row)
         {
-            var under = Stage.Logic.Con.GetTopObstacle2(col, row);
+            var under = Stage.Logic.BlockContainer.GetTopObstacle2(col, row);
             return under != null && under.Type == Block.Types.jelly;
         }
 
@@ -102,7 +102,7 @@ namespace ProjectN.Tests
         /// <summary>Off the columns that hold a mouse, where a chain would let it fall back.</summary>
         static bool OffMice(int col, int row)
         {
-            return Enumerable.Range(0, BlockConfig.Row).Select(r => Stage.Logic.Con.GetBlock(col, r)).All(b => b == null || b.Type != Block.Types.mouse);
+            return Enumerable.Range(0, BlockConfig.Row).Select(r => Stage.Logic.BlockContainer.GetBlock(col, r)).All(b => b == null || b.Type != Block.Types.mouse);
         }
 
         /// <summary>The printed board's cells in one row.</summary>
@@ -153,7 +153,7 @@ namespace ProjectN.Tests
         {
             OpenStage2();
             Play("click StageInfoWindow OnStart", "wait 5");
-            var con = Stage.Logic.Con;
+            var con = Stage.Logic.BlockContainer;
             // Two neighbours of one colour and a third neighbour of another: the chain keeps only the two, no match.
             string drag = null;
             for (int col = 0; col < BlockConfig.Column && drag == null; col++)
@@ -177,13 +177,13 @@ namespace ProjectN.Tests
             Start();
             Play("click TitleWindow OnGuest", "wait 5", "click HUDWindow OnHack", "click HackWindow OnClear1", "wait 2",
                 "click HackWindow OnClear1", "wait 2", "back", "tap 3", "wait 2", "click StageInfoWindow OnStart", "wait 5");
-            var touched = Stage.Logic.Con.GetBlock(3, 3);
+            var touched = Stage.Logic.BlockContainer.GetBlock(3, 3);
 
             string screen = Play("click InboostUI OnBoostSelect inGameBoostUI0", "wait 1");
             Assert.Contains("BoostContent: 블럭 1개를 없애요.", screen);
             screen = Play("touch 3 3", "wait 3");
 
-            Assert.NotSame(touched, Stage.Logic.Con.GetBlock(3, 3));
+            Assert.NotSame(touched, Stage.Logic.BlockContainer.GetBlock(3, 3));
             Assert.Contains("countLbl: +", screen);
         }
 
@@ -314,7 +314,7 @@ namespace ProjectN.Tests
         /// (its third block touches the second or else the first).</summary>
         static string Draggable()
         {
-            var blocks = BlockUtil.FindDraggableBlockList(Stage.Logic.Con1);
+            var blocks = BlockUtil.FindDraggableBlockList(Stage.Logic.BlockLogic);
             if (blocks == null)
                 return "wait 0.2";
             if (blocks.Count > 2)

@@ -95,7 +95,7 @@ namespace ProjectN.Tests
 
             var controller = MonoSingleton<StageController>.Instance;
             Assert.Equal(7, controller.State.EndRemainVolume);
-            Assert.Equal(Block.Colors.a, controller.Logic.Con.GetTopBlock(3, 3).Color);
+            Assert.Equal(Block.Colors.a, controller.Logic.BlockContainer.GetTopBlock(3, 3).Color);
             Assert.False(model.isActiveAndEnabled);
 
             string screen = PlayTests.Play("back", "wait 1", "click PauseWindow OnBack", "wait 2", "screen");
@@ -115,7 +115,7 @@ namespace ProjectN.Tests
 
             Assert.Equal("back@2,2 a@2,2", Layout(model));
             Assert.Empty(model.data.tutorials[0].dragList);
-            Assert.Equal(Block.Colors.a, MonoSingleton<StageController>.Instance.Logic.Con.GetTopBlock(2, 2).Color);
+            Assert.Equal(Block.Colors.a, MonoSingleton<StageController>.Instance.Logic.BlockContainer.GetTopBlock(2, 2).Color);
         }
 
         [Fact]

@@ -45,12 +45,12 @@ namespace ProjectN.Game
         /// Exposes the block container created in Awake; it is the same instance for the life of
         /// this component.
         /// </summary>
-        public BlockContainer Con
+        public BlockContainer BlockContainer
         {
             get { return container; }
         }
 
-        public BlockLogic Con1
+        public BlockLogic BlockLogic
         {
             get { return logic; }
         }

@@ -169,7 +169,7 @@ namespace ProjectN.Game.StageMaker
 
 			state = stage.State;
 
-			logic.Init(stage.Logic, stage.Logic.Con, stage.Logic.Con1, data);
+			logic.Init(stage.Logic, stage.Logic.BlockContainer, stage.Logic.BlockLogic, data);
 
 			while ( ! isEnd )
 			{
