@@ -19,7 +19,7 @@ namespace ProjectN.Game
             AddScore(type, block.transform.position, score, block.Color);
         }
 
-        public void AddScore(MatchingTypes type, Vector3 pos, int score, Block.Colors bColor)
+        public void AddScore(MatchingTypes type, Vector3 pos, int score, Block.Colors blockColor)
         {
             // Mix matches add no score and leave the chain unchanged.
             if (type == MatchingTypes.Mix)
@@ -34,7 +34,7 @@ namespace ProjectN.Game
 
             // Each block colour gets a two-colour gradient for its score pop-up; any other colour
             // falls back to white.
-            switch (bColor)
+            switch (blockColor)
             {
                 case Block.Colors.a:
                     color0 = OOO.ParseColor(251, 159, 0);

@@ -221,16 +221,16 @@ namespace ProjectN.Game
             }
             else
             {
-                BlockConfig.Column = 7;
-                BlockConfig.Row = 7;
+                BlockConfig.Column = BlockConfig.DefaultColumn;
+                BlockConfig.Row = BlockConfig.DefaultRow;
             }
 
-            var collider = ((Component)view.TouchInput).GetComponent<BoxCollider>();
+            var collider = view.TouchInput.GetComponent<BoxCollider>();
             // The touch collider is padded beyond the board, 85 wide and 282 tall, so input near
             // the edges still reaches the receiver.
             OOO.ColliderSize(collider, BlockConfig.BoardWidth + 85, BlockConfig.BoardHeight + 282);
 
-            OOO.Scale((Component)view.Board, BlockConfig.BoardScale);
+            OOO.Scale(view.Board, BlockConfig.BoardScale);
 
             //////
             view.Init(state, data);
@@ -276,7 +276,7 @@ namespace ProjectN.Game
             yield break;   // 코루틴에서는 모든 경로가 yield return으로 반환되어야 하기 때문에,,, 아무 의미없지만 넣음
         }
 
-        public void foo()
+        public void InitializePools()
         {
             StartCoroutine(container.Initialize());
             StartCoroutine(view.FxLayer.Initialize());
@@ -435,7 +435,7 @@ namespace ProjectN.Game
 
             // Screen coordinates are truncated to integers before they are converted to a board
             // cell.
-            BlockPos n_pos = BlockUtil.Pos2Unit((int)pos.x, (int)pos.y);
+            BlockPos cellPos = BlockUtil.Pos2Unit((int)pos.x, (int)pos.y);
 
             // 드래그는 항상
             if (dragLogic != null)
@@ -451,7 +451,7 @@ namespace ProjectN.Game
 
             if (InputEvent != null)
             {
-                InputEvent(input, n_pos);
+                InputEvent(input, cellPos);
             }
         }
 
@@ -630,7 +630,7 @@ namespace ProjectN.Game
         private IEnumerator CombineBlocks4()
         {
             //////// local methods
-            System.Func<int, int, Block.Colors, bool> IsVaild = (_col, _row, _color) =>
+            System.Func<int, int, Block.Colors, bool> IsValid = (_col, _row, _color) =>
             {
                 if (!BlockUtil.CheckRange(_col, _row))
                 {
@@ -655,7 +655,7 @@ namespace ProjectN.Game
                     // The first check uses the all-colours mask only to find a valid block; its
                     // real colour is then used for the neighbours.
                     Block.Colors color = Block.Colors.all;
-                    bool b0Valid = IsVaild(col, row, color);
+                    bool b0Valid = IsValid(col, row, color);
 
                     if (!b0Valid)
                     {
@@ -669,10 +669,10 @@ namespace ProjectN.Game
                     // row.
                     int add = (col + 1) % 2;
                     bool is4Combine =
-                        IsVaild(col, row, color) &&
-                        IsVaild(col, row - 1, color) &&
-                        IsVaild(col - 1, row - add, color) &&
-                        IsVaild(col + 1, row - add, color);
+                        IsValid(col, row, color) &&
+                        IsValid(col, row - 1, color) &&
+                        IsValid(col - 1, row - add, color) &&
+                        IsValid(col + 1, row - add, color);
 
                     if (is4Combine)
                     {
@@ -771,9 +771,8 @@ namespace ProjectN.Game
                     // going from column 3 to column 4 gives dx=1, and dy is the sign of the row
                     // difference after the odd-column offset. This needs a non-special cell before
                     // it, so a convert cell cannot come first in the reverse order.
-                    Block bb = prevBlock;
-                    int dx = b.EffectX = b.Column - bb.Column;
-                    int dy = b.EffectY = (b.Row - bb.Row - (bb.Column % 2)) >= 0 ? 1 : -1;
+                    int dx = b.EffectX = b.Column - prevBlock.Column;
+                    int dy = b.EffectY = (b.Row - prevBlock.Row - (prevBlock.Column % 2)) >= 0 ? 1 : -1;
                     BlockUtil.ConvertEffect(b, cell.toConvert, dx, dy, true);
                     view.FxLayer.AddCustomEffect(b, "blockA");
                 }
