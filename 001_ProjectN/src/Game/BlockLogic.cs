@@ -222,8 +222,8 @@ namespace ProjectN.Game
 							isEntryPoint[col, row] = true;
 							entryPointList.Add(new BlockPos(col, row));
 							
-							var c = container.PullWarp();
-							c.transform.localPosition = BlockUtil.Unit2Pos(col, row + 1);
+							var warp = container.PullWarp();
+							warp.transform.localPosition = BlockUtil.Unit2Pos(col, row + 1);
 						}
 						break;
 					}
@@ -385,14 +385,14 @@ namespace ProjectN.Game
 		/// </summary>
 		public void ExplodeBlock(Block block)
 		{
-			var tt = block.tween;
+			var tween = block.tween;
 			
 			// The delete event is raised before any removal or animation begins.
 			stage.InvokeDeleteBlockEvent(block);
 			
 			// Each tween style takes the piece off the board at once but returns it to the pool
 			// only after the 0.4 s animation, so it is not reused while still visible.
-			switch (tt)
+			switch (tween)
 			{
 				case Block.Tweens.alpha:
 					stage.StartCoroutine(ExplodeBlockAlpha(block));
@@ -432,8 +432,8 @@ namespace ProjectN.Game
 		IEnumerator ExplodeBlockAlpha(Block block)
 		{
 			container.DeleteBlock(block);
-			HOTween.To(block, 0.4f, "Alpha", 0f);
-			yield return new WaitForSeconds(0.4f);
+			HOTween.To(block, BlockConfig.BlockExplodeTimes_s, "Alpha", 0f);
+			yield return new WaitForSeconds(BlockConfig.BlockExplodeTimes_s);
 			container.PushBlock(block);
 		}
 				
@@ -444,7 +444,7 @@ namespace ProjectN.Game
 		{
 			container.DeleteBlock(block);
 			OOO.Active(block, false);
-			yield return new WaitForSeconds(0.4f);
+			yield return new WaitForSeconds(BlockConfig.BlockExplodeTimes_s);
 			container.PushBlock(block);
 		}
 		
@@ -454,8 +454,8 @@ namespace ProjectN.Game
 		IEnumerator ExplodeBlockScale(Block block)
 		{	
 			container.DeleteBlock(block);
-			HOTween.To(block, 0.4f, "Scale", 0f);
-			yield return new WaitForSeconds(0.4f);
+			HOTween.To(block, BlockConfig.BlockExplodeTimes_s, "Scale", 0f);
+			yield return new WaitForSeconds(BlockConfig.BlockExplodeTimes_s);
 			container.PushBlock(block);
 		}
 		
@@ -465,15 +465,15 @@ namespace ProjectN.Game
 		IEnumerator ExplodeBlockScaleBack(Block block)
 		{
 			container.DeleteBlock(block);
-			HOTween.To(block, 0.4f,  new TweenParms().Prop("Scale", 0f).Ease(EaseType.EaseInBack));
-			yield return new WaitForSeconds(0.4f);
+			HOTween.To(block, BlockConfig.BlockExplodeTimes_s,  new TweenParms().Prop("Scale", 0f).Ease(EaseType.EaseInBack));
+			yield return new WaitForSeconds(BlockConfig.BlockExplodeTimes_s);
 			container.PushBlock(block);
 		}
 		
 		/// <summary>
 		/// FakeBlockを一段上から落とす
 		/// </summary>
-		public void WarpFakeBlcok(Block origin, int col, int row, int add)
+		public void WarpFakeBlock(Block origin, int col, int row, int add)
 		{
 			var fake = container.PullBlock();
 			BlockUtil.Clone(fake, origin);
@@ -490,9 +490,9 @@ namespace ProjectN.Game
 		/// <summary>
 		/// 　アニメーション付きで目的地へ移動
 		/// </summary>
-		public void move2(int col, int row, Block fb)
+		public void move2(int col, int row, Block block)
 		{
-			fb.Move(col, row, false, () => {fb.OnMoveComplete();});
+			block.Move(col, row, false, () => {block.OnMoveComplete();});
 		}
 		
 		
@@ -521,18 +521,18 @@ namespace ProjectN.Game
 		public void Attack(int col, int row, int type)
 		{
 			// まずは上に乗ってるブロックに攻撃
-			var tree = container.GetTopObstacle(col, row);
+			var top = container.GetTopObstacle(col, row);
 			// Only the top obstacle is hit, and only if it is alive and accepts this attack type;
 			// it explodes at once if the hit kills it.
-			if (tree != null && !tree.IsDie && tree.TryAttack(type))
+			if (top != null && !top.IsDie && top.TryAttack(type))
 			{
-				stage.InvokeAttackBlockEvent(tree);
-				view.FxLayer.Add(tree);
-				tree.Attack(type);
+				stage.InvokeAttackBlockEvent(top);
+				view.FxLayer.Add(top);
+				top.Attack(type);
 				
-				if (tree != null && tree.IsDie)
+				if (top != null && top.IsDie)
 				{
-					ExplodeBlock(tree);
+					ExplodeBlock(top);
 				}
 			}
 		}
@@ -646,9 +646,9 @@ namespace ProjectN.Game
 				return false;
 			}
 
-			var tree = container.GetTopObstacle2(column, row);
+			var top = container.GetTopObstacle2(column, row);
 			// An obstacle on top blocks passage unless it allows pieces through.
-			return tree == null ? true : tree.CanPassThrough;
+			return top == null ? true : top.CanPassThrough;
 		}
 
 		/// <summary>
@@ -902,7 +902,7 @@ namespace ProjectN.Game
 		{
 			// The cell pitch is 85 horizontally and 94 vertically, and dy is halved to match the
 			// half-cell shift between columns.
-			return Mathf.Atan2((dy * 94) * 0.5f, dx * 85) * Mathf.Rad2Deg;
+			return Mathf.Atan2((dy * BlockConfig.Height) * 0.5f, dx * BlockConfig.Width) * Mathf.Rad2Deg;
 		}
 		
 		/// <summary>
@@ -984,7 +984,7 @@ namespace ProjectN.Game
 			// Odd columns are raised by 47, half of the 94 row pitch, and drawn at z 5 instead of
 			// 10.
 			var add = column % 2 == 1 ? 47f : 0;
-			return new Vector3(85 * (column + 0.5f) - BlockConfig.BoardWidth * 0.5f, 94 * (row + 0.5f) - BlockConfig.BoardHeight * 0.5f + add, column % 2 == 1 ? 5 : 10);
+			return new Vector3(BlockConfig.Width * (column + 0.5f) - BlockConfig.BoardWidth * 0.5f, BlockConfig.Height * (row + 0.5f) - BlockConfig.BoardHeight * 0.5f + add, column % 2 == 1 ? 5 : 10);
 		}
 		
 		/// <summary>
@@ -1000,11 +1000,11 @@ namespace ProjectN.Game
 		/// </summary>
 		public static BlockPos Pos2Unit(int x, int y)
 		{
-			var col = Mathf.FloorToInt((x + BlockConfig.BoardWidth * 0.5f) / 85);
+			var col = Mathf.FloorToInt((x + BlockConfig.BoardWidth * 0.5f) / BlockConfig.Width);
 			// The inverse of Unit2Pos: the column is found first because the row offset depends on
 			// its parity.
 			var add = col % 2 == 1 ? 47 : 0;
-			var row = Mathf.FloorToInt((y + BlockConfig.BoardHeight * 0.5f - add) / 94);
+			var row = Mathf.FloorToInt((y + BlockConfig.BoardHeight * 0.5f - add) / BlockConfig.Height);
 			
 			return new BlockPos(col, row);
 		}
@@ -1077,7 +1077,7 @@ namespace ProjectN.Game
 			// あり得る組み合わせがないか調べる
 			var block1 = default(Block);
 			var block2 = default(Block);
-			var add = 0;
+			var neighbourRow = 0;
 			
 			// First pass: any adjacent pair whose effects can be combined by dragging wins before
 			// a colour chain is looked for.
@@ -1104,9 +1104,9 @@ namespace ProjectN.Game
 					
 					// 右上
 					block1 = draggableBlocks[col, row];
-					add = row - 1 + (col % 2);
+					neighbourRow = row - 1 + (col % 2);
 					// A neighbour off the board is out of range, so it is treated as empty.
-					block2 = CheckRange(col + 1, add) ? draggableBlocks[col + 1, add] : null;
+					block2 = CheckRange(col + 1, neighbourRow) ? draggableBlocks[col + 1, neighbourRow] : null;
 					if (block1 != null && block2 != null && LogicUtil.IsMixDrag(block1.Effect, block2.Effect))
 					{
 						return new List<Block>(){block1, block2};
@@ -1127,7 +1127,7 @@ namespace ProjectN.Game
 						var chain = GetDraggableBlockChain(col, row, draggableBlocks, block.Color);
 						// A same-colour group of three or more is a valid move; null means no move
 						// exists.
-						if (chain.Count >= 3)
+						if (chain.Count >= BlockConfig.Match)
 						{
 							return chain;
 						}
@@ -1138,39 +1138,39 @@ namespace ProjectN.Game
 			return null;
 		}
 		
-		static List<Block> GetDraggableBlockChain(int column, int row, Block[,] con, Block.Colors color)
+		static List<Block> GetDraggableBlockChain(int column, int row, Block[,] blocks, Block.Colors color)
 		{
 			var ret = new List<Block>();
-			GetDraggableBlockChain(column, row, con, color, ret);
+			GetDraggableBlockChain(column, row, blocks, color, ret);
 			return ret;
 		}
 		
-		static void GetDraggableBlockChain(int column, int row, Block[,] con, Block.Colors color, List<Block> ret)
+		static void GetDraggableBlockChain(int column, int row, Block[,] blocks, Block.Colors color, List<Block> ret)
 		{
 			if (!CheckRange(column, row))
 			{
 				return;
 			}
 			
-			var block = con[column, row];
+			var block = blocks[column, row];
 			if (block == null || !block.Color.Contain(color))
 			{
 				return;
 			}
 			
 			// The cell is cleared before recursing so the flood fill cannot revisit it.
-			con[column, row] = null;
+			blocks[column, row] = null;
 			ret.Add(block);
 			
 			var add = column % 2;
 			
 			// 全方位を調べる
-			GetDraggableBlockChain(column - 1, row + add, con, color, ret);
-			GetDraggableBlockChain(column - 1, row - 1 + add, con, color, ret);
-			GetDraggableBlockChain(column, row - 1, con, color, ret);
-			GetDraggableBlockChain(column, row + 1, con, color, ret);
-			GetDraggableBlockChain(column + 1, row + add, con, color, ret);
-			GetDraggableBlockChain(column + 1, row - 1 + add, con, color, ret);
+			GetDraggableBlockChain(column - 1, row + add, blocks, color, ret);
+			GetDraggableBlockChain(column - 1, row - 1 + add, blocks, color, ret);
+			GetDraggableBlockChain(column, row - 1, blocks, color, ret);
+			GetDraggableBlockChain(column, row + 1, blocks, color, ret);
+			GetDraggableBlockChain(column + 1, row + add, blocks, color, ret);
+			GetDraggableBlockChain(column + 1, row - 1 + add, blocks, color, ret);
 		}
 	}
 }

@@ -166,8 +166,8 @@ namespace ProjectN.Game.Logic
                     if (block != null && !block.IsMove)
                     {
                         container.SwapBlock(col, row, tran.Column, tran.Row);
-                        logic.WarpFakeBlcok(mouse, col, row, 1);
-                        logic.WarpFakeBlcok(block, tran.Column, tran.Row, -1);
+                        logic.WarpFakeBlock(mouse, col, row, 1);
+                        logic.WarpFakeBlock(block, tran.Column, tran.Row, -1);
                         mouse.StopAnimation();
                         mouse.IsComplete = false;
                         mouse.SetPos(mouse.Column, mouse.Row - 1);

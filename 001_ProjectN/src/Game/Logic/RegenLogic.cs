@@ -100,7 +100,7 @@ namespace ProjectN.Game.Logic
                                 container.SwapBlock(col, row, swapBlock.Column, swapBlock.Row);
                                 swapBlock.SetPos(col, row + 1);
                                 logic.move2(col, row, swapBlock);
-                                logic.WarpFakeBlcok(swapBlock, wp.Column, wp.Row, -1);
+                                logic.WarpFakeBlock(swapBlock, wp.Column, wp.Row, -1);
                             }
                         }
                         else if (logic.IsEntryPoint(col, row))
