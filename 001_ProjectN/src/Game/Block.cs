@@ -150,7 +150,7 @@ namespace ProjectN.Game
 
             var to = BlockUtil.Unit2Pos(column, row);
             float distance = (trans.localPosition - to).magnitude;
-            float delay = distance / 94f * 0.1f;
+            float delay = distance / BlockConfig.Height * 0.1f;
 
             // Kills any running move or scale tween first so that two tweens never drive the same
             // position.
@@ -174,7 +174,7 @@ namespace ProjectN.Game
 
             var to = BlockUtil.Unit2Pos(column, row);
             float distance = (trans.localPosition - to).magnitude;
-            float delay = distance / 94f * 0.1f;
+            float delay = distance / BlockConfig.Height * 0.1f;
 
             StopAnimation();
             HOTween.To(trans, delay * delayLr, new TweenParms()
@@ -271,22 +271,22 @@ namespace ProjectN.Game
 
                 if (type == Types.block)
                 {
-                    string ImageNmae = BlockUtil.SpriteName(value, color); //获得图片名称
+                    string imageName = BlockUtil.SpriteName(value, color); //获得图片名称
                     if (Image)
                     {
                         // Special tiles draw at 15, above plain ones at 10. This overrides the
                         // layer order that UpdateImage set.
                         if (value != Effects.None)
-                            Image.SortingOrder = 15;
+                            Image.SortingOrder = (int)Layers.L25;
                         else
-                            Image.SortingOrder = 10;
-                        OOO.Set(Image, ImageNmae);
+                            Image.SortingOrder = (int)Layers.L2;
+                        OOO.Set(Image, imageName);
                         if (value == Effects.Line)
                         {
                             // EffectX and EffectY must be set before Effect is assigned, because
                             // the angle is read only here.
-                            float rotateAge = BlockUtil.GetAngle(EffectX, EffectY);
-                            OOO.Rotation(Image, 0.0f, 0.0f, rotateAge);
+                            float rotateAngle = BlockUtil.GetAngle(EffectX, EffectY);
+                            OOO.Rotation(Image, 0.0f, 0.0f, rotateAngle);
                         }
                         else if (value != Effects.None)
                         {
