@@ -33,7 +33,7 @@ namespace ProjectN.Game
 			Block block = null;
 
 			if (deletedStack.Count == 0){
-				block = OOO.Create<Block>("Game/Block");
+				block = OOO.Create<Block>(BlockConfig.BlockPrefabPath);
 				block.Setup(blockParent);
 			}else{
 				block = deletedStack.Pop();
@@ -76,7 +76,7 @@ namespace ProjectN.Game
 			GameObject warp = null;
 			
 			if (warpStack.Count == 0){
-				warp = OOO.Create("Game/Warp");
+				warp = OOO.Create(BlockConfig.WarpPrefabPath);
 				warp.transform.parent = blockParent;
 				warp.transform.localScale = Vector3.one;
 			}else{
@@ -88,10 +88,10 @@ namespace ProjectN.Game
 			return warp;
 		}
 
-		public void PushWarp(GameObject w)
+		public void PushWarp(GameObject warp)
 		{
-			OOO.Active(w, false);
-			warpStack.Push(w);
+			OOO.Active(warp, false);
+			warpStack.Push(warp);
 		}
 
 		/// <summary>
@@ -142,7 +142,7 @@ namespace ProjectN.Game
 			// Counts down while n is positive; with 45 blocks already pooled it creates 15, and
 			// none when 60 or more exist.
 			for(int n = 60 - deletedStack.Count; n --> 0; ) {
-				block = OOO.Create<Block>("Game/Block");
+				block = OOO.Create<Block>(BlockConfig.BlockPrefabPath);
 				block.Setup(blockParent);
 				PushBlock(block);
 				// Yields once about a frame's worth (1/60 s) of creation time has passed,
@@ -308,8 +308,7 @@ namespace ProjectN.Game
 		{
 			BlockCell cell = container[block.Column, block.Row];
 
-			bool isMovable = block.CanMovable;
-			if (isMovable)
+			if (block.CanMovable)
 			{
 				cell.MovableBlock = null;
 			}
