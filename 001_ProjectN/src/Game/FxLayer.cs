@@ -295,8 +295,7 @@ namespace ProjectN.Game
 		public FxObject AddCustomEffect(Block block, string effectName, int order, int dx, int dy, float angle)
 		{
 			FxObject fx = Pull();
-			Transform re = block.transform;
-			fx.transform.localPosition = ConvertFxPosition(re.localPosition + new Vector3(dx, dy));
+			fx.transform.localPosition = ConvertFxPosition(block.transform.localPosition + new Vector3(dx, dy));
 			fx.rotation = angle;
 			fx.image.SortingOrder = order;
 
@@ -355,7 +354,7 @@ namespace ProjectN.Game
 			// move does.
 			Vector3 fromPos = ConvertFxPosition(BlockUtil.Unit2Pos(col, 0) - new Vector3(0, 47));
 			Vector3 toPos = ConvertFxPosition(BlockUtil.Unit2Pos(col, BlockConfig.Row - 1) + new Vector3(0, 47));
-			float t = BlockConfig.Row * 0.2f;
+			float t = BlockConfig.Row * BlockConfig.StickEffectFactor;
 
 			fx.alpha = 0;
 			fx.position = fromPos;
@@ -469,7 +468,7 @@ namespace ProjectN.Game
 			return AddCustomEffect(block, "circle", 31);
 		}
 
-		public FxObject AddCircleBIgEffect(Block block)
+		public FxObject AddCircleBigEffect(Block block)
 		{
 			FxObject fx = AddCustomEffect(block, "circle", 31);
 
@@ -552,8 +551,7 @@ namespace ProjectN.Game
 			FxObject fx = Pull();
 
 			Transform trans = b.transform;
-			string spriteName = BlockUtil.SpriteName(effect, b.Color);
-			fx.sprite = spriteName;
+			fx.sprite = BlockUtil.SpriteName(effect, b.Color);
 			fx.image.SortingOrder = 34;
 			fx.transform.position = ConvertFxPosition(trans.position);
 			fx.rotation = BlockUtil.GetAngle(dx, dy);
@@ -571,8 +569,7 @@ namespace ProjectN.Game
 			FxObject fx = Pull();
 
 			Transform trans = b.transform;
-			string spriteName = BlockUtil.SpriteName(Block.Effects.Rainbow, Block.Colors.none);
-			fx.sprite = spriteName;
+			fx.sprite = BlockUtil.SpriteName(Block.Effects.Rainbow, Block.Colors.none);
 			fx.image.SortingOrder = 34;
 			fx.transform.position = ConvertFxPosition(trans.position);
 			fx.scale = Vector3.one * 0.7f;

@@ -441,7 +441,7 @@ namespace ProjectN.Game.Logic
         public void ExplodeBigCircle(Block block)
         {
             stage.AddScore(MatchingTypes.Special, block, 3);
-            view.FxLayer.AddCircleBIgEffect(block);
+            view.FxLayer.AddCircleBigEffect(block);
             OOO.PlaySound(SoundType.star6_blast);
             block.Effect = Block.Effects.None;
             stage.StartCoroutine(ExplodeCircleLogic(block.Column, block.Row));
