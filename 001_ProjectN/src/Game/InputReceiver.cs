@@ -146,21 +146,21 @@ namespace ProjectN.Game
 		/// </summary>
 		public bool Raycast(Vector3 inPos, out RaycastHit hit) {
 			currentCamera = FindObjectOfType<tk2dCamera>().camera;
-			Vector3 sca = currentCamera.ScreenToWorldPoint(inPos);
+			Vector3 worldPoint = currentCamera.ScreenToWorldPoint(inPos);
 			// A NaN world point skips the raycast and reports no hit.
-			if (!float.IsNaN(sca.x) && !float.IsNaN(sca.y)) {
+			if (!float.IsNaN(worldPoint.x) && !float.IsNaN(worldPoint.y)) {
 				// The local position is relative to this receiver's transform and is updated even
 				// when nothing is hit.
-				hoveredObjectLocalPos = transform.InverseTransformPoint(sca);
+				hoveredObjectLocalPos = transform.InverseTransformPoint(worldPoint);
 				Ray ray = currentCamera.ScreenPointToRay(inPos);
 				int mask = currentCamera.cullingMask;
 				float range = currentCamera.farClipPlane - currentCamera.nearClipPlane;
 				if (Physics.Raycast(ray, out hit, range, mask)) {
 					// Only colliders carrying an InputReceiver count as hits. On a miss,
 					// hoveredObject is left as it was, and callers clear it.
-					InputReceiver iev = hit.collider.GetComponent<InputReceiver>();
-					if (iev != null) {
-						hoveredObject = iev.gameObject;
+					InputReceiver receiver = hit.collider.GetComponent<InputReceiver>();
+					if (receiver != null) {
+						hoveredObject = receiver.gameObject;
 						return true;
 					}
 				}
@@ -229,15 +229,15 @@ namespace ProjectN.Game
 			mMouse.pos = lastTouchPosition;
 
 			bool pressed = Input.GetMouseButtonDown(0);
-			bool depressed = Input.GetMouseButtonUp(0);
+			bool released = Input.GetMouseButtonUp(0);
 
-			if (pressed || depressed) {
+			if (pressed || released) {
 				currentScheme = ControlScheme.Mouse;
 			}
 
 			currentTouch = mMouse;
 			currentTouchID = -1;
-			ProcessTouch(pressed, depressed);
+			ProcessTouch(pressed, released);
 			currentTouch = null;
 
 			mMouse.last = mMouse.current;
