@@ -32,8 +32,7 @@ namespace ProjectN.Game
 
         void Start()
         {
-            int backGroundHeight = WindowSize.Height;
-            OOO.Dimension(Background, WindowSize.Width, backGroundHeight);
+            OOO.Dimension(Background, WindowSize.Width, WindowSize.Height);
         }
 
         void Update()
@@ -107,7 +106,7 @@ namespace ProjectN.Game
             }
         }
 
-        public void BeginMaterialAnimatoin(Vector3 from)
+        public void BeginMaterialAnimation(Vector3 from)
         {
 
         }
