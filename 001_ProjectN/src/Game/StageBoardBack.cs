@@ -15,23 +15,23 @@ namespace ProjectN.Game
             var list = new List<tk2dBatchedSprite>();
 
             //Outline부터 만든다
-            foreach (var data_index in data.BlockList)
+            foreach (var actionData in data.BlockList)
             {
-                if (data_index.action == StageMaker.Actions.back)
+                if (actionData.action == StageMaker.Actions.back)
                 {
-                    var col = data_index.col;
-                    var row = data_index.row;
+                    var col = actionData.col;
+                    var row = actionData.row;
                     AddBatchedSprite(list, col, row, "outline");
                 }
             }
 
             //그리고 배경을 그린다.
-            foreach (var data_index in data.BlockList)
+            foreach (var actionData in data.BlockList)
             {
-                if (data_index.action == StageMaker.Actions.back)
+                if (actionData.action == StageMaker.Actions.back)
                 {
-                    var col = data_index.col;
-                    var row = data_index.row;
+                    var col = actionData.col;
+                    var row = actionData.row;
                     AddBatchedSprite(list, col, row, "back");
                 }
             }
