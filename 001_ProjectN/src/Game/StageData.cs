@@ -176,8 +176,7 @@ namespace ProjectN.Game
             if (Package == null)
             {
                 var resource = Resources.Load("Map/map") as TextAsset;
-                var json = resource.text;
-                Init2(json);
+                Init2(resource.text);
             }
 
             if (CachedStagedatas == null)

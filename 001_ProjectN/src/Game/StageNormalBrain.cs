@@ -25,8 +25,7 @@ namespace ProjectN.Game
 
         public IEnumerator BeginBrain()
         {
-            int level = State.level;
-            StageHighScoreChecker.OnStageStart(level);
+            StageHighScoreChecker.OnStageStart(State.level);
 
             OOO.PlayBGM(SoundType.bgm_ingame);
 
@@ -60,7 +59,7 @@ namespace ProjectN.Game
                     {
                         State.isEnd = true;
                         State.result = StageState.Results.Clear;
-                        State.remainTrun = State.EndRemainVolume;
+                        State.remainTurn = State.EndRemainVolume;
 
                         OOO.StopBGM();
                         yield return WindowManager.Instance.waitForOpenCloseWindow<GameResultBarWindow>(0.1f, true);
@@ -105,7 +104,7 @@ namespace ProjectN.Game
                         {
                             State.isEnd = true;
                             State.result = StageState.Results.Fail;
-                            State.remainTrun = 0;
+                            State.remainTurn = 0;
 
                             OOO.StopBGM();
                             yield return WindowManager.Instance.waitForOpenCloseWindow<GameResultBarWindow>(0.1f, false);

@@ -54,7 +54,7 @@ namespace ProjectN.Game
         public List<bool> boostEnables;
         public Results result;
 
-        public int remainTrun;
+        public int remainTurn;
 
         protected int moves;
         protected int bonusMoves;
@@ -88,7 +88,7 @@ namespace ProjectN.Game
             this.numContinue = 0;
             // One continue is allowed per stage unless a caller raises this.
             this.maxContinue = 1;
-            this.remainTrun = 0;
+            this.remainTurn = 0;
             this.numLastBonus = 0;
             
             this.EndVolumeType = new Dictionary<Block.Types, int>();
