@@ -125,12 +125,11 @@ namespace ProjectN.Game {
             try {
                 // Finds the one point of the given type whose data equals IDData; any exception,
                 // including zero or several matches, returns null.
-                MapPoint mps = MapPoints.Where(p => p.type == type && p.data == IDData).Single();
+                MapPoint point = MapPoints.Where(p => p.type == type && p.data == IDData).Single();
                 // The next point is the one whose id is one higher, not the next entry in the
                 // list: a point with id 4 leads to the point with id 5, or to null if there is
                 // none.
-                MapPoint next = GetMapPoint(mps.id+1);
-                return next;
+                return GetMapPoint(point.id+1);
             } catch (Exception) {
                 return null;
             }
