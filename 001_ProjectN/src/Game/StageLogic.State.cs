@@ -5,14 +5,14 @@ namespace ProjectN.Game
     public partial class StageLogic
     {
         ////////////// stage bind / update 가 한쌍이 되지않아서
-        public void BindMaterial(Block.Types type, int a, int b)
+        public void BindMaterial(Block.Types type, int current, int goal)
         {
             // Sets both the current and the target count for a goal material and shows them on the
             // top bar.
-            state.CurVolumeType[type] = a;
-            state.EndVolumeType[type] = b;
+            state.CurVolumeType[type] = current;
+            state.EndVolumeType[type] = goal;
 
-            view.TopBar.BindMaterialType(type, a, b);
+            view.TopBar.BindMaterialType(type, current, goal);
         }
 
         public void UpdateMaterial(Block.Types type, int value)

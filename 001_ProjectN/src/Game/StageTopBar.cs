@@ -84,13 +84,13 @@ namespace ProjectN.Game
         /// <summary>
         /// Block types that were never bound are ignored.
         /// </summary>
-        public void UpdateMaterialUI(Block.Types type, int a, int b)
+        public void UpdateMaterialUI(Block.Types type, int current, int goal)
         {
             if (this.materialUIContainer != null)
             {
                 if (this.materialUIContainer.ContainsKey(type) == true)
                 {
-                    this.materialUIContainer[type].UpdateUI(a, b, true);
+                    this.materialUIContainer[type].UpdateUI(current, goal, true);
                 }
             }
         }
@@ -99,7 +99,7 @@ namespace ProjectN.Game
         /// Slots are handed out in binding order; once all MaterialUIs are used, further types are
         /// dropped quietly.
         /// </summary>
-        public void BindMaterialType(Block.Types type, int a, int b)
+        public void BindMaterialType(Block.Types type, int current, int goal)
         {
             int nextIndex = this.materialUIContainer.Count;
             // A null slot still counts toward the index check but is never stored, so the next
@@ -116,7 +116,7 @@ namespace ProjectN.Game
                 this.materialUIContainer[type] = material;
 
                 material.SetImage(WindowHelper.GetBlockIcon(type));
-                material.UpdateUI(a, b, false);
+                material.UpdateUI(current, goal, false);
             }
 
             if(this.GoalGrid != null)

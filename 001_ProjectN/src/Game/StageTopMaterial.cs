@@ -28,12 +28,12 @@ namespace ProjectN.Game
         }
 
         /// <summary>
-        /// Shows the remaining count b - a until a reaches b, then a check mark instead. With a=3,
-        /// b=5 it shows 2.
+        /// Shows the remaining count goal - current until current reaches goal, then a check mark
+        /// instead. With current=3, goal=5 it shows 2.
         /// </summary>
-        public void UpdateUI(int a, int b, bool tween)
+        public void UpdateUI(int current, int goal, bool tween)
         {
-            bool isGoal = a >= b;
+            bool isGoal = current >= goal;
 
             if (isGoal)
             {
@@ -44,7 +44,7 @@ namespace ProjectN.Game
             {
                 OOO.Active(CountLbl, true);
                 OOO.Active(CheckSpr, false);
-                OOO.Set(CountLbl, Mathf.Max(b - a, 0));
+                OOO.Set(CountLbl, Mathf.Max(goal - current, 0));
             }
 
             // Skipped while the icon is still tweening, so rapid updates cannot stack scale
