@@ -162,7 +162,7 @@ namespace ProjectN.Game
 
             Package = JsonConverter.ToObject<StageDataPackage>(resource.text);
         }
-        public static void Init2(string json)
+        public static void InitFromJson(string json)
         {
             Package = JsonConverter.ToObject<StageDataPackage>(json);
         }
@@ -176,7 +176,7 @@ namespace ProjectN.Game
             if (Package == null)
             {
                 var resource = Resources.Load("Map/map") as TextAsset;
-                Init2(resource.text);
+                InitFromJson(resource.text);
             }
 
             if (CachedStagedatas == null)
