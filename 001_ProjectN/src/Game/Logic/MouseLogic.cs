@@ -166,8 +166,8 @@ namespace ProjectN.Game.Logic
                     if (block != null && !block.IsMove)
                     {
                         container.SwapBlock(col, row, warp.Column, warp.Row);
-                        logic.WarpFakeBlcok(mouse, col, row, 1);
-                        logic.WarpFakeBlcok(block, warp.Column, warp.Row, -1);
+                        logic.WarpFakeBlock(mouse, col, row, 1);
+                        logic.WarpFakeBlock(block, warp.Column, warp.Row, -1);
                         mouse.StopAnimation();
                         mouse.IsComplete = false;
                         mouse.SetPos(mouse.Column, mouse.Row - 1);
