@@ -191,7 +191,7 @@ namespace ProjectN.Window
 		{
 			if (unfoldedFriendTagStageID != -1)
 			{
-				foldCurrentFoldedFriendTag();
+				foldCurrentUnfoldedFriendTag();
 			}
 		}
 		
@@ -649,8 +649,8 @@ namespace ProjectN.Window
 				else
 				{
 					// collect friend list staying same stage
-					var currStageStageObject = this.FindStageGameObject(stageId);
-					if (null == currStageStageObject)
+					var stageObject = this.FindStageGameObject(stageId);
+					if (null == stageObject)
 						continue;
 					
 					if (null == tagList)
@@ -665,7 +665,7 @@ namespace ProjectN.Window
 					{
 						var depth = 5 + tagList.Count;
 						var tagObject = this.createFriendTag(friendData, depth);
-						tagObject.transform.localPosition = this.calculateFriendTagFoldedPosition(currStageStageObject.transform.localPosition, tagList.Count);
+						tagObject.transform.localPosition = this.calculateFriendTagFoldedPosition(stageObject.transform.localPosition, tagList.Count);
 						tagList.Add(tagObject);
 						
 						// playerTag is always 0 here because the player's stage was skipped above,
@@ -738,10 +738,10 @@ namespace ProjectN.Window
 			
 			var stage = stageObj.GetComponent<StageIDStore>().IDData; // stage id
 			// A stage is enabled when it is at or before the current stage and below the playable
-			// count; only the current stage is flagged for the move state.
+			// count; only the current stage is flagged as current.
 			var bEnable = (stage <= getCurrentStageID()) && (stage < getMaxPlayableStage());
-			var bMove = (stage == getCurrentStageID());
-			control.SetEanble(bEnable, bMove);
+			var bCurrent = (stage == getCurrentStageID());
+			control.SetEanble(bEnable, bCurrent);
 		}
 		
 		
@@ -926,7 +926,7 @@ namespace ProjectN.Window
 		// 스테이지 버튼 클릭
 		public void OnStageButtonClicked ()
 		{
-			foldCurrentFoldedFriendTag();
+			foldCurrentUnfoldedFriendTag();
 
 			// Open friend tags are folded on every tap, even while clicks are disabled.
 			if (!ButtonClickAvailable)
@@ -948,17 +948,17 @@ namespace ProjectN.Window
 		// 열쇠 버튼 클릭
 		public void OnLockButtonClicked ()
 		{
-			foldCurrentFoldedFriendTag();
+			foldCurrentUnfoldedFriendTag();
 
 			if (!ButtonClickAvailable)
 				return;
 
 			var button = OUIButton.current;
-			var stateData = button.gameObject.GetComponent<StageIDStore>();
-			if (null == stateData)
+			var idStore = button.gameObject.GetComponent<StageIDStore>();
+			if (null == idStore)
 				return;
 
-			WorldmapWindow.ShowUnlockWindow(stateData.IDData);
+			WorldmapWindow.ShowUnlockWindow(idStore.IDData);
 		}
 		// 유저인덱스 단추 클릭
 		public void OnFriendTagClicked ()
@@ -982,7 +982,7 @@ namespace ProjectN.Window
 			Debug.Log("TODO: Open Player Popup");
 		}
 
-		private void foldCurrentFoldedFriendTag ()
+		private void foldCurrentUnfoldedFriendTag ()
 		{
 			if (this.unfoldedFriendTagStageID == -1)
 				return;
@@ -1045,7 +1045,7 @@ namespace ProjectN.Window
 				if (this.unfoldedFriendTagStageID == stageID)
 					return;
 
-				this.foldCurrentFoldedFriendTag();
+				this.foldCurrentUnfoldedFriendTag();
 			}
 
 			if (!this.isCanUnfoldFriendTag(stageID))
@@ -1085,13 +1085,13 @@ namespace ProjectN.Window
 			// 버튼 클릭 가능하지 않는 경우에는 봉인
 			if (!this.ButtonClickAvailable)
 			{
-				this.foldCurrentFoldedFriendTag();
+				this.foldCurrentUnfoldedFriendTag();
 				return false;
 			}
 
 			if ((this.unfoldedFriendTagStageID != -1) && (stageID != this.unfoldedFriendTagStageID))
 			{
-				this.foldCurrentFoldedFriendTag();
+				this.foldCurrentUnfoldedFriendTag();
 			}
 
 			// A stage with exactly one tag opens at once; with several tags the first tap only
