@@ -306,7 +306,6 @@ namespace ProjectN.Window
 					else if (point.type == MapPoint.Type.Lock)
 					{
 						// lock point load
-						int lockid = point.data;
 						lockMap.Add(point.data, newPointGameObject);
 						refreshLockButtonEnabledState(newPointGameObject);
 					}
@@ -427,7 +426,7 @@ namespace ProjectN.Window
 			friendTagPool = new ObjectPool<GameObject>(
 				DEFAULT_FRIENDTAG_POOL_COUNT,
 				() => {
-					var newObj = UnityEngine.Object.Instantiate(FriendTagPrefab.gameObject) as GameObject;
+					var newObj = UnityEngine.Object.Instantiate(FriendTagPrefab.gameObject);
 					newObj.transform.parent = objectPoolGroup.transform;
 					var btnElement = newObj.GetComponent<OUIButton>();
 					if (btnElement)
@@ -714,14 +713,12 @@ namespace ProjectN.Window
 			
 			foreach (var o in stageMap)
 			{
-				var obj = o.Value;
-				this.refreshStageButtonEnabledState(obj);
+				this.refreshStageButtonEnabledState(o.Value);
 			}
 			
 			foreach (var o in lockMap)
 			{
-				var obj = o.Value;
-				this.refreshLockButtonEnabledState(obj);
+				this.refreshLockButtonEnabledState(o.Value);
 			}
 		}
 		
@@ -783,7 +780,7 @@ namespace ProjectN.Window
 			{
 				// Only earlier unlocks get the unlocked sprite; other lock buttons get the prefab's
 				// locked sprite back, as a pooled button may come from an earlier unlock.
-				btnControl.GetComponent<OUIButton>().normalSprite = "stage_unlock";
+				btnControl.normalSprite = "stage_unlock";
 			}
 			else
 			{
