@@ -565,9 +565,8 @@ namespace ProjectN.Window
         protected int CalcLayerOrder(LayerType type)
         {
             int order = 0;
-            LayerType layerType = type;
 
-            switch (layerType)
+            switch (type)
             {
                 case LayerType.Body:
                     order = 2;
