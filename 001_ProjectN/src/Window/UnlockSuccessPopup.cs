@@ -31,7 +31,7 @@ namespace ProjectN.Window
                 if (null == helps || helps.Count <= count)               
                     user.SetupFake();
                 else                
-                    user.Setup((ClientBaseFriendState)SocialHelper.GetFriendData(helps[count]));
+                    user.Setup(SocialHelper.GetFriendData(helps[count]));
 
                 count++;
             }

@@ -39,7 +39,7 @@ namespace ProjectN.Window
 				if (null == helps || helps.Count <= count)
                     user.SetupNull();
                 else
-                    user.Setup((ClientBaseFriendState)SocialHelper.GetFriendData(helps[count]));
+                    user.Setup(SocialHelper.GetFriendData(helps[count]));
 
 				count++;
 			}
