@@ -74,7 +74,7 @@ namespace ProjectN.Window
 			if(social.IsGuestMode == true)
 			{
 				// Guests cannot ask friends, so this window stays open behind the guest prompt.
-				var backWin = MonoSingleton<WindowManager>.Instance.Open<GuestModeWindow1>();
+				MonoSingleton<WindowManager>.Instance.Open<GuestModeWindow1>();
 				return;
 			}
 			Close();
