@@ -159,7 +159,7 @@ namespace ProjectN.Window
 				// A negative time is clamped to 0 so the label never shows something like "-1:-5".
 				mHeartTime = Mathf.Max(mHeartTime, 0);
 				// For example, 125 seconds formats as "2:05".
-				string strTime = string.Format("{0}:{1:D2}", (int)(mHeartTime / 60), mHeartTime % 60);
+				string strTime = string.Format("{0}:{1:D2}", mHeartTime / 60, mHeartTime % 60);
 				OOO.Set(HeartLabel, "x" + mHeart);
 				OOO.Set(HeartAddTimeLabel, strTime);
 			}
