@@ -20,10 +20,10 @@ namespace ProjectN.Window
        	public OUILabel askLabel;
 
 		/// <summary>
-		/// The type starts at -1, meaning not set, until Setup runs; OnBuy would pass -1 through to
-		/// OpenShop.
+		/// The type starts at NONE, meaning not set, until Setup runs; OnBuy would pass NONE through
+		/// to OpenShop.
 		/// </summary>
-		protected ITEM_TYPE type = (ITEM_TYPE) (-1);
+		protected ITEM_TYPE type = ITEM_TYPE.NONE;
         public NotEnoughGoodsWindow()
         {
         }

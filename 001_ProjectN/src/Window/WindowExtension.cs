@@ -31,9 +31,9 @@ namespace ProjectN.Window
 
         public static void OpenShop(this WindowManager manager, GameAction.BaseAction.ERROR_CODE error)
         {
-            // The -1 is never used, because the default branch always reassigns it. Unknown errors
+            // The NONE is never used, because the default branch always reassigns it. Unknown errors
             // open the heart tab.
-            Consts.ITEM_TYPE index = (Consts.ITEM_TYPE)(-1);
+            Consts.ITEM_TYPE index = Consts.ITEM_TYPE.NONE;
             switch (error)
             {
                 case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_CASH:
