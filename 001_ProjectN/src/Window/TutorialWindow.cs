@@ -71,8 +71,8 @@ namespace ProjectN.Window
             // "tutorial2-3".
             OOO.Set(this.content, string.Format("tutorial{0}-{1}", level, index));
             
-            // The touch button shows when the skip type's value is 0 or arrow_turn.
-            OOO.Active(this.touch, (int)data.skip == 0 || data.skip == TutorialData.SkipTypes.arrow_turn);
+            // The touch button shows when the skip type is click or arrow_turn.
+            OOO.Active(this.touch, data.skip == TutorialData.SkipTypes.click || data.skip == TutorialData.SkipTypes.arrow_turn);
             OOO.Positon(this.pivot, 0, data.windowH, 0);
         }
         #endregion
