@@ -114,7 +114,7 @@ namespace ProjectN.Window
 				var userState = SessionManager.Session.UserState;
 				// Seconds left in the free-heart event, which lasts one hour (3600 s) from account
 				// creation; for example, 600 seconds after creation gives 3000.
-				int mHeartTime = userState.CreateAt + 3600 - Timestamp.ToTimestamp(true);
+				int mHeartTime = userState.CreateAt + HH - Timestamp.ToTimestamp(true);
 				if(mHeartTime >= 0 && userState.EnableFreeHeartEvent){
 					WindowModel.HeartTime.SetValue(mHeartTime);
 				}else{
@@ -135,7 +135,7 @@ namespace ProjectN.Window
 					WindowModel.Heart.SetValue(userState.Heart);
 					// At full hearts no refill is pending, so the timer is pinned at 1800; the
 					// label shows "max" in that case anyway.
-					WindowModel.HeartTime.SetValue(1800);
+					WindowModel.HeartTime.SetValue(HeartRefillInterval);
 				}
 			}
 		}
