@@ -37,9 +37,9 @@ namespace ProjectN.Window
             {
                 // The greeting uses the player's own name, not the sender's.
                 string name = SocialHelper.UserName;
-                string name2 = L10n.Format("{0} 님!", name);
+                string greeting = L10n.Format("{0} 님!", name);
                 OOO.Set(user, string.Empty, 0, friendState.ImageUrl);
-                OOO.Set(message1, name2);
+                OOO.Set(message1, greeting);
             }
         }
 
