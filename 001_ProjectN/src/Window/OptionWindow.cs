@@ -161,10 +161,10 @@ namespace ProjectN.Window
 		/// </summary>
 		internal void SocialLoginToggle(SOCIAL socialType, Action<bool> callback)
 		{
-		    var session = MonoSingleton<SocialHandler>.Instance.SocialBridge;
-			if(session == null) return;
+		    var bridge = MonoSingleton<SocialHandler>.Instance.SocialBridge;
+			if(bridge == null) return;
 
-			if(session.IsValidSession())
+			if(bridge.IsValidSession())
 			{
 				MonoSingleton<WindowManager>.Instance.OpenYesNoPopup("로그아웃 하시겠습니까?", (result)=>{
 				    if (result)
