@@ -76,12 +76,12 @@ namespace ProjectN.Window
             int index = 0;
             foreach (Actions action in actions)
             {
-                StageMakerButton iconPair = OOO.Create<StageMakerButton>(buttonPrefab.gameObject, grid.gameObject);
-                if (iconPair != null)
+                StageMakerButton button = OOO.Create<StageMakerButton>(buttonPrefab.gameObject, grid.gameObject);
+                if (button != null)
                 {
                     // Index counts only buttons actually created, so a failed Create leaves no gap
                     // in numbering.
-                    iconPair.Setup(index++, action, OnChangeAction);
+                    button.Setup(index++, action, OnChangeAction);
                 }
             }
 
