@@ -7,7 +7,6 @@ using UI = ProjectN.Window;
 using GameData = ProjectN.GameData;
 using Helper = ProjectN.Helper;
 using Galnovik;
-using ConstsConst = ProjectN.Consts;
 
 namespace ProjectN.Window
 {
