@@ -86,18 +86,18 @@ namespace ProjectN.Window
 		void setScrollToUserPos()
 		{
 			int userStageID = getCurrentStageID();
-			WorldmapData.MapPoint last;
+			WorldmapData.MapPoint userPoint;
 			// Single throws on zero or several matches. In either case the scroll stays where it
 			// is.
 			try {
-				last = this.worldmapData.MapPoints
+				userPoint = this.worldmapData.MapPoints
 				            .Where(point => point.type == WorldmapData.MapPoint.Type.Stage && point.data == userStageID)
 				            .Single();
 			} catch (Exception) {
 				//스테이지 데이터와 맵 데이터를 검색해서 일치하는 좌표가 없는 경우 그냥 넘어감
 				return;
 			}
-			int userPosY = last.pos.y;
+			int userPosY = userPoint.pos.y;
 			if (this.WorldmapScroll != null)
 				this.WorldmapScroll.SetScollToYPos(userPosY);//스크롤 윈도우 뷰 포즈 이동
 		}
@@ -120,13 +120,13 @@ namespace ProjectN.Window
 		public void ProcessNextButton()
 		{
             // lastPlayedStageID stays -1 until a stage is started from the popup.
-            var lockPoint = worldmapData.FindNextPointByIDData(lastPlayedStageID, WorldmapData.MapPoint.Type.Stage);
-            if (lockPoint == null ) return;
+            var nextPoint = worldmapData.FindNextPointByIDData(lastPlayedStageID, WorldmapData.MapPoint.Type.Stage);
+            if (nextPoint == null ) return;
             
-            if (lockPoint.type == WorldmapData.MapPoint.Type.Stage) {
-                ShowStageInfoWindow(lockPoint.data);
-            } else if (lockPoint.type == WorldmapData.MapPoint.Type.Lock) {
-                ShowUnlockWindow(lockPoint.data);
+            if (nextPoint.type == WorldmapData.MapPoint.Type.Stage) {
+                ShowStageInfoWindow(nextPoint.data);
+            } else if (nextPoint.type == WorldmapData.MapPoint.Type.Lock) {
+                ShowUnlockWindow(nextPoint.data);
             }
 		}
 		
@@ -158,17 +158,17 @@ namespace ProjectN.Window
 
 		public static void ShowUnlockWindow(int lockID)
         {
-            EpisodeState EpisodeState = SessionManager.Session.UserState.Episode;
+            EpisodeState episode = SessionManager.Session.UserState.Episode;
 
 
             // Checks both indexes before UnlockCondition is read.
-            if ( EpisodeState.UnlockCondition.Length  <= lockID || EpisodeState.UnlockCondition.Length <= EpisodeState.LastUnlockIndex ) {
+            if ( episode.UnlockCondition.Length  <= lockID || episode.UnlockCondition.Length <= episode.LastUnlockIndex ) {
                 return;
             }
 
             // Example: UnlockCondition[LastUnlockIndex] = 31 with stage 30 current and cleared
             // opens the unlock.
-            bool isCondition = EpisodeState.UnlockCondition[ EpisodeState.LastUnlockIndex ] == EpisodeState.CurrentStage + 1 && EpisodeState.IsClearedStage( EpisodeState.CurrentStage );
+            bool isCondition = episode.UnlockCondition[ episode.LastUnlockIndex ] == episode.CurrentStage + 1 && episode.IsClearedStage( episode.CurrentStage );
 
             if ( !isCondition )
                 return;
