@@ -20,10 +20,10 @@ namespace ProjectN.Window
        	public OUILabel askLabel;
 
 		/// <summary>
-		/// The type starts at -1, meaning not set, until Setup runs; OnBuy would pass -1 through to
-		/// OpenShop.
+		/// The type starts at NONE, meaning not set, until Setup runs; OnBuy would pass NONE through
+		/// to OpenShop.
 		/// </summary>
-		protected ITEM_TYPE type = (ITEM_TYPE) (-1);
+		protected ITEM_TYPE type = ITEM_TYPE.NONE;
         public NotEnoughGoodsWindow()
         {
         }
@@ -74,7 +74,7 @@ namespace ProjectN.Window
 			if(social.IsGuestMode == true)
 			{
 				// Guests cannot ask friends, so this window stays open behind the guest prompt.
-				var backWin = MonoSingleton<WindowManager>.Instance.Open<GuestModeWindow1>();
+				MonoSingleton<WindowManager>.Instance.Open<GuestModeWindow1>();
 				return;
 			}
 			Close();
