@@ -93,7 +93,7 @@ namespace ProjectN.Helper
 			return "button_close";
 		}
 		
-		public static string GetGaolIcon(ProjectN.Game.ModeTypes mode)
+		public static string GetGoalIcon(ProjectN.Game.ModeTypes mode)
 		{
 			switch (mode) {
 			case ProjectN.Game.ModeTypes.Jelly: return "goal_jelly";

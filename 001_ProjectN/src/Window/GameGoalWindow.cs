@@ -31,7 +31,7 @@ namespace ProjectN.Window
             // The background is 100 wider than the window so its edges stay off screen.
             OOO.DimensionX(Background, (WindowSize.Width + 100));
             OOO.ColliderSize(TouchArea, WindowSize.Width, WindowSize.Height);
-            OOO.Set(GoalIcon, WindowHelper.GetGaolIcon(data.ModeType));
+            OOO.Set(GoalIcon, WindowHelper.GetGoalIcon(data.ModeType));
 
             // Mode types without a case here keep whatever message text was set before.
             switch (data.ModeType)

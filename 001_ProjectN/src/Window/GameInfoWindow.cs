@@ -37,7 +37,7 @@ namespace ProjectN.Window
 
         private void Setup(StageData data)
         {
-            OOO.Set(icon, WindowHelper.GetGaolIcon(data.ModeType));
+            OOO.Set(icon, WindowHelper.GetGoalIcon(data.ModeType));
 
             int idx = (int)data.ModeType;
             // Mode values outside the table blank both labels instead of going out of range.

@@ -77,7 +77,7 @@ namespace ProjectN.Window
 
             OOO.Set(StageName, L10n._("스테이지 {0}", level + 1));
             OOO.Set(BoostComment, string.Empty);
-            OOO.Set(infoIcon, WindowHelper.GetGaolIcon(data.ModeType));
+            OOO.Set(infoIcon, WindowHelper.GetGoalIcon(data.ModeType));
             OOO.Scale(infoIcon, 0.5f);
 
             SetupBoosts();
