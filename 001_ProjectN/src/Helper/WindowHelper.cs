@@ -20,9 +20,7 @@ namespace ProjectN.Helper
 		/// </summary>
 		public static void UpdateWindowModel() 
 		{
-			var sessionContext = SessionManager.Session;
-			
-			var userState = sessionContext.UserState;
+			var userState = SessionManager.Session.UserState;
 			if (userState != null)
 			{
 				WindowModel.Level.SetValue(userState.Episode.CurrentStage);
