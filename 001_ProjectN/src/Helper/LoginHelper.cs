@@ -61,7 +61,7 @@ namespace ProjectN.Helper
 			}
 		}
 
-		public static void Start(SOCIAL socialType, Action<State> value)
+		public static void Start(SOCIAL socialType, Action<State> onStateChanged)
 		{
 			// A new login may begin only from a resting state. CANCEL_CONFLICT_ID is left out, so
 			// while the overwrite popup is open, calls are ignored until the player's choice leads
@@ -75,7 +75,7 @@ namespace ProjectN.Helper
 			){
 				// This replaces any earlier listener, so only the most recent caller gets
 				// notified.
-				notifyStateChanged = value;
+				notifyStateChanged = onStateChanged;
 				loginSocialType = socialType;
 				StateChanged(State.BEGIN);
 
@@ -102,8 +102,7 @@ namespace ProjectN.Helper
 
 			var bridge = SocialHandler.Instance.SocialBridge;
 			// Reuses an existing social session instead of starting the platform login again.
-			bool loginFlag = bridge.IsValidSession();
-			if (loginFlag)
+			if (bridge.IsValidSession())
 			{
 				SocialUserInfo();
 			}
@@ -191,10 +190,10 @@ namespace ProjectN.Helper
 			var sessionContext = SessionManager.Session;
 
 			string socialId = sessionContext.SocialUserData.Uid;
-			List<string> frindeIds = new List<string>();
+			List<string> friendIds = new List<string>();
 			if (loginSocialType != SOCIAL.GUEST) {
 				// Guests send an empty friend list to the server.
-				frindeIds.AddRange(sessionContext.FriendStates.Keys);
+				friendIds.AddRange(sessionContext.FriendStates.Keys);
 			}
 			
 			// 게스트 모드 플래그
@@ -235,7 +234,7 @@ namespace ProjectN.Helper
 
 			var gcmRegistrationId = GcmHelper.GetRegistrationId();
 			var versionCode = BuildPrefs.Instance.BundleVersionCode;
-			RequestBridge.RequestLogin(versionCode, socialInfo, loginSocialType, frindeIds, token, actions,
+			RequestBridge.RequestLogin(versionCode, socialInfo, loginSocialType, friendIds, token, actions,
 										gameDataCacheList, guestId, loginMode, 
 				(errorCode, result) => {
 				switch(errorCode)
@@ -329,11 +328,11 @@ namespace ProjectN.Helper
 						if (callback != null) {
 							callback(true);
 						}
-						// The variable holds the WorldmapWindow, if it is open, not the manager.
-						// Refreshing it shows the newly loaded session data.
-						var windowManager = WindowManager.Instance.Get<WorldmapWindow>();
-						if (windowManager != null) 
-							windowManager.Refresh();
+						// Refreshing the WorldmapWindow, if it is open, shows the newly loaded session
+						// data.
+						var worldmapWindow = WindowManager.Instance.Get<WorldmapWindow>();
+						if (worldmapWindow != null) 
+							worldmapWindow.Refresh();
 						break;
 					default:
 						return;
