@@ -144,11 +144,11 @@ namespace ProjectN.Helper
 			if (waitAction)
 			{
 				// The loading popup stays open until the server callback closes it.
-				WindowExtension.OpenLoading(WindowManager.Instance);
+				WindowManager.Instance.OpenLoading();
 
 				ExecuteGameAction(action, (actionResult, callback_action) =>
 				{
-					WindowExtension.CloseLoading(WindowManager.Instance);
+					WindowManager.Instance.CloseLoading();
 
 					// The window model is refreshed before callbacks so they see updated state.
 					WindowHelper.UpdateWindowModel();

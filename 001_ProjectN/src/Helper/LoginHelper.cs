@@ -243,7 +243,7 @@ namespace ProjectN.Helper
 					if (result.LoginResult == LoginResponse.LoginResultCode.VERSION_ERROR) 
 					{
 						StateChanged(State.CANCEL_VERSION_UPDATE_REQUIRED);
-						WindowExtension.OpenYesPopup(WindowManager.Instance, "새로운 버전으로 업데이트가 필요합니다.", (callback) => {
+						WindowManager.Instance.OpenYesPopup("새로운 버전으로 업데이트가 필요합니다.", (callback) => {
 							OUtil.OpenMarketLink();
 						});
 					}
@@ -251,7 +251,7 @@ namespace ProjectN.Helper
 					{
 						StateChanged(State.CANCEL_CONFLICT_ID);
 					// The login stays in CANCEL_CONFLICT_ID until the player answers this popup.
-					WindowExtension.OpenOverwrite(WindowManager.Instance, result.ConflictIdLevel, (callback) => {
+					WindowManager.Instance.OpenOverwrite(result.ConflictIdLevel, (callback) => {
 								if (callback) {
 					GameLogin(LoginRequest.LoginState.OVERWRITE);
 								} else {
@@ -293,7 +293,7 @@ namespace ProjectN.Helper
 		/// </summary>
 		public static void StartInBackground(SOCIAL socialType, Action<bool> callback)
 		{
-			WindowExtension.OpenLoading(WindowManager.Instance);
+			WindowManager.Instance.OpenLoading();
 			Start(socialType, (state) => 
 			{
 				switch (state) 
@@ -304,7 +304,7 @@ namespace ProjectN.Helper
 						if (callback != null) {
 							callback(false);
 						}
-						WindowExtension.OpenYesPopup(WindowManager.Instance, "로그인이 취소 되었어요.");
+						WindowManager.Instance.OpenYesPopup("로그인이 취소 되었어요.");
 						break;
 					case State.CANCEL_VERSION_UPDATE_REQUIRED:
 						if (callback != null) {
@@ -316,13 +316,13 @@ namespace ProjectN.Helper
 						if (callback != null) {
 							callback(false);
 						}
-						WindowExtension.OpenYesPopup(WindowManager.Instance, "서버 연결이 원활하지 않아요.\n3G/4G/WIFI 연결을 확인해주세요.");
+						WindowManager.Instance.OpenYesPopup("서버 연결이 원활하지 않아요.\n3G/4G/WIFI 연결을 확인해주세요.");
 						break;
 					case State.SERVER_ERROR:
 						if (callback != null) {
 							callback(false);
 						}
-						WindowExtension.OpenYesPopup(WindowManager.Instance, "서버 연결이 원활하지 않아요.\n잠시 후 다시 시도해 보세요 (server error)");
+						WindowManager.Instance.OpenYesPopup("서버 연결이 원활하지 않아요.\n잠시 후 다시 시도해 보세요 (server error)");
 						break;
 					case State.END:
 						if (callback != null) {
@@ -337,7 +337,7 @@ namespace ProjectN.Helper
 					default:
 						return;
 				}
-				WindowExtension.CloseLoading(WindowManager.Instance);
+				WindowManager.Instance.CloseLoading();
 			});
 		}
 
@@ -349,7 +349,7 @@ namespace ProjectN.Helper
 				if (result.LoginResult == LoginResponse.LoginResultCode.VERSION_ERROR) 
 				{
 					StateChanged(State.CANCEL_VERSION_UPDATE_REQUIRED);
-					WindowExtension.OpenYesPopup(WindowManager.Instance, "새로운 버전으로 업데이트가 필요합니다.", (callback) => {
+					WindowManager.Instance.OpenYesPopup("새로운 버전으로 업데이트가 필요합니다.", (callback) => {
 						OUtil.OpenMarketLink();
 					});
 				}
@@ -357,7 +357,7 @@ namespace ProjectN.Helper
 				else if (result.LoginResult == LoginResponse.LoginResultCode.CONFLICT_ID)
 				{
 					StateChanged(State.CANCEL_CONFLICT_ID);
-					WindowExtension.OpenOverwrite(WindowManager.Instance, result.ConflictIdLevel, (callback) => {
+					WindowManager.Instance.OpenOverwrite(result.ConflictIdLevel, (callback) => {
 						if (callback) {
 							GameLogin(LoginRequest.LoginState.OVERWRITE);
 						} else {

@@ -96,7 +96,7 @@ namespace ProjectN.Window.Component
 					{
 						OOO.Enable(Button,false);
 
-						WindowExtension.OpenYesNoPopup(WindowManager.Instance,
+						WindowManager.Instance.OpenYesNoPopup(
 							"하트를 받았어요!\n친구에게 하트를 보내시겠어요?\n(메시지수신을 차단한 친구에게는 메시지가 전송되지 않습니다.)",
 							delegate(bool result)
 							{
