@@ -251,8 +251,8 @@ namespace ProjectN.Helper
 					{
 						StateChanged(State.CANCEL_CONFLICT_ID);
 					// The login stays in CANCEL_CONFLICT_ID until the player answers this popup.
-					WindowManager.Instance.OpenOverwrite(result.ConflictIdLevel, (callback) => {
-								if (callback) {
+					WindowManager.Instance.OpenOverwrite(result.ConflictIdLevel, (overwrite) => {
+								if (overwrite) {
 					GameLogin(LoginRequest.LoginState.OVERWRITE);
 								} else {
 					GameLogin(LoginRequest.LoginState.UNDO);
@@ -357,8 +357,8 @@ namespace ProjectN.Helper
 				else if (result.LoginResult == LoginResponse.LoginResultCode.CONFLICT_ID)
 				{
 					StateChanged(State.CANCEL_CONFLICT_ID);
-					WindowManager.Instance.OpenOverwrite(result.ConflictIdLevel, (callback) => {
-						if (callback) {
+					WindowManager.Instance.OpenOverwrite(result.ConflictIdLevel, (overwrite) => {
+						if (overwrite) {
 							GameLogin(LoginRequest.LoginState.OVERWRITE);
 						} else {
 							GameLogin(LoginRequest.LoginState.UNDO);
