@@ -61,7 +61,7 @@ namespace ProjectN.Helper
 
 		public static void actionErrorHandler(BaseAction.ERROR_CODE errCode)
 		{
-			// SUCCESS and NO_ERROR both count as no failure and show nothing.
+			// SUCCESS and WAIT_FOR_RESPONSE both count as no failure and show nothing.
 			if (errCode == BaseAction.ERROR_CODE.SUCCESS || errCode == BaseAction.ERROR_CODE.WAIT_FOR_RESPONSE)
 			{
 				return;
@@ -98,7 +98,7 @@ namespace ProjectN.Helper
 		///		
 		/// overrideErrorHandleCallback
 		///		- nullable
-		///		- BaseAction.ERROR_CODE.Success, BaseAction.ERROR_CODE.NO_ERROR가 아니면 actionErrorHandler 대신 overrideErrorHandleCallback이 실행됨.
+		///		- BaseAction.ERROR_CODE.SUCCESS, BaseAction.ERROR_CODE.WAIT_FOR_RESPONSE가 아니면 actionErrorHandler 대신 overrideErrorHandleCallback이 실행됨.
 		/// </summary>
 		private static void ProcessCallback(BaseAction.ERROR_CODE result, System.Action<bool> resultCallback, System.Action<BaseAction.ERROR_CODE> overrideErrorHandleCallback)
 		{
@@ -116,7 +116,7 @@ namespace ProjectN.Helper
 
 			if (resultCallback != null)
 			{
-				// Passes true only for SUCCESS, so NO_ERROR yields false even though no error
+				// Passes true only for SUCCESS, so WAIT_FOR_RESPONSE yields false even though no error
 				// handler ran.
 				resultCallback(result == BaseAction.ERROR_CODE.SUCCESS);
 			}
@@ -176,9 +176,7 @@ namespace ProjectN.Helper
 		{
 			InitSessionContext(action);
 
-			BaseAction.ERROR_CODE result = action.Try();
-
-			return result;
+			return action.Try();
 		}
 
 		public static BaseAction.ERROR_CODE TryActionWithErrorHandler(BaseAction action)
