@@ -213,17 +213,14 @@ namespace ProjectN.Helper
         }
 
         /// <summary>
-        /// data.IsValid must be true; comparing with the local isValid is the same as testing
-        /// data.IsValid directly.
+        /// data.IsValid must be true.
         /// </summary>
         public static bool CanSendHeart(ClientFriendState data)
         {
-            bool isValid = true;
-
             return
                 ActionHelper.TryAction(new SendHeart(data.UID)) == BaseAction.ERROR_CODE.SUCCESS &&
                 !data.MessageBlocked &&
-                data.IsValid == isValid;
+                data.IsValid;
         }
 
         /// <summary>
