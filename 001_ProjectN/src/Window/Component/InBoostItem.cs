@@ -24,9 +24,9 @@ namespace ProjectN.Window.Component
             if(boost == null)
             {
                 info = null;
-                // -1 marks an empty slot; Refresh returns early on it and leaves the slot
+                // NONE marks an empty slot; Refresh returns early on it and leaves the slot
                 // unchanged.
-                type = (Consts.ITEM_TYPE)(-1);
+                type = Consts.ITEM_TYPE.NONE;
                 OOO.Enable(this.button, false);
                 OOO.Active(this.mask, false);
                 OOO.Active(this.count, false);
@@ -45,7 +45,7 @@ namespace ProjectN.Window.Component
 
         public void Refresh(BoostState state)
         {
-            if(type == (Consts.ITEM_TYPE)(-1))
+            if(type == Consts.ITEM_TYPE.NONE)
                 return;
 
             var item = state.GetBoost(type);
