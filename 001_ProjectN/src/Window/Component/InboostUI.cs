@@ -72,13 +72,13 @@ namespace ProjectN.Window.Component
 		{
 			var	state	= SessionManager.Session.UserState.Boost;
 
-			foreach(var obj in inGameBoostUI)
+			foreach(var item in inGameBoostUI)
 			{
 				// Slots bound to null are left alone, so they are not refreshed against the user's
 				// boost state.
-				if(obj.type != Consts.ITEM_TYPE.NONE)
+				if(item.type != Consts.ITEM_TYPE.NONE)
 				{
-					obj.Refresh(state);
+					item.Refresh(state);
 				}
 			}
 		}
