@@ -92,7 +92,7 @@ namespace ProjectN.Window.Component
 
             loading.Active(false);
 
-			var rankMgr = new List<RankUnit>();
+			var ranks = new List<RankUnit>();
 
             if (friendRank != null)
             {
@@ -100,23 +100,23 @@ namespace ProjectN.Window.Component
 				{
 					// Entries with zero or negative score are left out of the ranking.
 					if (nowRank.score > 0)
-						rankMgr.Add(new RankUnit(nowRank, 0));
+						ranks.Add(new RankUnit(nowRank, 0));
 				}
             }
 
 			// Sorts by score, highest first; rank numbers start at 1 in that order. Ties keep no
 			// set order.
-			rankMgr.Sort((a, b) => b.score - a.score);
+			ranks.Sort((a, b) => b.score - a.score);
 			var rank = 0;
-			foreach (var now in rankMgr)
+			foreach (var now in ranks)
 			{
 				now.rank = rank + 1;
 				++rank;
 			}
 
 			var myUid = SessionManager.Session.UserState.SocialInfo.Uid;
-			var myIndex = rankMgr.FindIndex(x => x.uid == myUid);
-			var myCount = rankMgr.Count;
+			var myIndex = ranks.FindIndex(x => x.uid == myUid);
+			var rankCount = ranks.Count;
 
 			// The view is cut down to at most six rows. If the player is missing (index -1) or in
 			// the top five, the top six are shown. Otherwise the top three are shown, then the row
@@ -124,14 +124,14 @@ namespace ProjectN.Window.Component
 			// index 9 of 20 the rows shown are indices 0–2 and 8–10.
 			if (myIndex < 5)
 			{
-				rankMgr = rankMgr.GetRange(0, Mathf.Min(6, myCount));
+				ranks = ranks.GetRange(0, Mathf.Min(6, rankCount));
 			}
 			else
 			{
-				rankMgr = rankMgr.GetRange(0, 3).Concat(rankMgr.GetRange(myIndex - 1, Mathf.Min(3, myCount - myIndex + 1))).ToList();
+				ranks = ranks.GetRange(0, 3).Concat(ranks.GetRange(myIndex - 1, Mathf.Min(3, rankCount - myIndex + 1))).ToList();
 			}
 
-			this.rank = rankMgr;
+			this.rank = ranks;
 
 			RankList.Active(true);
 
@@ -142,9 +142,9 @@ namespace ProjectN.Window.Component
 
 			for (int i = 0; i < RankItemList.Length; ++i)
 			{
-				if (i < rankMgr.Count)
+				if (i < ranks.Count)
 				{
-					RankItemList[i].Setup(rankMgr[i], myUid);
+					RankItemList[i].Setup(ranks[i], myUid);
 				}
 				else
 				{
