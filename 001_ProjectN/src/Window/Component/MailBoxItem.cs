@@ -40,10 +40,10 @@ namespace ProjectN.Window.Component
 			var url				= lastUrl = frnd == null ? string.Empty : frnd.ImageUrl;
 			// Elapsed time is clamped at 0 so a send time ahead of the local clock never shows as
 			// negative.
-			var timeTime        = Mathf.Max(Timestamp.ToTimestamp(true) - source.At, 0);
+			var elapsed         = Mathf.Max(Timestamp.ToTimestamp(true) - source.At, 0);
 
 			OOO.Set(Name, L10n._("from {0}", fname));
-			OOO.Set(time, L10n._("{0} 전", OUtil.Time2LastUnit(timeTime)));
+			OOO.Set(time, L10n._("{0} 전", OUtil.Time2LastUnit(elapsed)));
 			// The button stays disabled for requests already marked received in the window model.
 			OOO.Enable(Button,!WindowModel.MessageStates.IsRecieved(source));
 			OOO.Set(ButtonText1,GetButtonText(source.MessageType));
