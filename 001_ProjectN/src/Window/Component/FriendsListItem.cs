@@ -29,8 +29,7 @@ namespace ProjectN.Window.Component
             // lastUrl holds the latest request, so a texture that arrives after a later Setup call
             // is ignored by the check below.
             string url = lastUrl = state.ImageUrl;
-            string name = state.Name;
-            OOO.Set(Name, name);
+            OOO.Set(Name, state.Name);
             // CurrentStage is shown plus one, so a stored 0 reads as stage 1.
             OOO.Set(StageInfo, _("{0} 스테이지에서 막혔어요", state.CurrentStage + 1));
 
