@@ -1,5 +1,4 @@
 using UnityEngine;
-using ConstsConst = ProjectN.Consts;
 using ProjectN;
 using Galnovik;
 
