@@ -137,7 +137,7 @@ namespace ProjectN.Game
                 FlyingObject flyingObject = OOO.Create<FlyingObject>("Prefabs/FlyingObject", gameObject);
                 if(flyingObject != null)
                 {
-                    flyingObject.begin(FlyingObject.Types.Type1, spriteName, from, to);
+                    flyingObject.begin(FlyingObject.Types.Straight, spriteName, from, to);
                 }
             }
         }

@@ -33,7 +33,7 @@ namespace ProjectN.Game.Logic
         private void OnAttackJelly(Block block)
         {
             if (block.Type == Block.Types.jelly)
-                view.TopBar.BeginMaterialAnimation(FlyingObject.Types.Type2, block);
+                view.TopBar.BeginMaterialAnimation(FlyingObject.Types.PopUp, block);
         }
 
         /// <summary>

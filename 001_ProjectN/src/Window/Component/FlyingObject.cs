@@ -6,7 +6,7 @@ namespace ProjectN.UI
 {
 	/// <summary>
 	/// An icon that flies from a board position to its goal counter in the top bar and then goes
-	/// away. Type1 flies straight; Type2 pops up first.
+	/// away. Straight flies at once; PopUp pops up first.
 	/// </summary>
 	public class FlyingObject : MonoBehaviour
 	{
@@ -15,8 +15,8 @@ namespace ProjectN.UI
 
 		public enum Types
 		{
-			Type1,
-			Type2,
+			Straight,
+			PopUp,
 		}
 
 		public UISprite sprite;
@@ -30,7 +30,7 @@ namespace ProjectN.UI
 			this.transform.position = from;
 
 			float delay = 0f;
-			if (type == Types.Type2)
+			if (type == Types.PopUp)
 			{
 				this.transform.localScale = Vector3.zero;
 				HOTween.To(this.transform, popTime_s, new TweenParms()
