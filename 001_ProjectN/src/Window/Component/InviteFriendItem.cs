@@ -29,7 +29,7 @@ namespace ProjectN.Window.Component
 			OOO.Set(Name, state.Name);
 			lastUrl	= state.ImageUrl;
 
-			OOO.Set(picture, (Texture2D)null);
+			OOO.Set(picture, null);
 			OOO.Load(state.ImageUrl, delegate(string resUrl, Texture2D resTex)
 			{
 				// A late download for an earlier URL is ignored so it cannot overwrite the current

@@ -34,7 +34,7 @@ namespace ProjectN.Window.Component
 
 			// The old picture is cleared because rows are reused; lastUrl drops late downloads
 			// meant for the previous friend.
-			OOO.Set(Picture, (Texture2D)null);
+			OOO.Set(Picture, null);
 			OOO.Load(friendState.ImageUrl, delegate(string resUrl, Texture2D resTex)
 			{
 				if(lastUrl == resUrl)
