@@ -61,7 +61,7 @@ namespace ProjectN.Helper
 			}
 		}
 
-		public static void Start(SOCIAL socialType, Action<State> value)
+		public static void Start(SOCIAL socialType, Action<State> onStateChanged)
 		{
 			// A new login may begin only from a resting state. CANCEL_CONFLICT_ID is left out, so
 			// while the overwrite popup is open, calls are ignored until the player's choice leads
@@ -75,7 +75,7 @@ namespace ProjectN.Helper
 			){
 				// This replaces any earlier listener, so only the most recent caller gets
 				// notified.
-				notifyStateChanged = value;
+				notifyStateChanged = onStateChanged;
 				loginSocialType = socialType;
 				StateChanged(State.BEGIN);
 
@@ -102,8 +102,7 @@ namespace ProjectN.Helper
 
 			var bridge = SocialHandler.Instance.SocialBridge;
 			// Reuses an existing social session instead of starting the platform login again.
-			bool loginFlag = bridge.IsValidSession();
-			if (loginFlag)
+			if (bridge.IsValidSession())
 			{
 				SocialUserInfo();
 			}
@@ -191,10 +190,10 @@ namespace ProjectN.Helper
 			var sessionContext = SessionManager.Session;
 
 			string socialId = sessionContext.SocialUserData.Uid;
-			List<string> frindeIds = new List<string>();
+			List<string> friendIds = new List<string>();
 			if (loginSocialType != SOCIAL.GUEST) {
 				// Guests send an empty friend list to the server.
-				frindeIds.AddRange(sessionContext.FriendStates.Keys);
+				friendIds.AddRange(sessionContext.FriendStates.Keys);
 			}
 			
 			// 게스트 모드 플래그
@@ -235,7 +234,7 @@ namespace ProjectN.Helper
 
 			var gcmRegistrationId = GcmHelper.GetRegistrationId();
 			var versionCode = BuildPrefs.Instance.BundleVersionCode;
-			RequestBridge.RequestLogin(versionCode, socialInfo, loginSocialType, frindeIds, token, actions,
+			RequestBridge.RequestLogin(versionCode, socialInfo, loginSocialType, friendIds, token, actions,
 										gameDataCacheList, guestId, loginMode, 
 				(errorCode, result) => {
 				switch(errorCode)
@@ -244,7 +243,7 @@ namespace ProjectN.Helper
 					if (result.LoginResult == LoginResponse.LoginResultCode.VERSION_ERROR) 
 					{
 						StateChanged(State.CANCEL_VERSION_UPDATE_REQUIRED);
-						WindowExtension.OpenYesPopup(WindowManager.Instance, "새로운 버전으로 업데이트가 필요합니다.", (callback) => {
+						WindowManager.Instance.OpenYesPopup("새로운 버전으로 업데이트가 필요합니다.", (callback) => {
 							OUtil.OpenMarketLink();
 						});
 					}
@@ -252,8 +251,8 @@ namespace ProjectN.Helper
 					{
 						StateChanged(State.CANCEL_CONFLICT_ID);
 					// The login stays in CANCEL_CONFLICT_ID until the player answers this popup.
-					WindowExtension.OpenOverwrite(WindowManager.Instance, result.ConflictIdLevel, (callback) => {
-								if (callback) {
+					WindowManager.Instance.OpenOverwrite(result.ConflictIdLevel, (overwrite) => {
+								if (overwrite) {
 					GameLogin(LoginRequest.LoginState.OVERWRITE);
 								} else {
 					GameLogin(LoginRequest.LoginState.UNDO);
@@ -294,7 +293,7 @@ namespace ProjectN.Helper
 		/// </summary>
 		public static void StartInBackground(SOCIAL socialType, Action<bool> callback)
 		{
-			WindowExtension.OpenLoading(WindowManager.Instance);
+			WindowManager.Instance.OpenLoading();
 			Start(socialType, (state) => 
 			{
 				switch (state) 
@@ -305,7 +304,7 @@ namespace ProjectN.Helper
 						if (callback != null) {
 							callback(false);
 						}
-						WindowExtension.OpenYesPopup(WindowManager.Instance, "로그인이 취소 되었어요.");
+						WindowManager.Instance.OpenYesPopup("로그인이 취소 되었어요.");
 						break;
 					case State.CANCEL_VERSION_UPDATE_REQUIRED:
 						if (callback != null) {
@@ -317,28 +316,28 @@ namespace ProjectN.Helper
 						if (callback != null) {
 							callback(false);
 						}
-						WindowExtension.OpenYesPopup(WindowManager.Instance, "서버 연결이 원활하지 않아요.\n3G/4G/WIFI 연결을 확인해주세요.");
+						WindowManager.Instance.OpenYesPopup("서버 연결이 원활하지 않아요.\n3G/4G/WIFI 연결을 확인해주세요.");
 						break;
 					case State.SERVER_ERROR:
 						if (callback != null) {
 							callback(false);
 						}
-						WindowExtension.OpenYesPopup(WindowManager.Instance, "서버 연결이 원활하지 않아요.\n잠시 후 다시 시도해 보세요 (server error)");
+						WindowManager.Instance.OpenYesPopup("서버 연결이 원활하지 않아요.\n잠시 후 다시 시도해 보세요 (server error)");
 						break;
 					case State.END:
 						if (callback != null) {
 							callback(true);
 						}
-						// The variable holds the WorldmapWindow, if it is open, not the manager.
-						// Refreshing it shows the newly loaded session data.
-						var windowManager = WindowManager.Instance.Get<WorldmapWindow>();
-						if (windowManager != null) 
-							windowManager.Refresh();
+						// Refreshing the WorldmapWindow, if it is open, shows the newly loaded session
+						// data.
+						var worldmapWindow = WindowManager.Instance.Get<WorldmapWindow>();
+						if (worldmapWindow != null) 
+							worldmapWindow.Refresh();
 						break;
 					default:
 						return;
 				}
-				WindowExtension.CloseLoading(WindowManager.Instance);
+				WindowManager.Instance.CloseLoading();
 			});
 		}
 
@@ -350,7 +349,7 @@ namespace ProjectN.Helper
 				if (result.LoginResult == LoginResponse.LoginResultCode.VERSION_ERROR) 
 				{
 					StateChanged(State.CANCEL_VERSION_UPDATE_REQUIRED);
-					WindowExtension.OpenYesPopup(WindowManager.Instance, "새로운 버전으로 업데이트가 필요합니다.", (callback) => {
+					WindowManager.Instance.OpenYesPopup("새로운 버전으로 업데이트가 필요합니다.", (callback) => {
 						OUtil.OpenMarketLink();
 					});
 				}
@@ -358,8 +357,8 @@ namespace ProjectN.Helper
 				else if (result.LoginResult == LoginResponse.LoginResultCode.CONFLICT_ID)
 				{
 					StateChanged(State.CANCEL_CONFLICT_ID);
-					WindowExtension.OpenOverwrite(WindowManager.Instance, result.ConflictIdLevel, (callback) => {
-						if (callback) {
+					WindowManager.Instance.OpenOverwrite(result.ConflictIdLevel, (overwrite) => {
+						if (overwrite) {
 							GameLogin(LoginRequest.LoginState.OVERWRITE);
 						} else {
 							GameLogin(LoginRequest.LoginState.UNDO);

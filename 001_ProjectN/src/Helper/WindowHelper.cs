@@ -20,9 +20,7 @@ namespace ProjectN.Helper
 		/// </summary>
 		public static void UpdateWindowModel() 
 		{
-			var sessionContext = SessionManager.Session;
-			
-			var userState = sessionContext.UserState;
+			var userState = SessionManager.Session.UserState;
 			if (userState != null)
 			{
 				WindowModel.Level.SetValue(userState.Episode.CurrentStage);
@@ -93,7 +91,7 @@ namespace ProjectN.Helper
 			return "button_close";
 		}
 		
-		public static string GetGaolIcon(ProjectN.Game.ModeTypes mode)
+		public static string GetGoalIcon(ProjectN.Game.ModeTypes mode)
 		{
 			switch (mode) {
 			case ProjectN.Game.ModeTypes.Jelly: return "goal_jelly";

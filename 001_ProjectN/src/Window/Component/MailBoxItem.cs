@@ -40,10 +40,10 @@ namespace ProjectN.Window.Component
 			var url				= lastUrl = frnd == null ? string.Empty : frnd.ImageUrl;
 			// Elapsed time is clamped at 0 so a send time ahead of the local clock never shows as
 			// negative.
-			var timeTime        = Mathf.Max(Timestamp.ToTimestamp(true) - source.At, 0);
+			var elapsed         = Mathf.Max(Timestamp.ToTimestamp(true) - source.At, 0);
 
 			OOO.Set(Name, L10n._("from {0}", fname));
-			OOO.Set(time, L10n._("{0} 전", OUtil.Time2LastUnit(timeTime)));
+			OOO.Set(time, L10n._("{0} 전", OUtil.Time2LastUnit(elapsed)));
 			// The button stays disabled for requests already marked received in the window model.
 			OOO.Enable(Button,!WindowModel.MessageStates.IsRecieved(source));
 			OOO.Set(ButtonText1,GetButtonText(source.MessageType));
@@ -96,7 +96,7 @@ namespace ProjectN.Window.Component
 					{
 						OOO.Enable(Button,false);
 
-						WindowExtension.OpenYesNoPopup(WindowManager.Instance,
+						WindowManager.Instance.OpenYesNoPopup(
 							"하트를 받았어요!\n친구에게 하트를 보내시겠어요?\n(메시지수신을 차단한 친구에게는 메시지가 전송되지 않습니다.)",
 							delegate(bool result)
 							{
