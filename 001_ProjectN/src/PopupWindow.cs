@@ -38,13 +38,13 @@ namespace ProjectN
                 base.Show(args);
 
                 PopupTypes type = (PopupTypes)args[0];
-                string text1 = (string)args[1];
-                string text2 = (string)args[2];
+                string message = (string)args[1];
+                string okText = (string)args[2];
                 PopupCallback callback = (PopupCallback)args[3];
 
                 SetType(type);
-                SetContent(text1);
-                SetOkLabel(text2);
+                SetContent(message);
+                SetOkLabel(okText);
 
                 // Callback and PopupType are stored after SetType, so a Close during setup still
                 // sees the previous popup's values.
