@@ -28,9 +28,9 @@ public class TweenDataAttribute
 	/// <param name="scale">축척 변화</param>
 	/// <param name="rotation">회전 변화</param>
 	/// <param name="alpha">불투명도</param>
-	public TweenDataAttribute(float endTime, Vector3 dv, Vector3 scale, Vector3 rotation, float alpha)
+	public TweenDataAttribute(float endFrame, Vector3 dv, Vector3 scale, Vector3 rotation, float alpha)
 	{
-		this.EndFrame = endTime;
+		this.EndFrame = endFrame;
 		this.Dv = dv;
 		this.Scale = scale;
 		this.Rotation = rotation;
@@ -104,30 +104,30 @@ public class TweenDataFactory
 	private static List<TweenDataAttribute> InterpolateAttribute(List<TweenDataAttribute> attributeList)
 	{
 		List<TweenDataAttribute> result = new List<TweenDataAttribute>();
-		TweenDataAttribute startData;
+		TweenDataAttribute targetData;
 		TweenDataAttribute nowData = new TweenDataAttribute(0, Vector3.zero, Vector3.one, Vector3.zero, 1.0F);
 		int nowFrame = 1;
-		float allFrame;
+		float startFrame;
 
 		for (int i = 0; i < attributeList.Count; ++i)
 		{
-			startData = attributeList[i];
-			allFrame = nowData.EndFrame;
+			targetData = attributeList[i];
+			startFrame = nowData.EndFrame;
 
-			for (; nowFrame <= startData.EndFrame; ++nowFrame)
+			for (; nowFrame <= targetData.EndFrame; ++nowFrame)
 			{
 				// For example, between the rest frame (0) and a key at frame 4, frame 2 gives rate
 				// = 0.5, so a scale of 1.1 on x becomes 1.05.
-				float rate = (nowFrame - allFrame) / (startData.EndFrame - allFrame);
+				float rate = (nowFrame - startFrame) / (targetData.EndFrame - startFrame);
 				result.Add(new TweenDataAttribute(
 					nowFrame,
-					nowData.Dv + rate * (startData.Dv - nowData.Dv),
-					nowData.Scale + rate * (startData.Scale - nowData.Scale),
-					nowData.Rotation + rate * (startData.Rotation - nowData.Rotation),
-					nowData.Alpha + rate * (startData.Alpha - nowData.Alpha)));
+					nowData.Dv + rate * (targetData.Dv - nowData.Dv),
+					nowData.Scale + rate * (targetData.Scale - nowData.Scale),
+					nowData.Rotation + rate * (targetData.Rotation - nowData.Rotation),
+					nowData.Alpha + rate * (targetData.Alpha - nowData.Alpha)));
 			}
 
-			nowData = startData;
+			nowData = targetData;
 		}
 
 		return result;
