@@ -179,7 +179,6 @@ public class WorldmapScroll : MonoBehaviour {
                         bgTexture.mainTexture = cur;
                     } else {
                         if (bgTexture.mainTexture != null) {
-                            Texture temp = bgTexture.mainTexture;
                             bgTexture.mainTexture = null;
                         }
                     }
