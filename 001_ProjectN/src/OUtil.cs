@@ -135,13 +135,13 @@ namespace ProjectN
 
 		public static string Time2LastUnit(int time_s)
 		{
-			if (time_s <= 60)
+			if (time_s <= Consts.MM)
 				return L10n._("{0}초", new object[] { time_s });
-			if (time_s <= 3600)
-				return L10n._("{0}분", new object[] { time_s / 60 });
-			if (time_s <= 86400)
-				return L10n._("{0}시간", new object[] { time_s / 3600 });
-			return L10n._("{0}일", new object[] { time_s / 86400 });
+			if (time_s <= Consts.HH)
+				return L10n._("{0}분", new object[] { time_s / Consts.MM });
+			if (time_s <= Consts.DD)
+				return L10n._("{0}시간", new object[] { time_s / Consts.HH });
+			return L10n._("{0}일", new object[] { time_s / Consts.DD });
 		}
 
 		public static void OpenMarketLink()
