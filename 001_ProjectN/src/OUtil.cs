@@ -146,8 +146,7 @@ namespace ProjectN
 
 		public static void OpenMarketLink()
 		{
-			string linkUrl = MonoSingleton<BuildPrefs>.Instance.bundleIdentifier;
-			cNative.OpenMarketLink(linkUrl);
+			cNative.OpenMarketLink(MonoSingleton<BuildPrefs>.Instance.bundleIdentifier);
 		}
 	}
 }
