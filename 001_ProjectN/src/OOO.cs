@@ -337,7 +337,7 @@ public static class OOO
 	#region Create / Load
 	public static GameObject Create(string path)
 	{
-		return Create(path, (GameObject)null);
+		return Create(path, null);
 	}
 
 	public static GameObject Create(string path, GameObject parent)
