@@ -15,8 +15,7 @@ namespace ProjectN
     namespace Window
     {
         /// <summary>
-        /// Store with tabs for gems, keys, hearts and gifts; args[0] is the starting ITEM_TYPE,
-        /// boxed as an int.
+        /// Store with tabs for gems, keys, hearts and gifts; args[0] is the starting ITEM_TYPE.
         /// </summary>
         public class ShopWindow : Window
         {
@@ -33,9 +32,7 @@ namespace ProjectN
             {
                 base.Show();
 
-                // Cast through int because args[0] arrives boxed as an int; unboxing it straight
-                // to the enum would throw.
-                Consts.ITEM_TYPE type = (Consts.ITEM_TYPE)(int)args[0];
+                Consts.ITEM_TYPE type = (Consts.ITEM_TYPE)args[0];
 
                 this.SelectTab(type);
 
