@@ -320,12 +320,10 @@ namespace ProjectN.Client.Network
 				}
 				if (RequestQueue.Count > 0)
 				{
-					string serializedData = null;
-
 					RequestWithCallbackWrapper request = RequestQueue[0];
 
 					Dictionary<string, string> postDatas = new Dictionary<string, string>();
-					serializedData = LanneRo.Convert.JsonConverter.ToJSON(request.Request);
+					string serializedData = LanneRo.Convert.JsonConverter.ToJSON(request.Request);
 					postDatas.Add("Data", serializedData);
 					PostWebRequest(OUtil.ServerUrl + request.Name, postDatas, RequestSuccessHandler, RequestExceptionHandler, request);
 
@@ -477,8 +475,7 @@ namespace ProjectN.Client.Network
 									ActionAttribute aattr = attr as ActionAttribute;
 									if (aattr != null)
 									{
-										object extraResult = null;
-										extraResult = LanneRo.Convert.JsonConverter.ToObject(aattr.ExtraResultType, aer.PackedExtraResult);
+										object extraResult = LanneRo.Convert.JsonConverter.ToObject(aattr.ExtraResultType, aer.PackedExtraResult);
 										t.GetField("ExtraResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(action, extraResult);
 									}
 								}
