@@ -138,8 +138,8 @@ namespace Galnovik
             {
                 // Plain split with no quoting, so a comma inside a translation starts a new
                 // column.
-                string[] vs = line.Split(',');
-                string key = vs[0].Trim();
+                string[] cells = line.Split(',');
+                string key = cells[0].Trim();
                 if (key.Length == 0) continue;
                 // Literal \r and \n sequences become real line breaks, so multi-line text fits on
                 // one CSV row.
@@ -148,7 +148,7 @@ namespace Galnovik
                 if (keyList.Contains(key) == false) keyList.Add(key);
 
                 int i = 1;
-                while (i < vs.Length)
+                while (i < cells.Length)
                 {
                     // Cell i belongs to languages[i - 1], so the header order sets the column
                     // meaning; cells past the last header language are ignored. For the header
@@ -156,7 +156,7 @@ namespace Galnovik
                     // "Hello" and Chinese maps it to "Ni hao".
                     if (i > languages.Count) break;
                     string lang = languages[i - 1];
-                    string translate = vs[i].Trim();
+                    string translate = cells[i].Trim();
                     // An empty cell adds nothing, so lookups for that language return the key
                     // itself.
                     if (translate.Length == 0) { ++i; continue; }
@@ -182,11 +182,11 @@ namespace Galnovik
         static public void LoadLanguageFromLocalCSV()
         {
             if (isLangfileLoaded) return;
-            var objs = UnityEngine.Resources.Load("l10n") as UnityEngine.TextAsset;
+            var textAsset = UnityEngine.Resources.Load("l10n") as UnityEngine.TextAsset;
             // With no "l10n" resource, the flag stays false, so each later lookup tries the load
             // again.
-            if (objs == null) return;
-            LoadLanguageFromCSVString(objs.text);
+            if (textAsset == null) return;
+            LoadLanguageFromCSVString(textAsset.text);
         }
     }
 }
