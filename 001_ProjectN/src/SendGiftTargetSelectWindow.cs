@@ -50,10 +50,10 @@ namespace ProjectN
                 // together with UpdateData.
                 FriendsList.Init(searchedData.Count, (ScrollListItem item, int index) =>
                 {
-                    SendGiftItem shopItem = item as SendGiftItem;
-                    if (shopItem)
+                    SendGiftItem giftItem = item as SendGiftItem;
+                    if (giftItem)
                     {
-                        shopItem.Setup(searchedData[index], giftInfo);
+                        giftItem.Setup(searchedData[index], giftInfo);
                     }
                 });
             }
