@@ -107,11 +107,11 @@ public class WorldmapScroll : MonoBehaviour {
         float dragViewYOff = scrollView.transform.localPosition.y; // -drag, +drag
         float offGap = limitYOffset - dragViewYOff;
 
-        float calc = -(yPos - (WindowSize.Height / 2));
+        float moveY = -(yPos - (WindowSize.Height / 2));
         // Never scrolls past limitYOffset.
-        if (calc < offGap) calc = offGap;
+        if (moveY < offGap) moveY = offGap;
 
-        var offAmt = new Vector3(0, calc, 0);
+        var offAmt = new Vector3(0, moveY, 0);
         scrollView.MoveRelative(offAmt);
     }
     public void MoveScrollToYPos(float yPos) {
@@ -126,14 +126,14 @@ public class WorldmapScroll : MonoBehaviour {
         float desiredYOff = -yPos + (WindowSize.Height / 2);
         // The difference of the two magnitudes, added to the current position.
         float resultOff = Mathf.Abs(dragViewYOff) - Mathf.Abs(desiredYOff);
-        var inputY = scrollView.transform.localPosition;
+        var targetPos = scrollView.transform.localPosition;
         
-        inputY.y += resultOff;
+        targetPos.y += resultOff;
 
-        if (inputY.y < limitYOffset) {
-            inputY.y = limitYOffset;
+        if (targetPos.y < limitYOffset) {
+            targetPos.y = limitYOffset;
         }
-        SpringPanel.Begin(scrollView.gameObject, inputY, 5);
+        SpringPanel.Begin(scrollView.gameObject, targetPos, 5);
     }
 
     /// <summary>
