@@ -24,7 +24,7 @@ namespace LanneRo.Convert
 
         public static T ToObject<T>(string json)
         {
-            return (T)JsonObjectToObject.Convert<T>(JsonToJsonObject.Convert(json));
+            return JsonObjectToObject.Convert<T>(JsonToJsonObject.Convert(json));
         }
 
         public static object ToObject(Type type, string json)

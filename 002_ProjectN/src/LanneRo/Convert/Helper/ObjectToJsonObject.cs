@@ -96,7 +96,6 @@ namespace LanneRo.Convert.Helper
             }
             else if (typ.IsClass || is_valuetype)
             {
-                object obj2 = obj;
                 JsonDictonary jdict = new JsonDictonary();
 
                 foreach (var property in typ.GetProperties(BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic))
@@ -122,7 +121,7 @@ namespace LanneRo.Convert.Helper
                             continue;
                         }
 
-                        object value = property.GetValue(obj2, null);
+                        object value = property.GetValue(obj, null);
 
                         // Properties holding a System.MonoType instance are left out.
                         if (value != null && value.GetType().FullName.Equals("System.MonoType"))
@@ -133,7 +132,7 @@ namespace LanneRo.Convert.Helper
                     else
                     {
                         // Non-public getters are read here too.
-                        jdict.Add(property.Name, Convert(DelegateSupport.FastInvoke(property.GetGetMethod(true), obj2, new object[0])));
+                        jdict.Add(property.Name, Convert(DelegateSupport.FastInvoke(property.GetGetMethod(true), obj, new object[0])));
                     }
 
                 }
