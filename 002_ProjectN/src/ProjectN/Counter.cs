@@ -48,17 +48,17 @@ namespace ProjectN
 				{
                     CounterTypeDict = new Dictionary<CounterTypes, CounterInfo>();
 
-                    CounterTypeDict.Add(CounterTypes.INVITE_DAY, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TODAY_LIMIT, Limit = 20 });
-                    CounterTypeDict.Add(CounterTypes.INVITE_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = 24 * 3600 });
-                    CounterTypeDict.Add(CounterTypes.HEART_SEND_DAY, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TODAY_LIMIT, Limit = 50 });
-                    CounterTypeDict.Add(CounterTypes.HEART_SEND_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = 4 * 3600 });
-                    CounterTypeDict.Add(CounterTypes.PROUD_DAY, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TODAY_LIMIT, Limit = 50 });
-                    CounterTypeDict.Add(CounterTypes.PROUD_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = 6 * 3600 });
-                    CounterTypeDict.Add(CounterTypes.SHARE_DAY, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TODAY_LIMIT, Limit = 100 });
-                    CounterTypeDict.Add(CounterTypes.REVIEW, new CounterInfo(){ Category = CounterInfo.CounterCategorys.ACC_LIMIT, Limit = 1 });
-                    CounterTypeDict.Add(CounterTypes.UNLOCK_REQUEST_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = 6 * 3600 });
-                    CounterTypeDict.Add(CounterTypes.HEART_REQUEST_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = 4 * 3600 });
-                    CounterTypeDict.Add(CounterTypes.GIFT_REQUEST, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = 10 * 3600 });
+                    CounterTypeDict.Add(CounterTypes.INVITE_DAY, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TODAY_LIMIT, Limit = Consts.InviteDayLimit });
+                    CounterTypeDict.Add(CounterTypes.INVITE_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = Consts.InviteInterval });
+                    CounterTypeDict.Add(CounterTypes.HEART_SEND_DAY, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TODAY_LIMIT, Limit = Consts.HeartSendDayLimit });
+                    CounterTypeDict.Add(CounterTypes.HEART_SEND_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = Consts.HeartSendInterval });
+                    CounterTypeDict.Add(CounterTypes.PROUD_DAY, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TODAY_LIMIT, Limit = Consts.ProudDayLimit });
+                    CounterTypeDict.Add(CounterTypes.PROUD_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = Consts.ProudInterval });
+                    CounterTypeDict.Add(CounterTypes.SHARE_DAY, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TODAY_LIMIT, Limit = Consts.ShareRewardDayLimit });
+                    CounterTypeDict.Add(CounterTypes.REVIEW, new CounterInfo(){ Category = CounterInfo.CounterCategorys.ACC_LIMIT, Limit = Consts.ReviewLimit });
+                    CounterTypeDict.Add(CounterTypes.UNLOCK_REQUEST_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = Consts.UnlockRequestInterval });
+                    CounterTypeDict.Add(CounterTypes.HEART_REQUEST_FRIENDS, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = Consts.HeartRequestInterval });
+                    CounterTypeDict.Add(CounterTypes.GIFT_REQUEST, new CounterInfo(){ Category = CounterInfo.CounterCategorys.TIME_LIMIT, Limit = Consts.GiftRequestInterval });
                     CounterTypeDict.Add(CounterTypes.PH_TEMP, new CounterInfo(){ Category = CounterInfo.CounterCategorys.ACC_LIMIT, Limit = 1 });
 
                     // Add throws on a duplicate key, so equal counts mean every enum value has an
@@ -83,8 +83,8 @@ namespace ProjectN
 
 					// Day index, e.g. 172800 gives day 2. Daily counts clear once this passes the
 					// day of LastUpdate.
-					int counterRefresh = timestamp / 86400;
-					int lastUpdateDay = LastUpdate / 86400;
+					int currentDay = timestamp / Consts.DD;
+					int lastUpdateDay = LastUpdate / Consts.DD;
 
 					// Iterates a copy, since removing from a Dictionary while enumerating it
 					// throws.
@@ -105,7 +105,7 @@ namespace ProjectN
                                 break;
 
                             case CounterInfo.CounterCategorys.TODAY_LIMIT:
-                                if(lastUpdateDay < counterRefresh)
+                                if(lastUpdateDay < currentDay)
                                 {
                                     CounterData.Remove(v.Key);
                                 }
