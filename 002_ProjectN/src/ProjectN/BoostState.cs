@@ -55,7 +55,7 @@ namespace ProjectN
                         BoostData.BoostInfo boostInfo = BoostData.Instance.GetBoost(item);
                         OwnedBoost ownedBoost = new OwnedBoost()
                         {
-                            cooltimeSeconds = boostInfo.cooltime_h * 3600,
+                            cooltimeSeconds = boostInfo.cooltime_h * Consts.HH,
                         };
 
                         boostMap.Add((int)item, ownedBoost);

@@ -221,7 +221,7 @@ namespace ProjectN.State
 					{
 						// Within an hour of creation, players in the free-heart group keep their
 						// hearts; the check has already passed, so nothing is deducted.
-						bool leastThanOneHourFromSignIn = CreateAt + 3600 >= actionTime;
+						bool leastThanOneHourFromSignIn = CreateAt + Consts.HH >= actionTime;
 						if (leastThanOneHourFromSignIn && EnableFreeHeartEvent)
 						{
 							return true;
@@ -321,20 +321,19 @@ namespace ProjectN.State
 					return;
 				}
 
-				int totalTime = Timestamp.ToTimestamp();
 				// One heart per full 1800 seconds, e.g. 4000 s elapsed gives 2 hearts.
-				int divedInHeartRefillTime = (time - HeartModifiedTime) / 1800;
-				if ( divedInHeartRefillTime == 0 )
+				int refillCount = (time - HeartModifiedTime) / Consts.HeartRefillInterval;
+				if ( refillCount == 0 )
 					return;
 
 				var oldHeart = Heart;
-				Heart += divedInHeartRefillTime;
+				Heart += refillCount;
 				if ( Heart > MaxHeart )
 					Heart = MaxHeart;
 				// Advances the clock only by hearts actually granted, keeping leftover seconds;
 				// capped refills drop the excess.
-				divedInHeartRefillTime = Heart - oldHeart;
-				HeartModifiedTime += (divedInHeartRefillTime * 1800);
+				refillCount = Heart - oldHeart;
+				HeartModifiedTime += (refillCount * Consts.HeartRefillInterval);
 			}
 		}
 
@@ -349,7 +348,7 @@ namespace ProjectN.State
 
 			_updateHeart( time );
 			// Seconds until the next heart, e.g. clock 100 s old gives 1700; 0 once the update fills the hearts.
-			return Heart >= MaxHeart ? 0 : (HeartModifiedTime + 1800) - time;
+			return Heart >= MaxHeart ? 0 : (HeartModifiedTime + Consts.HeartRefillInterval) - time;
 		}
 
 		public int CalculateHeartFullRefill( int time = -1 )
@@ -362,7 +361,7 @@ namespace ProjectN.State
 			_updateHeart( time );
 			// Next heart plus 1800 s per remaining missing heart; e.g. Heart 2 of 5 with 1700 s
 			// left gives 1700 + 2*1800 = 5300; 0 once the update fills the hearts.
-			return Heart >= MaxHeart ? 0 : (HeartModifiedTime + 1800) - time + ((MaxHeart - (Heart+1)) * 1800);
+			return Heart >= MaxHeart ? 0 : (HeartModifiedTime + Consts.HeartRefillInterval) - time + ((MaxHeart - (Heart+1)) * Consts.HeartRefillInterval);
 		}
 
 		protected void OnHeartChanged()
