@@ -140,36 +140,36 @@ namespace ProjectN.State.SubState.Data
 		/// <summary>
 		/// The episode ID is carried in Count, and ItemType is fixed to HEART for unlock messages.
 		/// </summary>
-		public static Request CreateUnlockRequest(string from, int woridID, int actionTime)
+		public static Request CreateUnlockRequest(string from, int episodeId, int actionTime)
 		{
 			return new Request()
 			{
 				MessageType = Consts.MESSAGE_TYPE.UNLOCK_REQUEST,
 				ItemType = Consts.ITEM_TYPE.HEART,
-				Count = woridID,
+				Count = episodeId,
 				At = actionTime,
 				From = from,
 			};
 		}
 
-		public static Request CreateUnlockResponse(string from, int woridID, int actionTime)
+		public static Request CreateUnlockResponse(string from, int episodeId, int actionTime)
 		{
 			return new Request()
 			{
 				MessageType = Consts.MESSAGE_TYPE.UNLOCK_RESPONSE,
 				ItemType = Consts.ITEM_TYPE.HEART,
-				Count = woridID,
+				Count = episodeId,
 				At = actionTime,
 				From = from,
 			};
 		}
 
-		public static Request CreateGift(string from, Consts.ITEM_TYPE GiftType, int actionTime)
+		public static Request CreateGift(string from, Consts.ITEM_TYPE giftType, int actionTime)
 		{
 			return new Request()
 			{
 				MessageType = Consts.MESSAGE_TYPE.GIFT,
-				ItemType = GiftType,
+				ItemType = giftType,
 				Count = 1,
 				At = actionTime,
 				From = from,
