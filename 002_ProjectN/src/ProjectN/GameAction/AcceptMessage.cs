@@ -76,9 +76,7 @@ namespace ProjectN.GameAction
 
         public override ERROR_CODE Try()
         {
-            var result = base.Try();
-
-            return result;
+            return base.Try();
         }
 
         public override ERROR_CODE Run()
