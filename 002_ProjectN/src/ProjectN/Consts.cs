@@ -78,10 +78,10 @@ namespace ProjectN
         public const int DD = 86400;
         public const int WW = 604800;
 
-        public const int HeartFreeInterval = 3600;   // 무료하트 아이템들 주는 주기
+        public const int HeartFreeInterval = HH;   // 무료하트 아이템들 주는 주기
         public const int HeartRefillInterval = 1800;
-        public const int DailyRewardInterval = 86400;
-        public const int DailyRewardResetInterval = 86400 * 3; // 매일보상 리셋까지 며칠간 보상을 받지 않아야 하는지..
+        public const int DailyRewardInterval = DD;
+        public const int DailyRewardResetInterval = DD * 3; // 매일보상 리셋까지 며칠간 보상을 받지 않아야 하는지..
 
         public const int InviteDayLimit = 20;       // 하루 동안 초대 횟수
         public const int HeartSendDayLimit = 50;
