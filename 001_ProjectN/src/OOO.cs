@@ -167,20 +167,20 @@ public static class OOO
 	#endregion
 
 	#region Transform
-	public static void Positon(this Component c, float x, float y)
+	public static void Position(this Component c, float x, float y)
 	{
-		Positon(c, new Vector3(x, y, 0f));
+		Position(c, new Vector3(x, y, 0f));
 	}
 
-	public static void Positon(this Component c, float x, float y, float z)
+	public static void Position(this Component c, float x, float y, float z)
 	{
-		Positon(c, new Vector3(x, y, z));
+		Position(c, new Vector3(x, y, z));
 	}
 
 	/// <summary>
 	/// Local position.
 	/// </summary>
-	public static void Positon(this Component c, Vector3 p)
+	public static void Position(this Component c, Vector3 p)
 	{
 		if (c != null)
 		{
@@ -191,7 +191,7 @@ public static class OOO
 	/// <summary>
 	/// World position.
 	/// </summary>
-	public static void GlobalPositon(this Component c, Vector3 p)
+	public static void GlobalPosition(this Component c, Vector3 p)
 	{
 		if (c != null)
 		{

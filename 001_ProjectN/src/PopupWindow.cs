@@ -91,7 +91,7 @@ namespace ProjectN
                         {
                             OOO.Active(okButton, true);
                             OOO.Active(noButton, false);
-                            OOO.Positon(okButton, 0f, -79f, 0f);
+                            OOO.Position(okButton, 0f, -79f, 0f);
                         }
                         break;
 
@@ -99,8 +99,8 @@ namespace ProjectN
                         {
                             OOO.Active(okButton, true);
                             OOO.Active(noButton, true);
-                            OOO.Positon(okButton, 120f, -79f, 0f);
-                            OOO.Positon(noButton, -120f, -79f, 0f);
+                            OOO.Position(okButton, 120f, -79f, 0f);
+                            OOO.Position(noButton, -120f, -79f, 0f);
                         }
                         break;
 
@@ -108,8 +108,8 @@ namespace ProjectN
                         {
                             OOO.Active(okButton, true);
                             OOO.Active(noButton, true);
-                            OOO.Positon(noButton, 120f, -79f, 0f);
-                            OOO.Positon(okButton, -120f, -79f, 0f);
+                            OOO.Position(noButton, 120f, -79f, 0f);
+                            OOO.Position(okButton, -120f, -79f, 0f);
                         }
                         break;
                 }

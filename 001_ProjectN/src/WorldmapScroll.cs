@@ -101,7 +101,7 @@ public class WorldmapScroll : MonoBehaviour {
         GridRoot.Reposition();
     }
 
-    public void SetScollToYPos(float yPos) {
+    public void SetScrollToYPos(float yPos) {
         // Targets in the lower half of a screen are already visible, so the view is not moved.
         if (yPos < (WindowSize.Height / 2)) return;
         float dragViewYOff = scrollView.transform.localPosition.y; // -drag, +drag

@@ -2,7 +2,7 @@ namespace Galnovik
 {
     public static class L10n
     {
-        static private UnityEngine.SystemLanguage DefaultLangauge = UnityEngine.SystemLanguage.English;
+        static private UnityEngine.SystemLanguage DefaultLanguage = UnityEngine.SystemLanguage.English;
 
         static private System.Collections.Generic.List<UnityEngine.SystemLanguage> SupportLanguages = GetSupportLanguages();
 

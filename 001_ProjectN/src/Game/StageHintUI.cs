@@ -47,7 +47,7 @@ namespace ProjectN.Game
             var pos = new Vector3(-WindowSize.Width * 0.5f + 50, -WindowSize.Height * 0.5f * 0.5f);
 
             OOO.Active(pivot, true);
-            OOO.Positon(pivot, pos);
+            OOO.Position(pivot, pos);
             OOO.Rotation(pivot, 0f, 0f, 0f);
 
             OOO.Scale(ballon, 1f);

@@ -28,9 +28,9 @@ namespace ProjectN.Game
             // The gauge runs to 110% of the top threshold so the third star sits short of the end.
             // With c=1000 and width 300, max is 1100 and star C lands at about 272.
             int max = (int)(c * 1.1f);
-            OOO.Positon(this.StarA, a / (float)max * width, -8.0f, 0.0f);
-            OOO.Positon(this.StarB, b / (float)max * width, -8.0f, 0.0f);
-            OOO.Positon(this.StarC, c / (float)max * width, -8.0f, 0.0f);
+            OOO.Position(this.StarA, a / (float)max * width, -8.0f, 0.0f);
+            OOO.Position(this.StarB, b / (float)max * width, -8.0f, 0.0f);
+            OOO.Position(this.StarC, c / (float)max * width, -8.0f, 0.0f);
 
 
             OOO.Set(StarA, starOff);

@@ -18,7 +18,7 @@ namespace ProjectN.Window
 
             // Moves the bottom anchor to the lower screen edge, half the window height below
             // centre.
-            OOO.Positon(bottom, 0, WindowSize.Height * -0.5f);
+            OOO.Position(bottom, 0, WindowSize.Height * -0.5f);
         }
 
         public override void Show(params object[] args)

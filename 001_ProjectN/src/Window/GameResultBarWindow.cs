@@ -59,7 +59,7 @@ namespace ProjectN.Window
             OOO.Active(TouchArea, true);
             OOO.Active(Target, true);
             // Starts the bar one window height above centre so it drops into view.
-            OOO.Positon(Target, 0, WindowSize.Height);
+            OOO.Position(Target, 0, WindowSize.Height);
             OOO.PlaySound(success ? SoundType.stage_clear : SoundType.stage_fail);
 
             yield return new WaitForSeconds (delayTime_s);

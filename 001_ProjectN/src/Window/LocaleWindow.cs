@@ -18,13 +18,13 @@ namespace ProjectN.Window
         {
         }
 
-		protected void ChangeLanguage(SystemLanguage langauge)
+		protected void ChangeLanguage(SystemLanguage language)
 		{
 			var windowManager = MonoSingleton<WindowManager>.Instance;
 			windowManager.OpenYesNoPopup("언어를 변경하시겠어요?",(result)=>{
 				if(result)
 				{
-					L10n.language = langauge;
+					L10n.language = language;
 					// Reloads the current scene so every label is rebuilt in the new language.
 					Application.LoadLevel(Application.loadedLevel);
 				}

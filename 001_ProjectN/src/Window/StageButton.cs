@@ -26,7 +26,7 @@ namespace ProjectN.Window
 		/// <summary>
 		/// Called whenever the button is placed on a stage, so the label is set here too.
 		/// </summary>
-		public void SetEanble(bool enabled, bool isCurrent)
+		public void SetEnable(bool enabled, bool isCurrent)
 		{
 			OOO.Set(this.number, GetComponent<StageIDStore>().IDData + 1);
 			OOO.Enable(GetComponent<OUIButton>(), enabled);

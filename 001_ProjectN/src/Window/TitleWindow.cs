@@ -155,11 +155,11 @@ namespace ProjectN.Window
             windowManager.StartAfterLoginPopup();
 		}
 		
-		private void SetState(string text, float precent)
+		private void SetState(string text, float percent)
 		{
 			OOO.Set(this.StateLbl, text);
 			// Tweens the bar to the value over tweenTime_s (0.4 s) instead of jumping.
-			OOO.TweenValue(this.progress, precent, Window.tweenTime_s);
+			OOO.TweenValue(this.progress, percent, Window.tweenTime_s);
 		}
 		
 		/// <summary>

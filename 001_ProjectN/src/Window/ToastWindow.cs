@@ -4,7 +4,7 @@ namespace ProjectN.Window
     using Holoville.HOTween;
     using UnityEngine;
 
-    using ProjectN.Window.Moudle;
+    using ProjectN.Window.Module;
     #endregion
 
     /// <summary>
@@ -76,7 +76,7 @@ namespace ProjectN.Window
         #endregion
     }
 }
-namespace ProjectN.Window.Moudle
+namespace ProjectN.Window.Module
 {
     using System.Collections;
     using System.Collections.Generic;

@@ -73,7 +73,7 @@ namespace ProjectN.Window
             
             // The touch button shows when the skip type is click or arrow_turn.
             OOO.Active(this.touch, data.skip == TutorialData.SkipTypes.click || data.skip == TutorialData.SkipTypes.arrow_turn);
-            OOO.Positon(this.pivot, 0, data.windowH, 0);
+            OOO.Position(this.pivot, 0, data.windowH, 0);
         }
         #endregion
 

@@ -7,7 +7,7 @@ namespace ProjectN.Window
 
     using ProjectN.Helper;
     using ProjectN.State.SubState;
-    using ProjectN.Window.Moudle;
+    using ProjectN.Window.Module;
     #endregion
 
     /// <summary>

@@ -52,18 +52,18 @@ namespace ProjectN.Window
         /// </summary>
         public class MessageStateSet
         {
-            private List<Request> recieved = new List<Request>();
+            private List<Request> received = new List<Request>();
 
-            public bool IsRecieved(Request request)
+            public bool IsReceived(Request request)
             {
-                return this.recieved.Contains(request);
+                return this.received.Contains(request);
             }
 
-            public void Recieve(Request request)
+            public void Receive(Request request)
             {
-                if (!this.recieved.Contains(request))
+                if (!this.received.Contains(request))
                 {
-                    this.recieved.Add(request);
+                    this.received.Add(request);
                 }
             }
         }

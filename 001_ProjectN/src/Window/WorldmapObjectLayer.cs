@@ -738,7 +738,7 @@ namespace ProjectN.Window
 			// count; only the current stage is flagged as current.
 			var bEnable = (stage <= getCurrentStageID()) && (stage < getMaxPlayableStage());
 			var bCurrent = (stage == getCurrentStageID());
-			control.SetEanble(bEnable, bCurrent);
+			control.SetEnable(bEnable, bCurrent);
 		}
 		
 		

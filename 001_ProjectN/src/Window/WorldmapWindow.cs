@@ -99,7 +99,7 @@ namespace ProjectN.Window
 			}
 			int userPosY = userPoint.pos.y;
 			if (this.WorldmapScroll != null)
-				this.WorldmapScroll.SetScollToYPos(userPosY);//스크롤 윈도우 뷰 포즈 이동
+				this.WorldmapScroll.SetScrollToYPos(userPosY);//스크롤 윈도우 뷰 포즈 이동
 		}
 		
 		public void MoveScrollToUserPos()
@@ -141,7 +141,7 @@ namespace ProjectN.Window
 			// 스테이지 정보 팝업 Open
 			var window = WindowManager.Instance.OpenImmediate<StageInfoWindow>();
 			// Both flags are captured when the popup opens, before the game changes progress.
-			bool isFrist = stageID > SessionManager.Session.UserState.Episode.LastSeenStage;	//처음 만나는 스테이지인지
+			bool isFirst = stageID > SessionManager.Session.UserState.Episode.LastSeenStage;	//처음 만나는 스테이지인지
 			bool isCleared = stageID < SessionManager.Session.UserState.Episode.CurrentStage;	//이미 클리어한 스테이지인지
 
 			window.Setup (data,stageID);
@@ -149,7 +149,7 @@ namespace ProjectN.Window
 				// Recorded so the Next and Retry buttons know which stage was played.
 				WindowManager.Instance.Get<WorldmapWindow>().lastPlayedStageID = stageID;
 				WindowManager.Instance.OpenImmediate<GameWindow>();
-				StageController.Instance.BeginGame<StageNormalBrain>(data, stageID, boostTypes, boostUnlockLevels, isFrist, isCleared, (result) =>
+				StageController.Instance.BeginGame<StageNormalBrain>(data, stageID, boostTypes, boostUnlockLevels, isFirst, isCleared, (result) =>
 				                                                     {
 					WindowManager.Instance.OpenTransition<WorldmapWindow>();
 				});

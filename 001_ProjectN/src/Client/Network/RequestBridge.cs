@@ -11,7 +11,7 @@ namespace ProjectN.Client.Network
 {
 	public static class RequestBridge
 	{
-		static void CreateReqeust<T>(string requestName, BaseRequest request, Delegate callbackAction)
+		static void CreateRequest<T>(string requestName, BaseRequest request, Delegate callbackAction)
 		{
 			MonoSingleton<NetworkBehaviour>.Instance.PushRequest(new RequestWithCallbackWrapper()
 			{
@@ -39,7 +39,7 @@ namespace ProjectN.Client.Network
 				Language = (Consts.Language)Enum.Parse(typeof(Consts.Language), Galnovik.L10n.language.ToString())
 			};
 			
-			CreateReqeust<LoginResponse>("login", request, loginCallBack);
+			CreateRequest<LoginResponse>("login", request, loginCallBack);
 		}
 
 		public static void RequestUnregister(string accessToken, Action<ErrorCode, UnregisterResponse> unregisterCallBack)
@@ -49,7 +49,7 @@ namespace ProjectN.Client.Network
 				AccessToken = accessToken
 			};
 			
-			CreateReqeust<UnregisterResponse>("unregister", request, unregisterCallBack);
+			CreateRequest<UnregisterResponse>("unregister", request, unregisterCallBack);
 		}
 	}
 }

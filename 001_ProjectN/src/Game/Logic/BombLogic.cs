@@ -20,7 +20,7 @@ namespace ProjectN.Game.Logic
 		protected int curNumOnScreen;
 
 		protected int createCount;
-		protected int totlaCount;
+		protected int totalCount;
 	
 		public BombLogic()
 		{
@@ -111,9 +111,9 @@ namespace ProjectN.Game.Logic
 			
 			// A new window starts only when the previous one is used up. createCount may be
 			// negative by then, and it is overwritten here.
-			if(this.totlaCount == 0)
+			if(this.totalCount == 0)
 			{
-				this.totlaCount = total;
+				this.totalCount = total;
 				this.createCount = UnityEngine.Random.Range(0, n + 1);
 			}
 			
@@ -128,7 +128,7 @@ namespace ProjectN.Game.Logic
 				// None, n is 0, so no bombs ever spawn.
 				bool isActive = this.active && this.createCount > 0;
 				
-				this.totlaCount--;
+				this.totalCount--;
 				this.createCount--;
 				
 				if(isActive == false)

@@ -15,7 +15,7 @@ namespace ProjectN.Game.Logic
 		protected ModeDifficultys difficulty;
 
 		protected int createCount;
-		protected int totlaCount;
+		protected int totalCount;
 		
 		
 		public CreamLogic()
@@ -39,7 +39,7 @@ namespace ProjectN.Game.Logic
 			
 			createCount = 0;
 			// Zero makes the first created block start a new window.
-			totlaCount = 0;
+			totalCount = 0;
 		}
 
 		
@@ -57,9 +57,9 @@ namespace ProjectN.Game.Logic
 			case ModeDifficultys.Hard: n = 5; break;
 			}
 			
-			if(this.totlaCount == 0)
+			if(this.totalCount == 0)
 			{
-				this.totlaCount = total;
+				this.totalCount = total;
 				this.createCount = UnityEngine.Random.Range(0, n + 1);
 			}
 			
@@ -69,7 +69,7 @@ namespace ProjectN.Game.Logic
 			{		
 				bool isActive = this.active && this.createCount > 0;
 				
-				this.totlaCount--;
+				this.totalCount--;
 				this.createCount--;
 				
 				if(isActive == false)

@@ -35,10 +35,10 @@ namespace ProjectN.Game.Logic
 
         public Coroutine RunRelocation()
         {
-            return stage.StartCoroutine(RelocationCorutine());
+            return stage.StartCoroutine(RelocationCoroutine());
         }
 
-        private IEnumerator RelocationCorutine()
+        private IEnumerator RelocationCoroutine()
         {
             var transTime_s = 0.6f;
             var waitTime_s = 1.6f;

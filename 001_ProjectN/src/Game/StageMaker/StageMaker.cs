@@ -51,7 +51,7 @@ namespace ProjectN.Game.StageMaker
 			// Without a touchInput, no press or drag ever reaches the board.
 			if(touchInput)
 			{
-	            touchInput.OnInput = InputProccess;
+	            touchInput.OnInput = InputProcess;
 	        }
 			MonoSingleton<StageController>.Instance.SetVisible(false);
 		}
@@ -64,7 +64,7 @@ namespace ProjectN.Game.StageMaker
 		}
 		
 		
-		void InputProccess(InputReceiver.InputState state, Vector3 pos)
+		void InputProcess(InputReceiver.InputState state, Vector3 pos)
 		{
 			// The position is truncated to whole numbers before the cell lookup; only Press and
 			// Drag change the board.

@@ -53,7 +53,7 @@ namespace ProjectN.Game.StageMaker
 
 		int score;
 		int star;
-		int trun;
+		int turn;
 		int succ;
 
 		int numNearlyClear;
@@ -83,7 +83,7 @@ namespace ProjectN.Game.StageMaker
 		{
 			// Totals are reset per run, so a second Balance call on the same component must not
 			// overlap a running one.
-			this.score	= this.star	= this.trun	= this.succ	= 0;
+			this.score	= this.star	= this.turn	= this.succ	= 0;
 
 			this.numNearlyClear	= 0;
 
@@ -111,7 +111,7 @@ namespace ProjectN.Game.StageMaker
 			float successRate	=	this.succ	/	(float)	i;
 			float scoreAvg		=	this.score	/	(float)	i;
 			float starAvg		=	this.star	/	(float)	i;
-			float trunAvg		=	this.trun	/	(float)	i;
+			float turnAvg		=	this.turn	/	(float)	i;
 
 			string diff			=	GetDifficultyText( successRate );
 
@@ -124,7 +124,7 @@ namespace ProjectN.Game.StageMaker
 				success	= successRate,
 				score	= scoreAvg,
 				star	= starAvg,
-				turn	= trunAvg,
+				turn	= turnAvg,
 				fuuu	= fuuuAvg
 			};
 
@@ -212,7 +212,7 @@ namespace ProjectN.Game.StageMaker
 		{
 			this.score	+= state.score;
 			this.star	+= state.Star;
-			this.trun	+= state.EndRemainVolume;
+			this.turn	+= state.EndRemainVolume;
 			this.succ	+= state.result == StageState.Results.Clear ? 1 : 0;
 			// Counted independently of success, so a game may count toward both.
 			this.numNearlyClear	+= StageHelper.IsNearlyClear( state ) ? 1 : 0;

@@ -40,7 +40,7 @@ namespace ProjectN.Window.Component
 		{
 			this.IsPlaying = true;
 			OOO.Active(this.heart, true);
-			OOO.Positon(this.heart, this.from);
+			OOO.Position(this.heart, this.from);
 			HOTween.To(this.heart.transform, flyTime_s, new TweenParms()
 				.Prop("localPosition", this.to)
 				.Ease(EaseType.EaseInCirc)

@@ -45,7 +45,7 @@ namespace ProjectN.Window.Component
 			OOO.Set(Name, L10n._("from {0}", fname));
 			OOO.Set(time, L10n._("{0} 전", OUtil.Time2LastUnit(elapsed)));
 			// The button stays disabled for requests already marked received in the window model.
-			OOO.Enable(Button,!WindowModel.MessageStates.IsRecieved(source));
+			OOO.Enable(Button,!WindowModel.MessageStates.IsReceived(source));
 			OOO.Set(ButtonText1,GetButtonText(source.MessageType));
 			OOO.Set(ButtonText2, GetButtonText(source.MessageType));
 			OOO.SetTextForce(Comment,GetCommentText(source.MessageType, source.ItemType));
@@ -67,12 +67,12 @@ namespace ProjectN.Window.Component
 		{
 			if(MsgType == MailboxWindow.InternalMsgType.Gift)	
 			{
-				var isRecieved = WindowModel.MessageStates.IsRecieved(source);
-				OOO.Active(Gifts, !isRecieved);
+				var isReceived = WindowModel.MessageStates.IsReceived(source);
+				OOO.Active(Gifts, !isReceived);
 				// The delete button appears only for gift requests, not for gifts already
 				// delivered.
 				OOO.Active(DeleteBtn , source.MessageType == Consts.MESSAGE_TYPE.GIFT_REQUEST);
-				OOO.Active(DeletedLbl, isRecieved);
+				OOO.Active(DeletedLbl, isReceived);
 			}
 			else
 			{
@@ -139,7 +139,7 @@ namespace ProjectN.Window.Component
 
 			// The request is marked received whatever the type and even when acceptance failed, so
 			// reopening the mailbox keeps the button disabled.
-			WindowModel.MessageStates.Recieve(source);
+			WindowModel.MessageStates.Receive(source);
 		}
 
 
@@ -166,7 +166,7 @@ namespace ProjectN.Window.Component
 						WindowManager.Instance.OpenReward(itemType, count);
 						// Gifts are marked received only after acceptance succeeds, unlike
 						// OnRecived.
-						WindowModel.MessageStates.Recieve(source);
+						WindowModel.MessageStates.Receive(source);
 					}
 				}
 					break;
@@ -189,7 +189,7 @@ namespace ProjectN.Window.Component
 					// sending anything.
 					if (LogicHelper.AcceptMessage(source))
 					{
-						WindowModel.MessageStates.Recieve(source);
+						WindowModel.MessageStates.Receive(source);
 					}
 				}
 					break;

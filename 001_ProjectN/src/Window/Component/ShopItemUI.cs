@@ -70,9 +70,9 @@ namespace ProjectN.Window.Component
 
             // The label and icon are placed from each other's widths. For example, with an icon 40
             // wide the price goes to x = 17 and the base price to x = 14.
-            this.priceLbl.Positon(new Vector3(priceIcon.width * 0.5f + ADD_X, 2.0f));
-            this.basisPriceLbl.Positon(new Vector3(priceIcon.width * 0.5f + ADD_X * 2, 28.0f));
-            this.priceIcon.Positon(new Vector3(-priceLbl.width * 0.5f + ADD_X, 2.0f));
+            this.priceLbl.Position(new Vector3(priceIcon.width * 0.5f + ADD_X, 2.0f));
+            this.basisPriceLbl.Position(new Vector3(priceIcon.width * 0.5f + ADD_X * 2, 28.0f));
+            this.priceIcon.Position(new Vector3(-priceLbl.width * 0.5f + ADD_X, 2.0f));
 
             this.tagSale.Active(info.BasisConsumeCount != info.ConsumeCount);
         }
@@ -101,7 +101,7 @@ namespace ProjectN.Window.Component
             this.priceLbl.Set(InAppBilling.GetPrice(this.sku));
             this.priceIcon.Active(false);
 
-            this.priceLbl.Positon(new Vector3(ADD_X, 2.0f));
+            this.priceLbl.Position(new Vector3(ADD_X, 2.0f));
             
             this.tagSale.Active(false);
         }

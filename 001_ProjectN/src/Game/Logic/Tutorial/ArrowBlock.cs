@@ -45,7 +45,7 @@ namespace ProjectN.Game.Logic.Tutorial
             var pos = cam.WorldToViewportPoint(block.transform.position);
             var gpos = UICamera.currentCamera.ViewportToWorldPoint(pos);
 
-            OOO.GlobalPositon(arrow, gpos);
+            OOO.GlobalPosition(arrow, gpos);
 
             stage.InputEvent += OnPress;
 

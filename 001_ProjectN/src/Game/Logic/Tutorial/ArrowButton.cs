@@ -50,7 +50,7 @@ namespace ProjectN.Game.Logic.Tutorial
                 return false;
             }
 
-            OOO.GlobalPositon(arrow, found.transform.position);
+            OOO.GlobalPosition(arrow, found.transform.position);
 
             button = found;
 

@@ -49,7 +49,7 @@ namespace ProjectN.Game.Logic.Tutorial
                 return false;
             }
 
-            OOO.GlobalPositon(arrow, widget.transform.position);
+            OOO.GlobalPosition(arrow, widget.transform.position);
             OOO.Rotation(arrow, 0f, 0f, 180f);
 
             return true;

@@ -39,7 +39,7 @@ namespace ProjectN.Game.Logic.Tutorial
 				ActionData action = data.dragList[0];
 				
 				OOO.Active(touch, true);
-				OOO.Positon(touch, BlockUtil.Unit2Pos(action.col, action.row));
+				OOO.Position(touch, BlockUtil.Unit2Pos(action.col, action.row));
 				
 				// Loops(-1) repeats the hint forever, so End must kill it.
 				Sequence seq = new Sequence(new SequenceParms().Loops(-1));
