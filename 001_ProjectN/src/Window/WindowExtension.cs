@@ -24,29 +24,29 @@ namespace ProjectN.Window
             manager.Open<PopupWindow>(type, content, okLabel, callback);
         }
 
-        public static void OpenShop(this WindowManager manager, Consts.ITEM_TYPE index)
+        public static void OpenShop(this WindowManager manager, Consts.ITEM_TYPE itemType)
         {
-            manager.Open<ShopWindow>(index);
+            manager.Open<ShopWindow>(itemType);
         }
 
         public static void OpenShop(this WindowManager manager, GameAction.BaseAction.ERROR_CODE error)
         {
             // The NONE is never used, because the default branch always reassigns it. Unknown errors
             // open the heart tab.
-            Consts.ITEM_TYPE index = Consts.ITEM_TYPE.NONE;
+            Consts.ITEM_TYPE itemType = Consts.ITEM_TYPE.NONE;
             switch (error)
             {
                 case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_CASH:
-                    index = Consts.ITEM_TYPE.CASH;
+                    itemType = Consts.ITEM_TYPE.CASH;
                     break;
 
                 case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_COIN:
-                    index = Consts.ITEM_TYPE.COIN;
+                    itemType = Consts.ITEM_TYPE.COIN;
                     break;
 
                 case GameAction.BaseAction.ERROR_CODE.NOT_ENOUGH_HEART:
                 default:
-                    index = Consts.ITEM_TYPE.HEART;
+                    itemType = Consts.ITEM_TYPE.HEART;
                     break;
             }
 
@@ -54,11 +54,11 @@ namespace ProjectN.Window
             ShopWindow window = manager.Get<ShopWindow>();
             if (window != null)
             {
-                window.SelectTab(index);
+                window.SelectTab(itemType);
             }
             else
             {
-                manager.Open<ShopWindow>(index);
+                manager.Open<ShopWindow>(itemType);
             }
         }
 
