@@ -126,7 +126,7 @@ namespace ProjectN.Game
             GameWindow window = WindowManager.Instance.Get<GameWindow>();
             if(window != null)
             {
-                window.Animation();
+                window.BeginAnimation();
             }
         }
 
@@ -135,7 +135,7 @@ namespace ProjectN.Game
             GameWindow window = WindowManager.Instance.Get<GameWindow>();
             if (window != null)
             {
-                window.Animation2();
+                window.EndAnimation();
             }
         }
     }

@@ -59,7 +59,7 @@ namespace ProjectN.Window
             WindowManager.Instance.Open<PauseWindow>();
         }
 
-        public void Animation()
+        public void BeginAnimation()
         {
             // Tweens from 300 above and below into place; the offsets are relative to the current
             // position.
@@ -67,7 +67,7 @@ namespace ProjectN.Window
             HOTween.From(Bottom, 0.6f, new TweenParms().Prop("localPosition", new Vector3(0, -300), true).Ease(EaseType.EaseOutBack));
         }
 
-        public void Animation2()
+        public void EndAnimation()
         {
             // Reverses the entry animation, moving the bars 300 out relative to where they are.
             HOTween.To(Top, tweenTime_s, new TweenParms().Prop("localPosition", new Vector3(0, 300), true).Ease(EaseType.EaseInBack));
