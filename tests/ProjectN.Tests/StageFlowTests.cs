@@ -208,9 +208,13 @@ namespace ProjectN.Tests
         [Fact]
         public void CancellingTheLeaveAskedAfterAMoveClosesThePauseAndPlaysOn()
         {
-            OpenStage2();
-            Play("click StageInfoWindow OnStart", "wait 5");
-            Play(LongestChain(), "wait 3");
+            // The refills after a move may reach the goal score and clear the stage; then it is played again.
+            for (int i = 0; i < 5 && (i == 0 || Stage.State.isEnd); i++)
+            {
+                OpenStage2();
+                Play("click StageInfoWindow OnStart", "wait 5");
+                Play(LongestChain(), "wait 3");
+            }
             Play("click GameWindow OnMenu", "wait 1", "click PauseWindow OnBack", "wait 1");
 
             string screen = Play("click PopupWindow OnNo", "wait 1");

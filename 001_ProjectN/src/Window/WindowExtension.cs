@@ -31,8 +31,8 @@ namespace ProjectN.Window
 
         public static void OpenShop(this WindowManager manager, GameAction.BaseAction.ERROR_CODE error)
         {
-            // The NONE is never used, because the default branch always reassigns it. Unknown errors
-            // open the heart tab.
+            // The starting NONE is never used, because the default branch always reassigns it. Unknown
+            // errors open the heart tab.
             Consts.ITEM_TYPE itemType = Consts.ITEM_TYPE.NONE;
             switch (error)
             {
